@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CGAnimationEvent : MonoBehaviour
+{
+    public void OnAnimationFinished()
+    {
+        CGManager.Get().PlayNextClip();
+    }
+}

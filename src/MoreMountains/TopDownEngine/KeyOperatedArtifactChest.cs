@@ -1,0 +1,37 @@
+using UnityEngine;
+using MoreMountains.Tools;
+
+namespace MoreMountains.TopDownEngine
+{
+	public class KeyOperatedArtifactChest : KeyOperatedChest
+	{
+        protected ArtifactData artifactData;
+
+        public override void UnlockChest()
+		{
+            base.UnlockChest();
+            int i;
+            int index;
+            do
+            {
+                // Picks one of 111 base slots, then maps it to the entry for that artifact's
+                // current level: index = 111 * (level - 1) + slot, so slot 5 at level 2 gives 116.
+                i = UnityEngine.Random.Range(0, 111);
+                index = 111 * (ArtifactObserver.ArtifactLv[i] - 1) + i;
+            }
+            while (!ArtifactObserver.ArtifactsList[i].UnlockedStatus || SingletonMonoBehaviour<ArtifactManager>.Instance.Content.Contains(ArtifactObserver.ArtifactsList[index].data));
+            artifactData = ArtifactObserver.ArtifactsList[index].data;
+            sprite.sprite = artifactData.Icon;
+        }
+
+        /// <summary>
+        /// The artifact takes effect only once its sprite has drifted to the player.
+        /// </summary>
+        protected override void OnAbsorbed()
+        {
+            base.OnAbsorbed();
+            MoreMountains.InventoryEngine.MMArtifactEvent.Trigger(MoreMountains.InventoryEngine.MMArtifactEventType.Use, artifactData);
+            artifactData.Pick();
+        }
+    }
+}
