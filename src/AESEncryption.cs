@@ -109,7 +109,7 @@ public class AESEncryption : MonoBehaviour
         var original = new byte[cipherText.Length];
         Stream memoryStream = new MemoryStream(cipherText);
         Stream cryptoStream = new CryptoStream(memoryStream, rijndaelCipher.CreateDecryptor(), CryptoStreamMode.Read);
-        cryptoStream.Read(original, 0, original.Length);
+        cryptoStream.ReadAtLeast(original, original.Length, false);
         cryptoStream.Close();
         memoryStream.Close();
         return original;

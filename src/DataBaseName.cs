@@ -1,7 +1,8 @@
 public enum DataBaseName
 {
     /// <summary>
-    /// staticdb is the only member and is 0, the default value.
+    /// staticdb is 0, the default value.
     /// </summary>
-    staticdb = 0
+    staticdb = 0,
+    userdb = 1
 }

@@ -29,7 +29,7 @@ internal class LocalDataBase
     }
     public static SqliteDatabase GetDatabase(DataBaseName dbName)
     {
-        if (dbName.Equals(DataBaseName.static_db))
+        if (dbName.Equals(DataBaseName.staticdb))
         {
             return Staticdb;
         }
@@ -40,7 +40,7 @@ internal class LocalDataBase
     }
     public static string GetDatabaseName(DataBaseName dbName)
     {
-        if (dbName.Equals(DataBaseName.static_db))
+        if (dbName.Equals(DataBaseName.staticdb))
         {
             return "static_db.sqlite";
         }

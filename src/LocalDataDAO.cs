@@ -325,7 +325,7 @@ public static class LocalDataDAO
 
     public static E[] GetDBOneColumnValues<T, E>(string sql, DataBaseName dbName, DataBaseName attchDb, string DbNickName)
     {
-        var rows = LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, attchDb.ToString(), DbNickName).Rows;
+        var rows = LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, LocalDataBase.GetDatabaseName(attchDb), DbNickName).Rows;
         return rows.Select(row => (E) row.FirstOrDefault().Value).ToArray();
     }
 

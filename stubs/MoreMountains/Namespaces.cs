@@ -1,0 +1,2 @@
+// Stand-in for the MoreMountains engine asset: namespaces that src/ imports.
+namespace MoreMountains.Tools { }

@@ -1,0 +1,100 @@
+// Stand-in for UnityEngine.Tilemaps: a Tilemap is a dictionary of cells with bounds; tiles are
+// assets with no art. Rendering and the tilemap collider's geometry are not rebuilt.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class GridLayout : Behaviour
+    {
+        public Vector3 cellSize { get; set; } = Vector3.one;
+        public Vector3Int WorldToCell(Vector3 p) => Vector3Int.FloorToInt(Vector3.Scale(transform.InverseTransformPoint(p), new Vector3(1 / cellSize.x, 1 / cellSize.y, 1)));
+        public Vector3 CellToWorld(Vector3Int c) => transform.TransformPoint(Vector3.Scale(c, cellSize));
+        public Vector3 GetCellCenterWorld(Vector3Int c) => CellToWorld(c) + Vector3.Scale(cellSize, new Vector3(0.5f, 0.5f, 0));
+    }
+    public class Grid : GridLayout { }
+}
+
+namespace UnityEngine.Tilemaps
+{
+    public abstract class TileBase : ScriptableObject { }
+
+    public class Tile : TileBase
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public GameObject gameObject { get; set; }
+        public ColliderType colliderType { get; set; }
+        public enum ColliderType { None, Sprite, Grid }
+    }
+
+    public class Tilemap : GridLayout
+    {
+        readonly Dictionary<Vector3Int, TileBase> cells = new Dictionary<Vector3Int, TileBase>();
+        public Vector3Int origin { get; set; }
+        public Vector3Int size { get; set; }
+        public BoundsInt cellBounds => new BoundsInt(origin, size);
+        public Color color { get; set; } = Color.white;
+        public Vector3 tileAnchor { get; set; } = new Vector3(0.5f, 0.5f, 0);
+
+        public TileBase GetTile(Vector3Int position) => cells.TryGetValue(position, out var t) ? t : null;
+        public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
+        public bool HasTile(Vector3Int position) => cells.ContainsKey(position);
+        public int GetUsedTilesCount() => cells.Values.Distinct().Count();
+
+        public void SetTile(Vector3Int position, TileBase tile)
+        {
+            if (tile == null) { cells.Remove(position); return; }
+            cells[position] = tile;
+            Include(position);
+        }
+
+        public void SetTiles(Vector3Int[] positions, TileBase[] tiles)
+        {
+            for (int i = 0; i < positions.Length; i++) SetTile(positions[i], tiles[i]);
+        }
+
+        public void SwapTile(TileBase changeTile, TileBase newTile)
+        {
+            foreach (var p in cells.Where(c => c.Value == changeTile).Select(c => c.Key).ToList()) SetTile(p, newTile);
+        }
+
+        public void ClearAllTiles()
+        {
+            cells.Clear();
+            origin = Vector3Int.zero;
+            size = Vector3Int.zero;
+        }
+
+        public void RefreshAllTiles() { }
+        public void RefreshTile(Vector3Int position) { }
+        public void ResizeBounds() { }
+
+        public void CompressBounds()
+        {
+            if (cells.Count == 0) { origin = Vector3Int.zero; size = Vector3Int.zero; return; }
+            var min = new Vector3Int(cells.Keys.Min(k => k.x), cells.Keys.Min(k => k.y), cells.Keys.Min(k => k.z));
+            var max = new Vector3Int(cells.Keys.Max(k => k.x), cells.Keys.Max(k => k.y), cells.Keys.Max(k => k.z));
+            origin = min;
+            size = max - min + Vector3Int.one;
+        }
+
+        void Include(Vector3Int p)
+        {
+            if (size.x <= 0 || size.y <= 0 || size.z <= 0) { origin = p; size = Vector3Int.one; return; }
+            var min = new Vector3Int(Math.Min(origin.x, p.x), Math.Min(origin.y, p.y), Math.Min(origin.z, p.z));
+            var end = origin + size;
+            var max = new Vector3Int(Math.Max(end.x, p.x + 1), Math.Max(end.y, p.y + 1), Math.Max(end.z, p.z + 1));
+            origin = min;
+            size = max - min;
+        }
+    }
+
+    public class TilemapRenderer : Renderer { }
+
+    public class TilemapCollider2D : Collider2D
+    {
+        public CompositeCollider2D composite => GetComponent<CompositeCollider2D>();
+    }
+}
