@@ -85,8 +85,8 @@ static class Program
         if (go == null || !go.activeInHierarchy) { Console.WriteLine("click: no active object at " + path); return; }
         var data = new PointerEventData(EventSystem.current) { pointerPress = go };
         var clickers = go.GetComponents<IPointerClickHandler>();
-        var downs = go.GetComponents<IPointerDownHandler>().Where(h => !(h is Selectable)).ToArray();
-        var ups = go.GetComponents<IPointerUpHandler>().Where(h => !(h is Selectable)).ToArray();
+        var downs = go.GetComponents<IPointerDownHandler>();
+        var ups = go.GetComponents<IPointerUpHandler>();
         if (clickers.Length == 0 && downs.Length == 0 && ups.Length == 0) { Console.WriteLine("click: nothing clickable at " + path); return; }
         foreach (var h in downs) h.OnPointerDown(data);
         foreach (var h in ups) h.OnPointerUp(data);

@@ -1,5 +1,6 @@
 using System.Collections;
 using HighlightingSystem;
+using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 public class DelaySkill : TriggerSkill

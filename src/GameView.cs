@@ -700,7 +700,7 @@ public class GameView : BaseView
             }
         }
         
-        character.sprite = player.Data.UIIcon;
+        character.sprite = ((CharacterData)player.Data).UIIcon;
         character.SetNativeSize();
         // The character marker moves 150 units per level. For example, level 3 is at x = 300.
         characterroot.localPosition = new Vector2(150 * (level - 1), 0);

@@ -14,7 +14,7 @@ public class IconView : BaseView
     private NovaButton button;
     private Text count;
 
-    private IconType iconType = IconType.IconType_Default;
+    private IconType iconType = IconType.IconType_Nothing;
     private int index;
 
     private CardView cardView;

@@ -1,4 +1,5 @@
 using HighlightingSystem;
+using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 public class LastingSkill : TriggerSkill

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
+using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 
 /// <summary>

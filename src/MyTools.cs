@@ -5,7 +5,7 @@ public static class MyTools
     /// SetParent keeps the world position, rotation and scale by default, so the local values
     /// change to match the new parent.
     /// </summary>
-    public static void AddChild_ClearNothing(Transform child, Transform parent, bool enable)
+    public static void AddChild_ClearNothing(this Transform child, Transform parent, bool enable = true)
     {
         child.SetParent(parent);
         child.gameObject.SetActive(enable);
@@ -14,7 +14,7 @@ public static class MyTools
     /// Resets local position, rotation and scale after reparenting, so the child sits at the
     /// parent's origin with the parent's orientation and scale.
     /// </summary>
-    public static void AddChild_ClearAll(Transform child, Transform parent, bool enable)
+    public static void AddChild_ClearAll(this Transform child, Transform parent, bool enable = true)
     {
         child.SetParent(parent);
         child.localPosition = Vector3.zero;

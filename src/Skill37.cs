@@ -88,7 +88,7 @@ public class Skill37 : TriggerSkill
             fxBase = null;
         }
         //发消息
-        Singleton<UINotify>.Get().SendNotification(Index == 1 ? UIEvent.Skill1_UpdateUI : UIEvent.Skill2_UpdateUI);
+        Singleton<UINotify>.Get().SendNotification(Index == 1 ? UIEvent.Skill1Start : UIEvent.Skill2Start);
         Cooldown.Start();
         SkillCding = true;
         

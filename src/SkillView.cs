@@ -1,4 +1,5 @@
 using System;
+using MoreMountains.TopDownEngine;
 using UnityEngine;
 using UnityEngine.UI;
 

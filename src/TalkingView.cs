@@ -467,7 +467,7 @@ public class TalkingView : BaseView
 	    // Clears any card still open before showing a new one, so only one card exists at a time.
 	    OnPressedUp();
 	    cardView = Singleton<UIManager>.Get().CreateView<CardView>(UI_Type_Enum.E_Card);
-	    cardView.UpdateIcon(AnchorPresets.BottomLeft ,LootManager.GetLootData(questLootId[index]),false);
+	    cardView.UpdateIcon(AnchorPresets.BottomLeft ,LootManager.GetLootData(questLootId[index]),false, null, false);
 	    MyTools.AddChild_ClearAll(cardView.transform, transform);
 	    // Places the card at the pointer in this view's local space, shifted by the card offset.
 	    RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, Input.mousePosition,

@@ -633,7 +633,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     break;
                 case TilemapRoomType.TilemapRoomType_Trap:
                     {
-                        Map<int, TilemapData> trapDatas = this.tilemapDatas[0].trapDatas;
+                        Map<int, TilemapData> trapDatas = tilemapDatas[0].trapDatas;
                         // Trap layouts come in pairs: an even index for rooms joined left/right
                         // and the next odd index for rooms joined up/down. Range(0,40)*2 picks one
                         // of 40 pairs, so a horizontal pick of 14 reads entry 14 and a vertical
@@ -670,8 +670,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     {
                         // Boss layouts are looked up in the current scene's data by room type. All
                         // the other prebuilt rooms below come from scene 0's data.
-                        int dataIndex = this.tilemapDatas[this.CurrentScene].tilemapRoomTypes.IndexOf(tilemapRoomType);
-                        tilemapData = this.tilemapDatas[this.CurrentScene].tilemapDatas[dataIndex];
+                        int dataIndex = tilemapDatas[this.CurrentScene].tilemapRoomTypes.IndexOf(tilemapRoomType);
+                        tilemapData = tilemapDatas[this.CurrentScene].tilemapDatas[dataIndex];
                         for (int k = 0; k < tilemapData.groundTilebaseId.Length; k++)
                         {
                             // Tile ids in the data are 1-based, hence the -1 when indexing the
@@ -706,8 +706,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 case TilemapRoomType.TilemapRoomType_Donation:
                 case TilemapRoomType.TilemapRoomType_AirDrop:
                     {
-                        int dataIndex = this.tilemapDatas[0].tilemapRoomTypes.IndexOf(tilemapRoomType);
-                        tilemapData = this.tilemapDatas[0].tilemapDatas[dataIndex];
+                        int dataIndex = tilemapDatas[0].tilemapRoomTypes.IndexOf(tilemapRoomType);
+                        tilemapData = tilemapDatas[0].tilemapDatas[dataIndex];
                         for (int k = 0; k < tilemapData.groundTilebaseId.Length; k++)
                         {
                             this.groundTilemap.SetTile(new Vector3Int(tilemapData.groundTilemapPos.posX[k] + this.startPointOffset.x, tilemapData.groundTilemapPos.posY[k] + this.startPointOffset.y, 0), this.groundTilebaseList[this.CurrentScene][tilemapData.groundTilebaseId[k] - 1]);

@@ -333,7 +333,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         spawnPos += offset;
         if (needSpawnFx)
         {
-            FX fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
+            FxBase fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
             // The enemy is created only when the effect fires onDelay. Until then it is not
             // registered with EnemyManager.
             fx.onDelay = () =>
@@ -343,7 +343,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
                 character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
-
+                if (isElite) character.InitializationToElite();
                 EnemyManager.Get().AddEnemy(character);
             };
             SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Enemy_Spawn, false);
@@ -355,7 +355,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
             character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
-
+            if (isElite) character.InitializationToElite();
 
             EnemyManager.Get().AddEnemy(character);
         }
@@ -371,7 +371,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         spawnPos += offset;
         if (needSpawnFx)
         {
-            FX fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
+            FxBase fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
             fx.onDelay = () =>
             {
                 Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos,
@@ -408,7 +408,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     {
         Vector3 offset = Vector3.one * 0.5f;
         spawnPos += offset;
-        FX fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
+        FxBase fx = FxManager.Get().SpawnFx(FxEnemySpawn, spawnPos);
         fx.onDelay = () =>
         {
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos,

@@ -17,7 +17,6 @@ using DG.Tweening;
 using XLua;
 using MoreMountains.Feedbacks;
 using HighlightPlus;
-using UnityEditor;
 using Weapons;
 using RoundedCorners.Demo;
 

@@ -185,7 +185,7 @@ public class TrapLaser : TrapBase
                     return;
                 }
                 
-                if (direction != TrapDirection.TrapDirection_None)
+                if (direction != TrapDirection.TrapDirection_Nothing)
                 {
                     if (waiting)
                     {

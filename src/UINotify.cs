@@ -32,7 +32,7 @@ public class UINotify : Singleton<UINotify>
         this.SendNotification(new NotificationData(name, (object[])null));
     }
     
-    public void SendNotification(UIEvent name, object[] data)
+    public void SendNotification(UIEvent name, params object[] data)
     {
         this.SendNotification(new NotificationData(name, data));
     }

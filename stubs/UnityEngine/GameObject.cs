@@ -103,6 +103,7 @@ namespace UnityEngine
         internal Component AddComponentRaw(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedDefaults(c);
             c.gameObject = this;
             components.Add(c);
             return c;

@@ -162,6 +162,26 @@ namespace UnityEngine
                 }
         }
 
+        /// <summary>As Unity's serializer does for a new object: null arrays and lists become empty
+        /// and null [Serializable] class fields get an instance.</summary>
+        internal static void InitSerializedDefaults(object target, int depth = 7)
+        {
+            if (depth <= 0) return;
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                var t = f.FieldType;
+                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (!t.IsValueType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    var value = Activator.CreateInstance(t, true);
+                    InitSerializedDefaults(value, depth - 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         internal static void CopySerializedFields(object from, object to, Dictionary<object, object> map)
         {
             foreach (var f in SerializedFields(from.GetType()))

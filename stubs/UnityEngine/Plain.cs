@@ -197,6 +197,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1;
         public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
+        public bool logWarnings { get; set; } = true;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetBool(int id, bool value) => parameters[id.ToString()] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
@@ -398,4 +399,9 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+}
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 }

@@ -1,3 +1,4 @@
+using MoreMountains.Tools;
 using Pathfinding;
 using UnityEngine;
 

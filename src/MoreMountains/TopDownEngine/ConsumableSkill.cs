@@ -62,7 +62,7 @@ namespace MoreMountains.TopDownEngine
 
         public override void SkillDelayStart()
         {
-            Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.Skill_1_Cd:UIEvent.Skill_2_Cd);
+            Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.Skill1Start:UIEvent.Skill2Start);
             Cooldown.Start();
             SkillCding = true;
             SkillStart();

@@ -43,7 +43,7 @@ namespace MoreMountains.TopDownEngine
         public bool Paused = false;
         [Header("游戏参数")]
         public GameState GameState = GameState.GameState_Idle;
-        public GameDifficulty GameDifficulty = GameDifficulty.Easy;
+        public GameDifficulty GameDifficulty = GameDifficulty.GameDifficulty_Easy;
         public int TargetFrameRate = 300;
         public static bool NewGame = false;
         public static bool FreeResources = false;

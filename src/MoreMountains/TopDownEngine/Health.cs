@@ -232,7 +232,7 @@ namespace MoreMountains.TopDownEngine
 					// A boss ignores level scaling. Its health is InitialHealth, doubled on any
 					// difficulty other than Normal. For example, 300 becomes 600.
 					CurrentHealth = Mathf.CeilToInt(InitialHealth 
-					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.Normal ? 1 : 2));
+					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : 2));
 					Singleton<UINotify>.Get().SendNotification(UIEvent.InitBossHp,_character.Data.Name,CurrentHealth);
 				}
 				else if (Singleton<LoadingManager>.Get().curSceneName.Equals("scene_game"))
@@ -244,7 +244,7 @@ namespace MoreMountains.TopDownEngine
 					CurrentHealth = Mathf.CeilToInt(InitialHealth 
 					                                * (1 + (TilemapManager.Instance.CurrentTotalLevel - 1) * 0.12f 
 					                                   + GameConstants.HpRatio_WorldIncrease[TilemapManager.Instance.CurrentWorld - 1])
-					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.Normal ? 1 : 2));
+					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : 2));
 				}
 				// MaximumHealth follows the scaled value so the health bar starts full.
 				MaximumHealth = CurrentHealth;
@@ -344,7 +344,7 @@ namespace MoreMountains.TopDownEngine
 		/// <param name="instigator">Instigator.</param>
 		/// <param name="flickerDuration">Flicker duration (should match the one of the layermanager's PlayerHitDamageAction).</param>
 		/// <param name="invincibilityDuration">Invincibility duration (should match the one of the layermanager's PlayerHitDamageAction..</param>
-		public virtual void Damage(int damage,GameObject instigator,float flickerDuration,float invincibilityDuration, bool isCritical,bool BlackDragonWave,bool isMeleeAttack,bool requireDamage,bool spikeDamage)
+		public virtual void Damage(int damage,GameObject instigator,float flickerDuration,float invincibilityDuration, bool isCritical,bool BlackDragonWave,bool isMeleeAttack,bool requireDamage = false,bool spikeDamage = false)
 		{
 			// if the object is invulnerable, we do nothing and exit
 			if ((ForceInvulnerable) || (Invulnerable))			

@@ -30,8 +30,8 @@ namespace MoreMountains.TopDownEngine
 
         public override void TriggerButtonAction()
         {
-            // Presses do nothing outside the Play state.
-            if(GameManager.Instance.GameState != GameState.Play)
+            // Presses do nothing outside the Idle state, i.e. during a battle.
+            if(GameManager.Instance.GameState != GameState.GameState_Idle)
 			{
                 return;
 			}

@@ -42,7 +42,7 @@ namespace MoreMountains.TopDownEngine
 
         public virtual void SkillDelayStart()
         {
-            Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.Skill_1_Cd:UIEvent.Skill_2_Cd);
+            Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.Skill1Start:UIEvent.Skill2Start);
             Cooldown.Start();
             SkillCding = true;
             SkillStart();
@@ -84,7 +84,7 @@ namespace MoreMountains.TopDownEngine
                 Cooldown.Update();
                 // Sends whole seconds left and a fraction. For example, 3.7 s left of 10 sends 3
                 // and 0.37.
-                Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.Skill1CdStart:UIEvent.Skill2CdStart
+                Singleton<UINotify>.Get().SendNotification(Index==1?UIEvent.UpdateSkill1Mask:UIEvent.UpdateSkill2Mask
                     ,(int)Cooldown.CurrentDurationLeft,Cooldown.CurrentDurationLeft/Cooldown.ConsumptionDuration);
                 
                 // Updates stop only once the cooldown reports both zero time left and Idle.

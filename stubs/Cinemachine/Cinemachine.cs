@@ -1,0 +1,2 @@
+// Stand-in for the Cinemachine package: src/ only imports the namespace.
+namespace Cinemachine { }

@@ -1,0 +1,2 @@
+// Stand-in for the Dravenex plug-in (Dravenex): src/ only imports the namespace.
+namespace Dravenex { }

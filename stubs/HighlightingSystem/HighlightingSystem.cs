@@ -1,0 +1,2 @@
+// Stand-in for the HighlightingSystem plug-in: src/ only imports the namespace.
+namespace HighlightingSystem { }

@@ -1,0 +1,27 @@
+// Stand-in for the Joystick Pack plug-in (Joystick, VariableJoystick): an on-screen stick. There is
+// no touch or pointer device, so the stick is never dragged and its axes read 0; it holds the
+// settings a prefab gives it. JoystickType and AxisOptions are the project's own enums (src/).
+using UnityEngine;
+
+public class Joystick : MonoBehaviour
+{
+    public float handleRange = 1f;
+    public float deadZone = 0f;
+    public AxisOptions axisOptions = AxisOptions.Both;
+    public bool snapX = false;
+    public bool snapY = false;
+
+    protected Vector2 input = Vector2.zero;
+
+    public float Horizontal => snapX ? Mathf.Round(input.x) : input.x;
+    public float Vertical => snapY ? Mathf.Round(input.y) : input.y;
+    public Vector2 Direction => new Vector2(Horizontal, Vertical);
+}
+
+public class VariableJoystick : Joystick
+{
+    public float moveThreshold = 1f;
+    public JoystickType joystickType = JoystickType.Fixed;
+
+    public void SetMode(JoystickType joystickType) => this.joystickType = joystickType;
+}
