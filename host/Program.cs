@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     const int DefaultFrames = 300;
 
@@ -44,7 +44,7 @@ static class Program
     }
 
     /// <summary>The boot scene: "Main" with Main, "UIRoot" with "UICamera" and "CanvasRoot", "AdManager".</summary>
-    static void Boot()
+    public static void Boot()
     {
         var uiRoot = new GameObject("UIRoot");
         var camera = new GameObject("UICamera");
@@ -64,7 +64,7 @@ static class Program
         if (type != null) new GameObject(objectName).AddComponent(type);
     }
 
-    static GameObject FindPath(string path)
+    public static GameObject FindPath(string path)
     {
         if (string.IsNullOrEmpty(path)) return null;
         var parts = path.Trim('/').Split(new[] { '/' }, 2);
@@ -79,23 +79,25 @@ static class Program
     static GameObject[] SceneRoots() =>
         UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject).ToArray();
 
-    static void Click(string path)
+    public static bool Click(string path)
     {
         var go = FindPath(path);
-        if (go == null || !go.activeInHierarchy) { Console.WriteLine("click: no active object at " + path); return; }
+        if (go == null || !go.activeInHierarchy) { Console.WriteLine("click: no active object at " + path); return false; }
         var data = new PointerEventData(EventSystem.current) { pointerPress = go };
         var clickers = go.GetComponents<IPointerClickHandler>();
         var downs = go.GetComponents<IPointerDownHandler>();
         var ups = go.GetComponents<IPointerUpHandler>();
-        if (clickers.Length == 0 && downs.Length == 0 && ups.Length == 0) { Console.WriteLine("click: nothing clickable at " + path); return; }
+        if (clickers.Length == 0 && downs.Length == 0 && ups.Length == 0) { Console.WriteLine("click: nothing clickable at " + path); return false; }
         foreach (var h in downs) h.OnPointerDown(data);
         foreach (var h in ups) h.OnPointerUp(data);
         foreach (var h in clickers) h.OnPointerClick(data);
         Console.WriteLine("clicked " + path);
+        return true;
     }
 
-    static void Tree(string path)
+    public static void Tree(string path)
     {
+        if (path == null) Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         var roots = path == null ? SceneRoots() : new[] { FindPath(path) };
         if (roots.Length == 1 && roots[0] == null) { Console.WriteLine("tree: nothing at " + path); return; }
         foreach (var root in roots) Print(root.transform, 0);

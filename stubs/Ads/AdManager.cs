@@ -1,6 +1,7 @@
 // Stand-in for the ad SDKs behind AdManager (the channel SDKs can't be had): the scene's ad
 // manager shows no ad. The channel comes from the setting GAME_AD_CHANNEL (a ChannelType member
-// name, default ChannelType_Nothing); a reward video reports itself watched at once.
+// name, default ChannelType_Nothing); a reward video reports itself watched at once. Like an SDK
+// manager placed in the boot scene, it stays across scene loads.
 using System;
 using UnityEngine;
 
@@ -9,6 +10,12 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     public const string ChannelSetting = "GAME_AD_CHANNEL";
 
     public ChannelType CurrentChannel = ChannelFromSetting();
+
+    protected override void Awake()
+    {
+        base.Awake();
+        DontDestroyOnLoad(gameObject);
+    }
 
     /// <summary>Reads GAME_AD_CHANNEL; an empty or unknown value gives ChannelType_Nothing.</summary>
     public static ChannelType ChannelFromSetting()

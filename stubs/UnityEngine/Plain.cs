@@ -362,10 +362,31 @@ namespace UnityEngine
     }
     public enum NPOTSupport { None, Restricted, Full }
 
-    /// <summary>Hands on to Newtonsoft.Json over public and [SerializeField] fields.</summary>
+    /// <summary>Hands on to Newtonsoft.Json over public and [SerializeField] fields. As in Unity,
+    /// a UnityEngine.Object field is written as {"instanceID": n} and read back as that object.</summary>
     public static class JsonUtility
     {
-        static readonly Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new FieldsResolver() };
+        static readonly Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new FieldsResolver(), Converters = { new ObjectReference() } };
+        static readonly Dictionary<int, WeakReference<Object>> written = new Dictionary<int, WeakReference<Object>>();
+        class ObjectReference : Newtonsoft.Json.JsonConverter
+        {
+            public override bool CanConvert(Type t) => typeof(Object).IsAssignableFrom(t);
+            public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
+            {
+                var o = (Object)value;
+                lock (written) written[o.GetInstanceID()] = new WeakReference<Object>(o);
+                writer.WriteStartObject();
+                writer.WritePropertyName("instanceID");
+                writer.WriteValue(o.GetInstanceID());
+                writer.WriteEndObject();
+            }
+            public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type t, object existing, Newtonsoft.Json.JsonSerializer serializer)
+            {
+                var token = Newtonsoft.Json.Linq.JToken.Load(reader);
+                var id = (int?)token["instanceID"] ?? 0;
+                lock (written) return written.TryGetValue(id, out var w) && w.TryGetTarget(out var o) ? o : null;
+            }
+        }
         class FieldsResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
         {
             protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType) =>

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Nova.Manager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine stand-in and the game's singletons are process-wide, so tests run one at a time.
@@ -15,13 +17,41 @@ public abstract class GameTest : IDisposable
     {
         Directory.CreateDirectory(DataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        ResetEngine();
+    }
+
+    /// <summary>A fresh engine, as when the program stops and starts again on the same save.</summary>
+    protected static void ResetEngine()
+    {
         EngineLoop.Reset();
+        // The game's singletons outlive the engine: drop the screens they cached.
+        Singleton<UIManager>.Get().Clear();
+        Singleton<LoaderPoolManager>.Get().Clear();
     }
 
     public virtual void Dispose()
     {
         EngineLoop.Reset();
+        SceneManager.SceneBuilders.Clear();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
     }
+
+    /// <summary>Starts the program as the host does and plays frames until the title screen is up.</summary>
+    protected void BootToLogo()
+    {
+        Program.Boot();
+        Assert.True(EngineLoop.StepUntil(() => View("prefab_ui_logopanel") != null, 1000));
+    }
+
+    /// <summary>The open screen of that name under CanvasRoot, or null.</summary>
+    protected static GameObject View(string name)
+    {
+        var view = GameObject.Find("UIRoot/CanvasRoot/" + name);
+        return view != null && view.activeInHierarchy ? view : null;
+    }
+
+    protected static void Click(string path) => Assert.True(Program.Click(path), "nothing to click at " + path);
+
+    protected static string SceneName => SceneManager.GetActiveScene().name;
 }
