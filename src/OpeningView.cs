@@ -19,6 +19,7 @@ public class OpeningView:BaseView
     /// </summary>
     public override void Destroy(bool isPushInPool = true)
     {
+        if (isDestroy) return;
         base.Destroy(isPushInPool);
         SceneManager.LoadScene("scene_logo");
         Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Logo);

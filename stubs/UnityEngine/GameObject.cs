@@ -127,8 +127,9 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => ComponentsInChildren(type, includeInactive).ToArray();
+        /// <summary>As Unity does, the object itself is searched even when inactive.</summary>
         IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive) =>
-            transform.SelfAndDescendants(x => includeInactive || x.gameObject.IsActiveForSearch).SelectMany(x => x.gameObject.GetComponents(type));
+            transform.SelfAndDescendants(x => includeInactive || x == transform || x.gameObject.IsActiveForSearch).SelectMany(x => x.gameObject.GetComponents(type));
         bool IsActiveForSearch => registered ? activeInHierarchy : activeSelfRaw && (t.parent == null || t.parent.gameObject.IsActiveForSearch);
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
@@ -166,15 +167,16 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Active objects only; a name with '/' is a path from a root object.</summary>
+        /// <summary>Active objects only. A name with '/' is a path: from a root object when it starts
+        /// with '/', else from an object anywhere in the hierarchy.</summary>
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
             {
                 var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (var root in Live.Where(g => g.activeInHierarchy && g.transform.parent == null && g.name == parts[0]).ToList())
+                foreach (var start in Live.Where(g => g.activeInHierarchy && g.name == parts[0] && (!name.StartsWith("/") || g.transform.parent == null)).ToList())
                 {
-                    var found = root.transform.Find(parts[1]);
+                    var found = start.transform.Find(parts[1]);
                     if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
                 }
                 return null;

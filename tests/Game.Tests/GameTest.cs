@@ -54,4 +54,24 @@ public abstract class GameTest : IDisposable
     protected static void Click(string path) => Assert.True(Program.Click(path), "nothing to click at " + path);
 
     protected static string SceneName => SceneManager.GetActiveScene().name;
+
+    /// <summary>From the title screen into a scene through the loading screen, as the game goes.</summary>
+    protected static void LoadScene(string name)
+    {
+        SceneBuilders.Register();
+        Singleton<LoadingManager>.Get().LoadLoadingScene(name);
+        Assert.True(EngineLoop.StepUntil(() => SceneName == name && View("prefab_ui_loadingpanel") == null, 1000));
+        EngineLoop.Step(2);
+    }
+
+    /// <summary>A save past the tutorial, then the colony with its hub open; save lets a test set
+    /// saved values before the colony reads them.</summary>
+    protected void OpenColony(Action save = null)
+    {
+        BootToLogo();
+        ES3.Save("GuideIndex", 12);
+        save?.Invoke();
+        LoadScene("scene_colony");
+        Assert.NotNull(View("prefab_ui_colonypanel"));
+    }
 }
