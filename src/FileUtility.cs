@@ -68,6 +68,8 @@ public static class FileUtility
                 Debug.LogError("<<>>>>>>>>>>--------------------" + Path.GetDirectoryName(file));
             }
         }
+        CopyDirectory(srcPath, aimPath, wantToOverride);
+        Directory.Delete(srcPath, true);
     }
 
     public static void CopyBinFile(string src, string dest, bool _override = true)

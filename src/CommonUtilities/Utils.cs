@@ -130,7 +130,7 @@ namespace CommonUtilities
         public static byte[] Decompress(byte[] gzip, int length)
         {
 
-            Stream stream = null;
+            Stream stream = new System.IO.Compression.GZipStream(new MemoryStream(gzip, 0, length), System.IO.Compression.CompressionMode.Decompress);
 
             // Reads in 4096-byte chunks until Read returns 0.
             byte[] decompressedBytes = new byte[0x1000];
