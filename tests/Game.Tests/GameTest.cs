@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using MoreMountains.Tools;
 using Nova.Manager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,9 +26,14 @@ public abstract class GameTest : IDisposable
     protected static void ResetEngine()
     {
         EngineLoop.Reset();
-        // The game's singletons outlive the engine: drop the screens they cached.
+        // The game's singletons outlive the engine: drop the screens they cached, and the data
+        // lists the managers load once per run, so the next start reads its own save.
         Singleton<UIManager>.Get().Clear();
         Singleton<LoaderPoolManager>.Get().Clear();
+        foreach (var type in new[] { typeof(CharacterManager), typeof(LootManager), typeof(WeaponManager), typeof(NpcManager), typeof(SkillManager), typeof(EnemyManager), typeof(ArtifactObserver) })
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
+        SkillManager.CurSkill1Id = SkillManager.CurSkill2Id = -1;
     }
 
     public virtual void Dispose()
