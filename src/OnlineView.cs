@@ -105,7 +105,7 @@ public class OnlineView : BaseView
             }
             if (!rewardUnlock[1])
             {
-                if (DateTime.Now.Hour >= 30)
+                if (DateTime.Now.Minute >= 30)
                 {
                     rewardUnlock[1] = true;
                 }
