@@ -112,7 +112,7 @@ public class OnlineView : BaseView
             }
             if (!rewardUnlock[0])
             {
-                if (DateTime.Now.Hour >= 15)
+                if (DateTime.Now.Minute >= 15)
                 {
                     rewardUnlock[0] = true;
                 }

@@ -27,12 +27,10 @@ public class RewardAndModeTests : GameTest
         public void OnMMEvent(MMGameEvent e) => Names.Add(e.EventName);
     }
 
-    /// <summary>The colony with the Offline screen (opened over the hub) still up; the reward burst
-    /// the ad rewards spawn is set as data_ui would hold it.</summary>
+    /// <summary>The colony with the Offline screen (opened over the hub) still up.</summary>
     void OpenColonyWithOffline(Action save = null)
     {
         OpenColony(save);
-        Singleton<UIManager>.Get().UIDefine.FxUIGainSth = Resources.Load<GameObject>("Fx/fx_ui_gainsth");
         EngineLoop.Step(2);
         Assert.NotNull(View("prefab_ui_offlinepanel"));
     }
