@@ -91,7 +91,7 @@ public class TemporaryArtifactUpgradeView : BaseView
 		artifact71mark.SetActive(artifact71Lv != 6);
 		artifact71next.gameObject.SetActive(artifact71Lv != 6);
 		artifact71next.text = "球状闪电 Lv."+(artifact71Lv + 1);
-		artifact71info.text = string.Format("增加至{0}颗电球", artifact71Lv);
+		artifact71info.text = string.Format("增加至{0}颗电球", Mathf.Min(artifact71Lv + 1, 6));
 		artifact71btn.gameObject.SetActive(artifact71Lv != 6);
 		artifact71price.text = artifact71UpgradePrice.ToString();
 		artifact71price.color = spaceEssence >= artifact71UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
@@ -101,7 +101,7 @@ public class TemporaryArtifactUpgradeView : BaseView
 		artifact72mark.SetActive(artifact72Lv != 4);
 		artifact72next.gameObject.SetActive(artifact72Lv != 4);
 		artifact72next.text = "环绕盾牌 Lv."+(artifact72Lv + 1);
-		artifact72info.text = string.Format("增加至{0}面护盾", artifact72Lv);
+		artifact72info.text = string.Format("增加至{0}面护盾", Mathf.Min(artifact72Lv + 1, 4));
 		artifact72btn.gameObject.SetActive(artifact72Lv != 4);
 		artifact72price.text = artifact72UpgradePrice.ToString();
 		artifact72price.color = spaceEssence >= artifact72UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
@@ -140,7 +140,7 @@ public class TemporaryArtifactUpgradeView : BaseView
 			artifact71mark.SetActive(artifact71Lv != 6);
 			artifact71next.gameObject.SetActive(artifact71Lv != 6);
 			artifact71next.text = "球状闪电 Lv."+(artifact71Lv + 1);
-			artifact71info.text = string.Format("增加至{0}颗电球", artifact71Lv);
+			artifact71info.text = string.Format("增加至{0}颗电球", Mathf.Min(artifact71Lv + 1, 6));
 			artifact71btn.gameObject.SetActive(artifact71Lv != 6);
 			artifact71price.text = artifact71UpgradePrice.ToString();
 			artifact71price.color = spaceEssence >= artifact71UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
@@ -175,7 +175,7 @@ public class TemporaryArtifactUpgradeView : BaseView
 			artifact72mark.SetActive(artifact72Lv != 4);
 			artifact72next.gameObject.SetActive(artifact72Lv != 4);
 			artifact72next.text = "环绕盾牌 Lv."+(artifact72Lv + 1);
-			artifact72info.text = string.Format("增加至{0}面护盾", artifact72Lv);
+			artifact72info.text = string.Format("增加至{0}面护盾", Mathf.Min(artifact72Lv + 1, 4));
 			artifact72btn.gameObject.SetActive(artifact72Lv != 4);
 			artifact72price.text = artifact72UpgradePrice.ToString();
 			artifact72price.color = spaceEssence >= artifact72UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;

@@ -46,9 +46,9 @@ public class TemporaryWeaponUpgradeView : BaseView
 
     private int weaponUpgradePrice = 200;
     /// <summary>
-    /// The weapon-data index is weaponId * 5 + level - 1, so each weapon owns five consecutive
-    /// entries. For example, id 7 at level 2 gives 7 * 5 + 1 = 36. These ids match the 35/45/15
-    /// bases in TemporaryWeaponView.
+    /// The weapon-data index is weaponId * 5 + level (GetWeaponData is 1-based), so each weapon
+    /// owns five consecutive entries. For example, id 7 at level 2 gives 7 * 5 + 2 = 37. These ids
+    /// match the 35/45/15 bases in TemporaryWeaponView.
     /// </summary>
     private int[] weaponId = { 7, 9, 3 };
     private string[] weaponNamePrefix =
@@ -168,11 +168,11 @@ public class TemporaryWeaponUpgradeView : BaseView
         {
             // All three slot icons refresh, not just the selected one. The same block runs after
             // every change, so the row stays in step with the saved levels.
-            weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i] - 1).Icon;
+            weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i]).Icon;
             select[i].SetActive(i == index);
         }
 
-        weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index] - 1).Icon;
+        weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index]).Icon;
         weaponcurrentlv.text = weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index] - 1];
         weaponcurrentinfo.text = weaponData[index][weaponLv[index] - 1];
         weaponmark.SetActive(weaponLv[index] != 5);
@@ -208,11 +208,11 @@ public class TemporaryWeaponUpgradeView : BaseView
 
         for (int i = 0; i < 3; i++)
         {
-            weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i] - 1).Icon;
+            weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i]).Icon;
             select[i].SetActive(i == index);
         }
 
-        weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index] - 1).Icon;
+        weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index]).Icon;
         weaponcurrentlv.text = weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index] - 1];
         weaponcurrentinfo.text = weaponData[index][weaponLv[index] - 1];
         weaponmark.SetActive(weaponLv[index] != 5);
@@ -259,11 +259,11 @@ public class TemporaryWeaponUpgradeView : BaseView
 
             for (int i = 0; i < 3; i++)
             {
-                weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i] - 1).Icon;
+                weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i]).Icon;
                 select[i].SetActive(i == index);
             }
 
-            weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index] - 1).Icon;
+            weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index]).Icon;
             weaponcurrentlv.text = weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index] - 1];
             weaponcurrentinfo.text = weaponData[index][weaponLv[index] - 1];
             weaponmark.SetActive(weaponLv[index] != 5);
@@ -311,11 +311,11 @@ public class TemporaryWeaponUpgradeView : BaseView
 
             for (int i = 0; i < 3; i++)
             {
-                weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i] - 1).Icon;
+                weaponicons[i].sprite = WeaponManager.GetWeaponData(weaponId[i] * 5 + weaponLv[i]).Icon;
                 select[i].SetActive(i == index);
             }
 
-            weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index] - 1).Icon;
+            weaponicon.sprite = WeaponManager.GetWeaponData(weaponId[index] * 5 + weaponLv[index]).Icon;
             weaponcurrentlv.text = weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index] - 1];
             weaponcurrentinfo.text = weaponData[index][weaponLv[index] - 1];
             weaponmark.SetActive(weaponLv[index] != 5);

@@ -118,9 +118,9 @@ public class TemporaryWeaponView : BaseView {
        
         coin.text = spaceEssence.ToString();
 
-        // Base 35 is weaponId 7 * 5 from the upgrade screen. Adding level - 1 picks that level's
-        // entry, so level 3 gives 37.
-        weapon8icon.sprite = WeaponManager.GetWeaponData(35 + weapon8Lv - 1).Icon;
+        // Base 35 is weaponId 7 * 5 from the upgrade screen. GetWeaponData is 1-based, so adding
+        // the level picks that level's entry (level 3 gives 38), the weapon LevelManager spawns.
+        weapon8icon.sprite = WeaponManager.GetWeaponData(35 + weapon8Lv).Icon;
         weapon8name.text = "重机枪" + weaponLvSuffix[weapon8Lv - 1];
         // The buy button and the "actived" marker are mutually exclusive, and both follow the
         // saved flag.
@@ -130,15 +130,15 @@ public class TemporaryWeaponView : BaseView {
         weapon8price.color = (spaceEssence >= weapon8ActivePrice) ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
         weapon8actived.SetActive(weapon8Actived);
 
-        // Base 45 is weaponId 9 * 5. The name suffix uses the same level - 1 index.
-        weapon10icon.sprite = WeaponManager.GetWeaponData(45 + weapon10Lv - 1).Icon;
+        // Base 45 is weaponId 9 * 5. The name suffix uses the level - 1 index.
+        weapon10icon.sprite = WeaponManager.GetWeaponData(45 + weapon10Lv).Icon;
         weapon10name.text = "火箭筒" + weaponLvSuffix[weapon10Lv - 1];
         weapon10btn.gameObject.SetActive(!weapon10Actived);
         weapon10price.color = (spaceEssence >= weapon10ActivePrice) ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
         weapon10actived.SetActive(weapon10Actived);
 
         // Base 15 is weaponId 3 * 5.
-        weapon4icon.sprite = WeaponManager.GetWeaponData(15 + weapon4Lv - 1).Icon;
+        weapon4icon.sprite = WeaponManager.GetWeaponData(15 + weapon4Lv).Icon;
         weapon4name.text = "自动步枪" + weaponLvSuffix[weapon4Lv - 1];
         weapon4btn.gameObject.SetActive(!weapon4Actived);
         weapon4price.color = (spaceEssence >= weapon4ActivePrice) ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
