@@ -54,8 +54,8 @@ public class SkinView : BaseView
     /// </summary>
     private int skinIndex = -1;
     /// <summary>
-    /// Unlike skinIndex, this is compared both as a 0..2 skin slot and as a flat id; -1 means no
-    /// ad-trial skin is active.
+    /// The 0..2 slot of the ad-trial skin of the character in play; -1 means no ad-trial skin is
+    /// active.
     /// </summary>
     private int tempSkinIndex = -1;
 
@@ -205,7 +205,7 @@ public class SkinView : BaseView
         // The ad trial is offered only for an unlocked character whose skin is not owned and not
         // already the trial skin.
         if (unlock && !skinUnlockList[(characterIndex - 1) * 3 + skinIndex] &&
-            !(tempSkinIndex == (characterIndex - 1) * 3 + skinIndex))
+            !(characterIndex == GameManager.Instance.CharacterId && tempSkinIndex == skinIndex))
         {
             adbtn.gameObject.SetActive(true);
         }
@@ -416,7 +416,7 @@ public class SkinView : BaseView
 
         // Same button rules as SelectSkin, with unlock now known to be true.
         if (!skinUnlockList[(characterIndex - 1) * 3 + skinIndex] &&
-            !(tempSkinIndex == (characterIndex - 1) * 3 + skinIndex))
+            !(characterIndex == GameManager.Instance.CharacterId && tempSkinIndex == skinIndex))
         {
             adbtn.gameObject.SetActive(true);
         }
