@@ -42,6 +42,7 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
                 Singleton<PckChecker>.Get().ziper.ExecuteUnZip(savePath, delegate(object arg)
                 {
                     CheckHideLoading(type);
+                    ResMgr.Get().ReloadResIdx();
                     ResMgr.Get().GetAssetAsync(assetName, callback);
                 }, null, ZipThreadType.ONE);
             }
@@ -56,6 +57,7 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
                 _downloader.Request(filename, url, 1, delegate(object arg)
                 {
                     CheckHideLoading(type);
+                    ResMgr.Get().ReloadResIdx();
                     ResMgr.Get().GetAssetAsync(assetName, callback);
                 }, type);
             }
@@ -67,8 +69,8 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
     }
 
     /// <summary>
-    /// Calls callback once, when the last URL is done; with an empty list it is never called, and a
-    /// malformed URL returns early leaving the count unfinished.
+    /// Calls callback once, when the last URL is done (a malformed URL counts as done); with an
+    /// empty list it is never called. The resource index is read again after each unpacked pack.
     /// </summary>
     public virtual void GetAssetList(List<string> urlList, int version, Action callback, OTADownloaderType type)
     {
@@ -79,7 +81,8 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
             if (url.LastIndexOf('/') + 1 > url.Length - 1)
             {
                 Debug.LogError("The url format is not right :" + url);
-                return;
+                if (--urlCount == 0) callback();
+                continue;
             }
             filename = url.Substring(url.LastIndexOf('/') + 1);
             string savePath = Path.Combine(Singleton<PckChecker>.Get().CacheResFolder, filename);
@@ -100,6 +103,7 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
                 {
                     Singleton<PckChecker>.Get().ziper.ExecuteUnZip(savePath, delegate(object arg)
                     {
+                        ResMgr.Get().ReloadResIdx();
                         urlCount--;
                         if (urlCount == 0)
                         {
@@ -116,6 +120,7 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
                     }
                     _downloader.Request(filename, url, 1, delegate(object arg)
                     {
+                        ResMgr.Get().ReloadResIdx();
                         urlCount--;
                         if (urlCount == 0)
                         {

@@ -22,8 +22,7 @@ public class DServerConnection : DefaultServerConnection
     public string currentServerName { get; set; }
 
     /// <summary>
-    /// Null when the current name has no entry in the map; Init must run first or the map is null
-    /// and this throws.
+    /// Null when the current name has no entry in the map; Awake runs Init, which fills the map.
     /// </summary>
     public string currentServerUri {
         get {
@@ -47,19 +46,20 @@ public class DServerConnection : DefaultServerConnection
     public void Init()
     {
         _serverMap = new Dictionary<string, string>();
-        _serverMap.Add("Test", "http://203.0.113.10");
+        _serverMap.Add("Test", ApplicationVO.apiServer);
         currentServerName = "Test";
     }
 
     private void Awake()
     {
+        Init();
         // CheckRequest is invoked by name, so a rename breaks it silently.
         InvokeRepeating("CheckRequest", .0f, 2f);
         // Drives Tick roughly once per frame, which delivers queued offline responses.
         InvokeRepeating("OnTick", .001f, .001f);
     }
 
-    public static DServerConnection instance
+    public new static DServerConnection instance
     {
         get
         {

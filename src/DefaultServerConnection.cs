@@ -145,12 +145,10 @@ public class DefaultServerConnection : MonoBehaviour
         switch (method)
         {
             case DRequestMethodType.GET:
-                // Pairs are appended with no separator and no URL escaping, so two parameters a=1
-                // and b=2 become "a=1b=2".
                 var query_string = new System.Text.StringBuilder();
                 foreach (KeyValuePair<string, string> tKv in dic)
                 {
-                    query_string.AppendFormat("{0}={1}", tKv.Key, tKv.Value);
+                    query_string.AppendFormat("{0}{1}={2}", query_string.Length > 0 ? "&" : "", Uri.EscapeDataString(tKv.Key), Uri.EscapeDataString(tKv.Value));
                 }
                 request(url, query_string.ToString(), completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
                 break;
@@ -223,19 +221,8 @@ public class DefaultServerConnection : MonoBehaviour
         }
         oriUrl = oriUrl.StartsWith("http") ? oriUrl : ApplicationVO.apiServer + oriUrl;
 
-        WWW www = null;
-        if (form == null)
-        {
-            www = new WWW(oriUrl);
-        }
-        else
-        {
-            www = new WWW(oriUrl, form.data);
-        }
-
-        // The WWW object is only passed along; the BestHTTP request started here is the one whose
-        // reply is handled.
-        DownloadWithBestHttp(www, url, form, query_string, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
+        // Sent once, by BestHTTP, to the full URL; there is no WWW request.
+        DownloadWithBestHttp(null, oriUrl, form, null, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
 
         // The retry entry is registered after the send has started; its callback reissues the same
         // request with the same flags.
@@ -245,8 +232,7 @@ public class DefaultServerConnection : MonoBehaviour
         {
             request(url, form, query_string, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
         };
-        // Stored under the prefixed URL, while the BestHTTP handler looks up url + "?" +
-        // query_string; the reply is processed only when those two keys match.
+        // Stored under the full URL, which the BestHTTP handler looks up.
         if (!requestDic.ContainsKey(oriUrl))
         {
             requestDic.Add(oriUrl, requestRetryVo);
@@ -269,15 +255,15 @@ public class DefaultServerConnection : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the URI as url + "?" + query_string even when the query is empty, so a bare url gets
-    /// a trailing "?".
+    /// Builds the URI as url + "?" + query_string, or url alone when the query is empty; a form is
+    /// sent as the body of a POST.
     /// </summary>
     public void DownloadWithBestHttp<T>(WWW www, string url, WWWForm form, string query_string, System.Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool screenLoadingFlag = true, bool retryFlag = true, bool screenLoadingBlackFlag = true)
     {
-        string url_with_query_string = url + "?" + query_string;
+        string url_with_query_string = string.IsNullOrEmpty(query_string) ? url : url + "?" + query_string;
         var request = new BestHTTP.HTTPRequest(new Uri(url_with_query_string), false, true, (req, resp) =>
         {
-            Debug.LogError(req.State);
+            Debug.Log(req.State);
             switch (req.State)
             {
                 case BestHTTP.HTTPRequestStates.Finished:
@@ -289,12 +275,17 @@ public class DefaultServerConnection : MonoBehaviour
                         {
                             requestDic.Remove(url_with_query_string);
                             string responseText = resp.DataAsText;
-                            Debug.LogError("--- " + responseText);
+                            Debug.Log("--- " + responseText);
                             ProcessReceivedBody<T>(responseText, false, completeCallBack, errorCallBack, url_with_query_string);
                         }
                     }
                     else
                     {
+                        requestDic.Remove(url_with_query_string);
+                        if (errorCallBack != null)
+                        {
+                            errorCallBack(new ErrorVO { code = resp.StatusCode });
+                        }
                         Debug.LogWarning(string.Format("Request finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
                                                        resp.StatusCode,
                                                        resp.Message,
@@ -354,6 +345,11 @@ public class DefaultServerConnection : MonoBehaviour
                     break;
             }
         });
+        if (form != null)
+        {
+            request.MethodType = BestHTTP.HTTPMethods.Post;
+            request.RawData = form.data;
+        }
         request.Send();
     }
 
@@ -488,21 +484,19 @@ public class DefaultServerConnection : MonoBehaviour
             }
             catch (Exception ex)
             {
-                jsonReaderError((body).ToString() + "\n\n" + (ex).ToString());
+                jsonReaderError?.Invoke((body).ToString() + "\n\n" + (ex).ToString());
             }
             if (err_json != null)
             {
-                // connectSuccessCallBack and apiErrorCallBack are invoked here without null
-                // checks, unlike the success path.
-                connectSuccessCallBack(err_json);
+                connectSuccessCallBack?.Invoke(err_json);
                 if (errorCallBack != null)
                 {
-                    apiErrorCallBack(err_json);
+                    apiErrorCallBack?.Invoke(err_json);
                     errorCallBack(err_json);
                 }
                 else
                 {
-                    apiErrorCallBack(err_json);
+                    apiErrorCallBack?.Invoke(err_json);
                 }
             }
         }
@@ -514,7 +508,7 @@ public class DefaultServerConnection : MonoBehaviour
     static Regex ResultRegex = new Regex("\"result\":\\{");
     void ErrorReceiveData(WWW www)
     {
-        connectErrorCallBack("dummy");
+        connectErrorCallBack?.Invoke("dummy");
     }
     public static System.Object lockObj = new System.Object();
     public static int callTicks = 0;

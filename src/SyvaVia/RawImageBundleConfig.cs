@@ -55,7 +55,7 @@ namespace SyvaVia
         
         public override IEnumerator ChangeHolderAsset()
         {
-	        Debug.LogError("--------------------------texture : "+this.texture);
+	        Debug.Log("--------------------------texture : "+this.texture);
 	        _rawImage.enabled = true;
             // The image is shown fully transparent until the texture is assigned.
             _rawImage.color = new Color(_rawImage.color.r, _rawImage.color.g, _rawImage.color.b, 0);
@@ -93,7 +93,7 @@ namespace SyvaVia
 
             if (_asset != null)
             {
-                _asset.Release();
+                _asset.Release(true);
             }
         }
 

@@ -41,11 +41,11 @@ namespace SyvaVia
         public void OnEnable()
         {
             _textT = GetComponent<Text>();
-            // The text is hidden until a font is applied.
-            _textT.enabled =  false;
             StartCoroutine(ChangeHolderAsset());
             if (_textT != null)
             {
+                // The text is hidden until a font is applied.
+                _textT.enabled =  false;
                 // Color.clear means "not captured yet": the first enable records the color and
                 // later enables restore it.
                 if (_originalColor == Color.clear)
@@ -110,6 +110,9 @@ namespace SyvaVia
 
         private void OnAssetLoaded(string name, AssetRef asset, int error)
         {
+            _fontDic[name] = asset.Asset as Font;
+            _textT.font = _fontDic[name];
+            _textT.enabled = true;
         }
     }
 }

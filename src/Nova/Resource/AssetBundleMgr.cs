@@ -104,6 +104,8 @@ namespace Nova.Resource
 		{
 			foreach (var info in _assetBundleMap.Values)
 			{
+				// A bundle still loading has no AssetBundle yet.
+				if (info.bundle == null) continue;
 				info.bundle.Unload(true);
 				Object.Destroy(info.bundle);
 			}
@@ -151,7 +153,8 @@ namespace Nova.Resource
 				}
 				else
 				{
-					Object asset = info.bundle.LoadAsset(name);
+					// A bundle still loading is taken from its request, which then finishes at once.
+					Object asset = (info.bundle ?? info.createRequest.assetBundle).LoadAsset(name);
 
 					if (asset != null)
 					{
@@ -509,7 +512,7 @@ namespace Nova.Resource
 					}
 					else
 					{
-						assetRef = new AssetRef(this, loadAssetInfo.name, bundle.mainAsset);
+						assetRef = new AssetRef(this, loadAssetInfo.name, bundle.LoadAsset(loadAssetInfo.name));
 					}
 					loadAssetInfo.listener.Invoke(loadAssetInfo.name, assetRef, 0);
 
@@ -950,7 +953,7 @@ namespace Nova.Resource
 			Asset = asset;
 			count = 1;
 
-			AssetList.Add(name, this);
+			AssetList[name] = this;
 		}
 
 		public void AddRef()

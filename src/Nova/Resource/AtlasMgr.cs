@@ -52,7 +52,6 @@ namespace Nova.Resource
 			#endregion
 
 			AssetBundle bundle = AssetBundle.LoadFromFile(assetPath);
-			Object.DontDestroyOnLoad(bundle);
 
 
 			#region debug
@@ -67,6 +66,7 @@ namespace Nova.Resource
 				UnityEngine.Debug.LogError("create bundle failed: " + bdName);
 				return null;
 			}
+			Object.DontDestroyOnLoad(bundle);
 
 			return bundle;
 		}

@@ -93,7 +93,7 @@ namespace Nova.Resource
 
         private List<string> downloadFiles;
 
-        private DownloadMgr _downloader;
+        private DownloadMgr _downloader = new DownloadMgr();
         
         private bool isDownloadFinish;
         private bool isUpdating;
@@ -174,6 +174,7 @@ namespace Nova.Resource
                 return false;
             }
 
+            File.WriteAllLines(filepath, new List<string>(this.dicResMap.Keys).ConvertAll(path => this.dicResMap[path] + ",,," + path));
             return true;
         }
         #endregion
@@ -255,7 +256,7 @@ namespace Nova.Resource
             string url = this.downloadFiles[0];
             string filename = Path.GetFileName(url);
             Uri uri = new Uri(url);
-            string subdir = uri.Scheme + "://" + uri.Host + uri.AbsolutePath.Substring(0, uri.AbsolutePath.LastIndexOf("/"));
+            string subdir = uri.Scheme + "://" + uri.Authority + uri.AbsolutePath.Substring(0, uri.AbsolutePath.LastIndexOf("/"));
             this._downloader.Download(filename, subdir, this.OnDownloadFinish, this.OnProgress);
         }
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// A namespace of the game that HttpDownloadingProgressInfo imports; none of its types is used.
+/// </summary>
+namespace Control
+{
+}
