@@ -45,6 +45,7 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
+        public virtual Material defaultMaterial => null;
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
         public virtual void SetNativeSize() { }

@@ -256,7 +256,8 @@ public class ResourceLayerTests : GameTest
     {
         Write("atlas_cfg.ab", Bundle(("icon_cfg", "UnityEngine.Sprite")));
         Write("fonts.ab", Bundle(("font_cfg", "UnityEngine.Font")));
-        StartResMgr(new[] { "style_1_cfg,atlas_cfg.ab", "font_cfg,fonts.ab" }, atlasMap: new[] { "icon_cfg,cfg" });
+        Write("posters.ab", Bundle(("poster_cfg", "UnityEngine.Texture2D")));
+        StartResMgr(new[] { "style_1_cfg,atlas_cfg.ab", "font_cfg,fonts.ab", "poster_cfg,posters.ab" }, atlasMap: new[] { "icon_cfg,cfg" });
         var go = new GameObject("holder");
         go.SetActive(false);
         var image = go.AddComponent<Image>();
@@ -265,12 +266,19 @@ public class ResourceLayerTests : GameTest
         label.SetActive(false);
         var text = label.AddComponent<Text>();
         label.AddComponent<TextBundleConfig>().text = "font_cfg";
+        var poster = new GameObject("poster");
+        poster.SetActive(false);
+        var raw = poster.AddComponent<RawImage>();
+        poster.AddComponent<RawImageBundleConfig>().texture = "poster_cfg";
         go.SetActive(true);
         label.SetActive(true);
+        poster.SetActive(true);
         Assert.False(image.enabled);
         Assert.False(text.enabled);
 
-        Assert.True(Until(() => image.sprite != null && text.font != null));
+        Assert.True(Until(() => image.sprite != null && text.font != null && raw.texture != null));
+        Assert.Equal("poster_cfg", raw.texture.name);
+        Assert.Equal(1f, raw.color.a);
         Assert.Equal("icon_cfg", image.sprite.name);
         Assert.True(image.enabled);
         Assert.Equal(1f, image.color.a);
