@@ -148,15 +148,12 @@ public class Building : MonoBehaviour
 					}
 					else
 					{
-						BuildingTime.text = t.ToString(@"hh\:mm\:ss");
-						BuildingTitle.text = "建造 - " + BuildingData.Name;
-						// Uses timer before it is recomputed below, so on load the bar reflects
-						// timer's previous value (0 at first, a full bar's opposite).
-						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingData.BuildingTime, 1f, 1f);
-
 						// Remaining whole seconds, e.g. BuildingTime 600 with 90.7s elapsed gives
 						// 600 - 90 = 510.
 						timer = BuildingData.BuildingTime - (int)t.TotalSeconds;
+						BuildingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
+						BuildingTitle.text = "建造 - " + BuildingData.Name;
+						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingData.BuildingTime, 1f, 1f);
 						counter = Time.time;
 					}
 				}
@@ -183,11 +180,10 @@ public class Building : MonoBehaviour
 					}
 					else
 					{
-						WorkingTime.text = t.ToString(@"hh\:mm\:ss");
-						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
-						WorkingIcon.sprite = LootManager.GetLootData(BuildingManager.WorkingArtifact[BuildingData.ID - 1]).Icon;
-
 						timer = BuildingManager.WorkingTimer[BuildingData.ID - 1] - (int)t.TotalSeconds;
+						WorkingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
+						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
+						WorkingIcon.sprite = ArtifactObserver.ArtifactsList[BuildingManager.WorkingArtifact[BuildingData.ID - 1] - 1].data.Icon;
 						counter = Time.time;
 					}
 				}

@@ -148,6 +148,7 @@ public class TalkingView : BaseView
 	    stTalkings = LocalDataService.GetStTalkingByIndex(npcIndex, talkingIndex[npcIndex - 1]);
 	    
 	    stTalkingBranchs = new List<List<StTalking>>();
+	    stQuest = null;
 	    // Rows are grouped by their talking number, which must start at 1 and rise by one with no
 	    // gaps. With rows talking 1,1,1,2,2, stage 1 gets three rows and stage 2 gets two. A row
 	    // whose number skips ahead is added to the previous stage.
@@ -173,16 +174,20 @@ public class TalkingView : BaseView
 	    // talkingQuestIndex is only set when some row has a quest; otherwise it keeps the value
 	    // from the previous NPC shown by this view.
 	    talkingSubIndex = talkingState[npcIndex - 1] ? talkingQuestIndex : 1;
+	    // As in SelectBranch, the flag follows the first row of the stage shown, so a talk that opens
+	    // on its quest stage shows and checks the quest.
+	    talkingState[npcIndex - 1] = stTalkingBranchs[talkingSubIndex - 1][0].quest != 0;
 
 	    npchead.sprite = npcData.Icon;
 	    npchead.SetNativeSize();
 	    npcanimator.runtimeAnimatorController = npcData.Animator;
 	    npcname.text = npcData.Name;
 	    InitBranch();
+	    questroot.SetActive(talkingState[npcIndex - 1]);
+	    rewardroot.SetActive(talkingState[npcIndex - 1]);
 	    //任务类型对话
 	    if (stQuest != null)
 	    {
-		    questroot.SetActive(talkingState[npcIndex - 1]);
 		    questLootId.Clear();
 		    questLootCount.Clear();
 		    // Quest item slots with item ID 0 are hidden and not added to the loot lists, so
@@ -229,7 +234,6 @@ public class TalkingView : BaseView
 			    }
 		    }
 		    
-		    rewardroot.SetActive(talkingState[npcIndex - 1]);
 		    switch (stQuest.RewardType)
 		    {
 			    case RewardType.RewardType_Npc:
