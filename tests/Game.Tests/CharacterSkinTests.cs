@@ -179,10 +179,7 @@ public class CharacterSkinTests : GameTest
     {
         OpenHub(() => SaveSkinUnlock(1));
         // The fitting-room NPC of the colony scene (npc15).
-        var npc = GameObject.Find("npc15");
-        npc.AddComponent<BoxCollider2D>().isTrigger = true;
-        npc.AddComponent<TalkingObjectNpc>().npcIndex = 15;
-        TalkTo(npc);
+        TalkTo(GameObject.Find("npc15"));
         Assert.True(EngineLoop.StepUntil(() => View("prefab_ui_skinpanel") != null, 200));
         Assert.True(Colony.FittingRoom.GetBool("Use"));
         Assert.False(GameObject.Find(Hub.TrimEnd('/')).GetComponent<Canvas>().enabled);

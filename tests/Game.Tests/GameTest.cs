@@ -34,6 +34,7 @@ public abstract class GameTest : IDisposable
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
         SkillManager.CurSkill1Id = SkillManager.CurSkill2Id = -1;
+        MoreMountains.TopDownEngine.InputManager.InputBlock = false;
     }
 
     public virtual void Dispose()
