@@ -32,7 +32,7 @@ public class CharacterSkinTests : GameTest
     /// The player prefabs have no Collider2D yet, so one is added.</summary>
     static void TalkTo(GameObject target)
     {
-        var player = Colony.Player.GetComponent<Collider2D>() ?? Colony.Player.gameObject.AddComponent<BoxCollider2D>();
+        var player = Colony.Player.GetComponent<Collider2D>();
         target.SendMessage("OnTriggerEnter2D", player);
         Click(Hub + "root/bottomright/pickup");
         EngineLoop.Step(30);

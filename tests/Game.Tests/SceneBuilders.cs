@@ -29,7 +29,7 @@ public static class SceneBuilders
         go.AddComponent<BoxCollider>();
         var colony = go.AddComponent<ColonyManager>();
         colony.PlayerPrefabs = Enumerable.Range(0, 15)
-            .Select(i => WithTrigger(Resources.Load<Character>("Characters/prefab_player_" + (i / 3 + 1) + "_" + i % 3))).ToArray();
+            .Select(i => Resources.Load<Character>("Characters/prefab_player_" + (i / 3 + 1) + "_" + i % 3)).ToArray();
         colony.CharacterRoot = Enumerable.Range(0, 5).Select(i =>
         {
             var stand = new GameObject("character" + (i + 1));
@@ -134,7 +134,7 @@ public static class SceneBuilders
         new GameObject("ArtifactManager").AddComponent<ArtifactManager>();
         // The player holds a weapon: the guide stops it when the artifact choice opens.
         var weapon = new GameObject("GuideWeapon").AddComponent<Weapon>();
-        var player = WithTrigger(Resources.Load<Character>("Characters/prefab_player_1_0"));
+        var player = Resources.Load<Character>("Characters/prefab_player_1_0");
         if (player.GetComponent<CharacterHandleWeapon>() == null)
             player.gameObject.AddComponent<CharacterHandleWeapon>().CurrentWeapon = weapon;
         var go = new GameObject("GuideManager");
@@ -201,13 +201,6 @@ public static class SceneBuilders
         clip.SetActive(false);
         clip.AddComponent<Animator>();
         clip.AddComponent<CGAnimationEvent>();
-    }
-
-    /// <summary>The player prefab as the physics engine sees it: with a trigger collider.</summary>
-    static Character WithTrigger(Character prefab)
-    {
-        if (prefab.GetComponent<Collider2D>() == null) prefab.gameObject.AddComponent<BoxCollider2D>();
-        return prefab;
     }
 
     static GameObject Child(GameObject parent, string name)
