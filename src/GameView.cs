@@ -512,14 +512,14 @@ public class GameView : BaseView
         // 生命值最大
         if (curMaxHp != maxHp)
         {
-            // The change is applied in whole hearts. For example, max 6 to 10 adds 2 views, and 10
-            // to 6 removes the last 2.
-            int offset = Mathf.Abs(maxHp - curMaxHp);
+            // The change is applied in whole hearts, one view per two points rounded up. For
+            // example, max 6 to 10 adds 2 views, 6 to 7 adds 1, and 10 to 6 removes the last 2.
+            int offset = Mathf.Abs(Mathf.CeilToInt(maxHp / 2f) - hpViews.Count);
             //增加最大生命值
             if (curMaxHp < maxHp)
             {
                 //生成新的生命值
-                for (int i = 0; i < offset / 2; i++)
+                for (int i = 0; i < offset; i++)
                 {
                     HpView hpview = Singleton<UIManager>.Get().CreateView<HpView>(UI_Type_Enum.E_Hp);
                     hpview.transform.SetParent(hpRoot, false);
@@ -530,7 +530,7 @@ public class GameView : BaseView
             }
             else// 减少
             {
-                for (int i = 0; i < offset / 2; i++)
+                for (int i = 0; i < offset; i++)
                 {
                     Singleton<UIManager>.Get().RemoveView(hpViews[hpViews.Count- 1], true);
                     hpViews.RemoveAt(hpViews.Count - 1);
@@ -1168,7 +1168,8 @@ public class GameView : BaseView
     public void ArtifactRewardChestAnimation(int index)
     {
         // Chest stages cycle 0, 1, 2: each call hides the previous stage, and stage 0 hides stage
-        // 2.
+        // 2. A counter past the last stage (no room reward left in this scene) keeps the last one.
+        index = Mathf.Min(index, chestdotween.Length - 1);
         if(index == 0)
         {
             chestdotween[2].gameObject.SetActive(false);

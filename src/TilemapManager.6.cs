@@ -846,6 +846,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     break;
                 case TilemapRoomType.TilemapRoomType_Exit:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
                     // The portal is placed at the slot centre.
                     this.GeneratePortal(this.startPoint + Vector3Int.right * this.maxWidth / 2 + Vector3Int.up * this.maxHeight / 2);
                     roomObject.name = "Exit";

@@ -244,8 +244,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         foreach (var position in topWallTilemap.cellBounds.allPositionsWithin)
         {
             Vector3Int localPosition = new Vector3Int(position.x, position.y, position.z);
-            // Decorations spawn only when CurrentWorld is 0, on about 2% of top-wall cells.
-            if (topWallTilemap.HasTile(localPosition) && CurrentWorld == 0 && Random.Range(0, 100) < 2)
+            // Decorations spawn only in the first world, on about 2% of top-wall cells.
+            if (topWallTilemap.HasTile(localPosition) && CurrentWorld == 1 && Random.Range(0, 100) < 2)
             {
                 GameObject newObj = Instantiate(WallDecorationObjects[0], localPosition,
                     Quaternion.identity, DestructibleObjectRoot);
@@ -297,10 +297,12 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             Doors[index][i].LockDoor();
         }
-        // The height is padded by one row. For example, width 20 and height 14 give a 20x15 grid
-        // centred at offset + (10, 7.5).
-        GenerateAstar(widthList[index], heightList[index] + 1,
-            (Vector3)startPointOffsetList[index] + new Vector3(widthList[index] / 2f, (heightList[index] + 1) / 2f, 0));
+        // The challenge room's door slot (battleRoomCount + 1) is not its room index: the grid is
+        // sized from the room itself. The height is padded by one row. For example, width 20 and
+        // height 14 give a 20x15 grid centred at offset + (10, 7.5).
+        int room = index == battleRoomCount + 1 ? tilemapRoomTypeList.IndexOf(TilemapRoomType.TilemapRoomType_Challenge) : index;
+        GenerateAstar(widthList[room], heightList[room] + 1,
+            (Vector3)startPointOffsetList[room] + new Vector3(widthList[room] / 2f, (heightList[room] + 1) / 2f, 0));
     }
 
     /// <summary>
