@@ -75,7 +75,7 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.one);
+        public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.one);
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         public bool usedByComposite { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
@@ -88,10 +88,15 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
+        public override Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.Scale(size, transform.lossyScale));
         public float edgeRadius { get; set; }
         public bool autoTiling { get; set; }
     }
-    public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius { get; set; } = 0.5f;
+        public override Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.one * radius * 2 * transform.lossyScale.x);
+    }
     public class CapsuleCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
     public class EdgeCollider2D : Collider2D { public Vector2[] points { get; set; } = new Vector2[0]; }
     public class PolygonCollider2D : Collider2D
