@@ -41,11 +41,10 @@ public class TrapThorn : TrapBase
             {
                 if (Time.time - initTimer >= initTime)
                 {
-                    // The first stab plays the animation but leaves the collider off; only later
-                    // stabs enable it.
                     initTimer = -1f;
                     stayTimer = Time.time;
                     model.SetBool("stab", true);
+                    boxCollider.enabled = true;
                 }
             }
             else

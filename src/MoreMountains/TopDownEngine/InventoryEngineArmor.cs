@@ -10,9 +10,9 @@ namespace MoreMountains.TopDownEngine
 	[CreateAssetMenu(fileName="InventoryEngineArmor", menuName="MoreMountains/TopDownEngine/InventoryEngineArmor", order=1)]
 	public class InventoryEngineArmor : InventoryEngine.InventoryItem 
 	{
-		/// the amount of health to add when using this item
+		/// the amount of armor to add when using this item
 		[Header("Armor")]
-		[MMInformation("Here you need specify the amount of health gained when using this item.",MMInformationAttribute.InformationType.Info,false)]
+		[MMInformation("Here you need specify the amount of armor gained when using this item.",MMInformationAttribute.InformationType.Info,false)]
 
 				
 		public int ArmorBonus;
@@ -32,13 +32,13 @@ namespace MoreMountains.TopDownEngine
 				return false;
 			}
 
-			// The bonus goes to the owner's Health component through AddHealth. An owner without
-			// one makes Use return false.
+			// The bonus goes to the owner's Health component as armor. An owner without one makes
+			// Use return false.
 			Health characterHealth = TargetInventory.Owner.GetComponent<Health>();
 			if (characterHealth != null)
 			{
-				// we add health to the player's character
-				characterHealth.AddHealth(ArmorBonus);
+				// we add armor to the player's character
+				characterHealth.GetArmor(ArmorBonus);
 				return true;
 			}
 			// if this isn't a character, we do nothing and exit

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using MoreMountains.Tools;
 
@@ -10,6 +11,12 @@ namespace MoreMountains.TopDownEngine
         public override void UnlockChest()
 		{
             base.UnlockChest();
+            // With every unlocked artifact owned already, the chest stays empty.
+            if (!Enumerable.Range(0, 111).Any(k => ArtifactObserver.ArtifactsList[k].UnlockedStatus
+                && !SingletonMonoBehaviour<ArtifactManager>.Instance.Content.Contains(ArtifactObserver.ArtifactsList[111 * (ArtifactObserver.ArtifactLv[k] - 1) + k].data)))
+            {
+                return;
+            }
             int i;
             int index;
             do
@@ -30,6 +37,7 @@ namespace MoreMountains.TopDownEngine
         protected override void OnAbsorbed()
         {
             base.OnAbsorbed();
+            if (artifactData == null) return;
             MoreMountains.InventoryEngine.MMArtifactEvent.Trigger(MoreMountains.InventoryEngine.MMArtifactEventType.Use, artifactData);
             artifactData.Pick();
         }

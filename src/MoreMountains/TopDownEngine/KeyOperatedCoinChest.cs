@@ -12,9 +12,9 @@ namespace MoreMountains.TopDownEngine
         protected int coin;
         protected List<PickableItem> coins;              
 
-        protected override void Start()
+        public override void UnlockChest()
         {
-            base.Start();
+            base.UnlockChest();
             // The int overload excludes the maximum, so this gives 50 to 160 coins.
             coin = UnityEngine.Random.Range(50, 161);
             int[] value = new int[4];
