@@ -241,7 +241,7 @@ public static class SceneBuilders
     {
         new GameObject("GameManager").AddComponent<GameManager>();
         new GameObject("InputManager").AddComponent<InputManager>();
-        new GameObject("GamePool").AddComponent<SpawnPool>();
+        new GameObject("GamePool").AddComponent<SpawnPool>().prefabs.Add(Resources.Load<GameObject>("Weapons/prefab_bullet_00_00"));
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         var cameraController = camera.AddComponent<CinemachineCameraController>();
         cameraController.TargetCamera = camera.AddComponent<Camera>();

@@ -53,7 +53,6 @@ public class WeaponsAiBossTrapTests : CombatTest
         Assert.False(beam.gameObject.activeSelf);
 
         // Empty, it shows the mark and fires the pool's plain bullets at half damage, half as often.
-        LevelManager.Instance.GamePool.prefabs.Add(Resources.Load<GameObject>("Weapons/prefab_bullet_00_00"));
         gun.WeaponAmmo.CurrentAmmoAvailable = 0;
         Assert.True(EngineLoop.StepUntil(() => Player.CharacterHandleWeapon.NoAmmo.activeSelf, 50));
         var bullet = LevelManager.Instance.GamePool.GetComponentsInChildren<Projectile>().Single();
