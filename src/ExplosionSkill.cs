@@ -7,6 +7,6 @@ public class ExplosionSkill : TriggerSkill
     {
         // Random.Range on integers excludes the upper bound, so the +1 makes MaxDamage reachable,
         // e.g. 5..8 gives 5 to 8.
-        Singleton<FxManager>.Get().SpawnFx(SkillFx, transform.position, Random.Range(MinDamage, MaxDamage + 1), Owner);
+        Singleton<FxManager>.Get().SpawnFx(SkillFx, transform.position, Random.Range(MinDamage, MaxDamage + 1), 0f, Owner);
     }
 }

@@ -12,7 +12,17 @@ public class FxBounce : FxBase
 
     private int damage;
 
-
+    /// <summary>
+    /// Takes a projectile's parameters (position, euler angles, scale, damage, crit rate, owner):
+    /// it heads along the rotated right axis, mirrored by the x scale.
+    /// </summary>
+    public override void OnSpawn(params object[] param)
+    {
+        base.OnSpawn(param);
+        direction = Quaternion.Euler((Vector3)param[1]) * Vector3.right * ((Vector3)param[2]).x;
+        damage = (int)param[3];
+        owner = (Character)param[5];
+    }
 
     protected override void OnUpdate()
     {

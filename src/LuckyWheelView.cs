@@ -33,7 +33,6 @@ public class LuckyWheelView : BaseView
     private int tempIndex;
     private int selectedSkillIndex;
     private int skillIndex;
-    private int lastIndex;
     private bool block;
     private bool rotating;
     private bool stopRotating;
@@ -184,9 +183,8 @@ public class LuckyWheelView : BaseView
         if (SkillManager.CurSkill1Id != -1)
         {
             equipedskillicon.enabled = true;
-            // CurSkill1Id is stored one above the skill list index so that -1 can mean nothing
-            // equipped; subtract 1 before lookup.
-            var data = SkillManager.GetSkillList1Data(SkillManager.CurSkill1Id - 1);
+            // CurSkill1Id is the level-packed SkillDataList index, -1 when nothing is equipped.
+            var data = SkillManager.GetSkillListData(SkillManager.CurSkill1Id);
             equipedskillicon.sprite = data.Icon;
             equipedskillinfo.text = data.Description;
             equipedskillname.text = data.ItemName;
@@ -277,19 +275,16 @@ public class LuckyWheelView : BaseView
             .OnComplete(OnEquipFinished);
         skillicon[skillIndex].transform.DOScale(Vector3.one * 0.6f, 0.5f).SetUpdate(true).SetEase(Ease.OutQuad);
         canEquip = false;
-        // Stored plus one to match the convention where -1 means nothing equipped.
-        SkillManager.CurSkill1Id = skillIds[skillIndex] + 1;
-        ES3.Save("Skill1", SkillManager.CurSkill1Id);
+        // The save keeps the ItemID and CurSkill1Id packs it with its level, as CharacterSkill does.
+        ES3.Save("Skill1", skillIds[skillIndex] + 1);
+        SkillManager.CurSkill1Id = 39 * (SkillManager.SkillLv[skillIds[skillIndex]] - 1) + skillIds[skillIndex] + 1;
 
-        // The equipped id is kept because the slot is about to be overwritten, and OnEquipFinished
-        // shows it in the equipped panel.
-        lastIndex = skillIds[skillIndex];
         // The equipped slot is replaced with a new random skill and the whole list is saved right
         // away, so a reopen shows the new slot.
         skillIds[skillIndex] = SkillManager.RandomSkillId(skillIndex);
         ES3.Save("SkillList", SkillManager.RandomSkillList.ToArray());
 
-        var data = SkillManager.GetSkillList1Data(SkillManager.CurSkill1Id - 1);
+        var data = SkillManager.GetSkillListData(SkillManager.CurSkill1Id);
         Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateSkill1, data.Icon);
         MMSingleton<LevelManager>.Instance.Player.CharacterSkill.EquipSkill1(data as SkillData);
 
@@ -309,7 +304,7 @@ public class LuckyWheelView : BaseView
         skillicon[skillIndex].enabled = false;
 
         equipedskillicon.enabled = true;
-        var data = SkillManager.GetSkillList1Data(lastIndex);
+        var data = SkillManager.GetSkillListData(SkillManager.CurSkill1Id);
         equipedskillicon.sprite = data.Icon;
         equipedskillinfo.text = data.Description;
         equipedskillname.text = data.ItemName;

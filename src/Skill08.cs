@@ -21,11 +21,11 @@ public class Skill08 : DelaySkill
     }
 
     /// <summary>
-    /// The base stop is not called here; the heal is applied once when the delay ends or the skill
-    /// is stopped.
+    /// The heal is applied once when the delay ends or the skill is stopped.
     /// </summary>
     public override void CaseSkillStop()
     {
+        base.CaseSkillStop();
         Health.AddHealth(health);
     }
 

@@ -17,7 +17,8 @@ namespace MoreMountains.Tools
         const string _dataFileName = "Data/data_skill_all"; //文件路径（Resources目录下相对路径）
 
         /// <summary>
-        /// Skill ids are ItemID - 1, and -1 means no skill is equipped.
+        /// The equipped skills as 1-based SkillDataList indexes packed with their level,
+        /// 39 * (lv - 1) + ItemID; -1 means no skill is equipped. The draws below use ItemID - 1.
         /// </summary>
         public static int CurSkill1Id = -1;
         public static int CurSkill2Id = -1;
@@ -114,12 +115,12 @@ namespace MoreMountains.Tools
             // 通知droplist刷新
             refreshSkillList = true;
             RandomSkillList = new List<int>();
-            // Draws until it has six distinct ids, none equal to CurSkill1Id. SkillData1List needs
+            // Draws until it has six distinct ids, none the equipped skill. SkillData1List needs
             // at least six other distinct ids, or the loop never ends.
             while (RandomSkillList.Count < 6)
             {
                 int skillId = SkillData1List[UnityEngine.Random.Range(0, SkillData1List.Count)].ItemID - 1;
-                if (CurSkill1Id != skillId && !RandomSkillList.Contains(skillId))
+                if ((CurSkill1Id - 1) % 39 != skillId && !RandomSkillList.Contains(skillId))
                 {
                     RandomSkillList.Add(skillId);
                 }
@@ -140,7 +141,7 @@ namespace MoreMountains.Tools
                 // returns it. index must be below RandomSkillList.Count.
                 skillId = SkillData1List[UnityEngine.Random.Range(0, SkillData1List.Count)].ItemID - 1;
             }
-            while (CurSkill1Id == skillId || RandomSkillList.Contains(skillId));
+            while ((CurSkill1Id - 1) % 39 == skillId || RandomSkillList.Contains(skillId));
             RandomSkillList[index] = skillId;
             return skillId;
         }
@@ -157,7 +158,7 @@ namespace MoreMountains.Tools
             {
                 index = UnityEngine.Random.Range(0, SkillData2List.Count);
                 skillId = SkillData2List[index].ItemID - 1;
-            } while (CurSkill2Id == skillId || SkillData2List[index].Quality != 5);
+            } while ((CurSkill2Id - 1) % 39 == skillId || SkillData2List[index].Quality != 5);
             return skillId;
         }
 

@@ -110,16 +110,6 @@ namespace MoreMountains.TopDownEngine
             if (_character.ConditionState.CurrentState != CharacterStates.CharacterConditions.Normal)
                 return;
             
-            if (DebuffType == DebuffType.DebuffType_Mud || DebuffType == DebuffType.DebuffType_Snow ||
-                DebuffType == DebuffType.DebuffType_Moon || DebuffType == DebuffType.DebuffType_Seabed)
-            {
-                if (_character.CharacterArtifact.IgnoreSlowDown)
-                {
-                    IgnorePoisonTimer = _character.CharacterArtifact.IgnorePoisonTime;
-                    return;
-                }
-            }
-            
             // While dashing, the character ignores the terrain, and the linger countdown also
             // pauses.
             if (CharacterDash2D._dashing)
