@@ -40,10 +40,6 @@ public class ArtifactDebuffFxTests : GameTest
         BootToLogo();
         ES3.Save("GuideIndex", 12);
         save?.Invoke();
-        // The new-artifact card plays while the game is paused: its tweens must run on unscaled
-        // time (prefab_ui_gamepanel holds them on scaled time; reported to be mended there).
-        foreach (var tween in Resources.Load<GameObject>("UI/prefab_ui_gamepanel").transform.Find("newartifact/card").GetComponents<DG.Tweening.DOTweenAnimation>())
-            tween.isIndependentUpdate = true;
         GameManager.IsGaming = true;
         UnityEngine.Random.InitState(7);
         LoadScene("scene_game");

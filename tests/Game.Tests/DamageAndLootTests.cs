@@ -183,7 +183,7 @@ public class DamageAndLootTests : CombatTest
         var enemy = SpawnEnemy(0, Aside);
         Hit(enemy.Health, 3);
         Assert.Equal(enemy.Health.MaximumHealth - 3, enemy.Health.CurrentHealth);
-        Assert.Contains(GameObject.Find("Fx").transform.Cast<Transform>(), t => t.name == "prefab_fx_damagenumber" && t.gameObject.activeSelf);
+        Assert.Contains(GameObject.Find("Fx").transform.Cast<Transform>(), t => t.name == "fx_damagenumber" && t.gameObject.activeSelf);
         Assert.Empty(events.Raised);
 
         Hit(enemy.Health, 1, spike: true);

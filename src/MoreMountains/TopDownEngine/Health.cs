@@ -434,7 +434,7 @@ namespace MoreMountains.TopDownEngine
 				// DamageOnTouch damage, rounded.
 				if (CurrentHealth / 2 % 2 != 0)
 				{
-                    Singleton<FxManager>.Get().SpawnFx(Artifact09Explosion,transform.position,Mathf.RoundToInt( _damageOnTouch.DamageCaused * 1.5f),0f);
+                    Singleton<FxManager>.Get().SpawnFx(Artifact09Explosion,transform.position,Mathf.RoundToInt( _damageOnTouch.DamageCaused * 1.5f),0f, _character);
                 }
 			}
 			
