@@ -66,7 +66,9 @@ public class GameViewAction : BaseViewAction
 
         switch (data.Name)
         {
-            case UIEvent.UpdateCoin:
+            // The HUD shows the run's coins; while the player is dying, UpdateCoin carries the saved
+            // SpaceEssence to the respawn screen (the free-essence screen it opens sends it).
+            case UIEvent.UpdateCoin when !GameManager.IsDying:
                 gameView.UpdateCoin((int)data.Data[0]);
                 break;
             case UIEvent.UpdateKey:

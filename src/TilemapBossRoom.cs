@@ -38,6 +38,8 @@ public class TilemapBossRoom : TilemapBattleRoom
 
         // -1 undoes the zoom set to 1 on activation.
         SingletonMonoBehaviour<CinemachineCameraController>.Instance.SetOrthographicSize(-1);
+        // The boss of the last level (15) ends the run; any other boss ends the level with its reward.
+        Singleton<UIManager>.Get().CreateView(MMSingleton<TilemapManager>.Instance.CurrentTotalLevel == 15 ? UI_Type_Enum.E_Victory : UI_Type_Enum.E_LevelReward);
     }
 
 
