@@ -73,6 +73,4 @@ public enum UIEvent
   /// Append new events after this one so earlier values keep their numbers.
   /// </summary>
   InitArtifactUpgradeView,
-  RewardNormalRoom,
-  RewardNormalRoomGoal,
 }

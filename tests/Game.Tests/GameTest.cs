@@ -35,6 +35,7 @@ public abstract class GameTest : IDisposable
                 if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
         SkillManager.CurSkill1Id = SkillManager.CurSkill2Id = -1;
         MoreMountains.TopDownEngine.InputManager.InputBlock = false;
+        MoreMountains.TopDownEngine.GameManager.NewGame = MoreMountains.TopDownEngine.GameManager.FreeResources = MoreMountains.TopDownEngine.GameManager.IsDying = false;
     }
 
     public virtual void Dispose()

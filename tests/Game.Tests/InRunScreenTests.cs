@@ -27,8 +27,6 @@ public class InRunScreenTests : CombatTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLog;
-        // Quitting a run or dying in one leaves these process-wide flags set for the next start.
-        GameManager.NewGame = GameManager.FreeResources = GameManager.IsDying = false;
         base.Dispose();
     }
 
@@ -55,16 +53,6 @@ public class InRunScreenTests : CombatTest
 
     /// <summary>Health and armour carried over from the level before: the player dies of one hit.</summary>
     static void Frail() { ES3.Save("CurrentHealth", 2); ES3.Save("MaximumHealth", 6); ES3.Save("CurrentArmor", 0); ES3.Save("MaximumArmor", 0); }
-
-    /// <summary>The character's two weapons in the weapon inventory, the pistol in hand, as the pause and level
-    /// reward screens read them (scene_game's WeaponInventory starts empty).</summary>
-    static void Arm()
-    {
-        var weapons = Player.CharacterInventory.WeaponInventory;
-        if (weapons.Content.Length > 0) return;
-        weapons.AddItem(WeaponManager.GetWeaponData(1), 1);
-        weapons.AddItem(WeaponManager.GetWeaponData(31), 1);
-    }
 
     /// <summary>Hits the player until dead (armour and its invulnerability first), then waits for the respawn screen.</summary>
     static void Die()
@@ -111,7 +99,6 @@ public class InRunScreenTests : CombatTest
     public void PauseResumesTogglesTheSoundAndQuitsToTheTitleOnceConfirmed()
     {
         StartRun();
-        Arm();
         Click(Hud + "topright/pause");
         WaitOpen("prefab_ui_pausepanel");
         Assert.Equal(0, Time.timeScale);
@@ -263,12 +250,11 @@ public class InRunScreenTests : CombatTest
         foreach (var enemy in EnemyManager.Get().EnemyList.ToList()) enemy.Health.Kill(Player.gameObject);
     }
 
-    /// <summary>Two more rooms cleared, then the HUD's room-clear effect (nothing in src sends it) leads to the reward.</summary>
+    /// <summary>Two more rooms cleared: the second one's room-clear effect leads to the reward.</summary>
     static void EarnRoomReward(int first)
     {
         ClearRoom((TilemapNormalRoom)Map.BattleRooms[first]);
         ClearRoom((TilemapNormalRoom)Map.BattleRooms[first + 1]);
-        Singleton<UINotify>.Get().SendNotification(UIEvent.PlayRoomClearFx);
         WaitOpen("prefab_ui_roomrewardpanel");
     }
 
@@ -276,7 +262,6 @@ public class InRunScreenTests : CombatTest
     public void TheRoomRewardSellsArtifactsAtTheDiscountAndPaysForTheVideoOrACancel()
     {
         StartRun();
-        Arm();
         Player.CharacterArtifact.ShopDiscount = 0.8f;
         using var events = new Events();
         EarnRoomReward(0);
@@ -324,7 +309,6 @@ public class InRunScreenTests : CombatTest
     public void ALevelsBossOpensTheLevelRewardWhoseCardIsTakenAfterItsVideo()
     {
         StartRun(() => { ES3.Save("CurrentLevel", 3); ES3.Save("CurrentScene", 5); ES3.Save("CurrentBuildScene", new[] { 5, 0, 0, 0, 0 }); }, seed: 6);
-        Arm();
         KillBoss();
         WaitOpen("prefab_ui_levelrewardpanel");
 

@@ -248,7 +248,10 @@ public static class SceneBuilders
         cameraController.TargetCamera.orthographicSize = 8;
         new GameObject("ArtifactManager").AddComponent<ArtifactManager>().Content = new List<ArtifactData>();
         new GameObject("MainInventory").AddComponent<Inventory>();
-        new GameObject("WeaponInventory").AddComponent<Inventory>();
+        // The character's two weapons, the pistol in hand, as the inspector fills the weapon inventory.
+        var weapons = new GameObject("WeaponInventory").AddComponent<Inventory>();
+        weapons.AddItem(WeaponManager.GetWeaponData(1), 1);
+        weapons.AddItem(WeaponManager.GetWeaponData(31), 1);
         var astar = new GameObject("AstarPath").AddComponent<AstarPath>();
 
         var level = new GameObject("LevelManager");

@@ -335,10 +335,10 @@ namespace MoreMountains.TopDownEngine
 			GameManager.Instance.PassRoomCount += 1;
             GameManager.Instance.ArtifactRewardCounter++;
 
-            // The plain normal-room notification is sent only when the level is not the last one
-            // of its scene and the artifact counter has reached the battle room count. In every
-            // other case the goal variant is sent.
-            Singleton<UINotify>.Get().SendNotification((TilemapManager.Instance.CurrentTotalLevel % TilemapManager.Instance.LevelCountPerScene != 0 && GameManager.Instance.ArtifactRewardCounter == TilemapManager.Instance.battleRoomCount) ? UIEvent.RewardNormalRoom : UIEvent.RewardNormalRoomGoal);
+            // The level-clear effect plays only when the level is not the last one of its scene and
+            // the artifact counter has reached the battle room count. In every other case the
+            // room-clear effect plays. Either one then opens the room reward or unlocks the doors.
+            Singleton<UINotify>.Get().SendNotification((TilemapManager.Instance.CurrentTotalLevel % TilemapManager.Instance.LevelCountPerScene != 0 && GameManager.Instance.ArtifactRewardCounter == TilemapManager.Instance.battleRoomCount) ? UIEvent.PlaySceneClearFx : UIEvent.PlayRoomClearFx);
             Singleton<UINotify>.Get().SendNotification(UIEvent.ArtifactRewardChestAnimation, GameManager.Instance.ArtifactRewardCounter);
 			Player.CharacterArtifact.OnClearRoomTrigger?.Invoke();
 		}
