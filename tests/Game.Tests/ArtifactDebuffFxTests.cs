@@ -17,41 +17,6 @@ public class ArtifactDebuffFxTests : GameTest
     static ArtifactData Data(int itemId) => ArtifactObserver.ArtifactsList[itemId - 1].data;
     static void During(float seconds) => EngineLoop.Step(Mathf.RoundToInt(seconds / EngineLoop.FrameTime));
 
-    readonly List<string> exceptions = new List<string>();
-
-    public ArtifactDebuffFxTests() => Application.logMessageReceived += OnLog;
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) exceptions.Add(condition + "\n" + stackTrace);
-    }
-
-    void AssertNoException() => Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-
-    /// <summary>From the title screen into a run with the save values set by save, as the mode screen starts one.</summary>
-    void StartRun(Action save = null)
-    {
-        BootToLogo();
-        ES3.Save("GuideIndex", 12);
-        save?.Invoke();
-        GameManager.IsGaming = true;
-        UnityEngine.Random.InitState(7);
-        LoadScene("scene_game");
-    }
-
-    static void NextLevel()
-    {
-        MMGameEvent.Trigger("Save");
-        Singleton<UINotify>.Get().SendNotification(UIEvent.CloseView);
-        LoadScene("scene_game");
-    }
-
     /// <summary>An artifact prefab as the editor holds it: an inactive template the pickup clones.</summary>
     static T Template<T>(Action<T> set) where T : Artifact
     {
@@ -101,7 +66,7 @@ public class ArtifactDebuffFxTests : GameTest
     {
         // Attack +10% and +5%, movement +10%, max health +1 and armour +1, saved by the last level
         // with the health and armour they had left.
-        StartRun(() =>
+        StartRun(seed: 7, save: () =>
         {
             ES3.Save("ArtifactList", new[] { 1, 4, 2, 86, 98 });
             ES3.Save("CurrentHealth", 5);
@@ -123,13 +88,13 @@ public class ArtifactDebuffFxTests : GameTest
         Assert.Equal(new[] { 1, 4, 2, 86, 98 }, ES3.Load<int[]>("ArtifactList"));
         Assert.Equal(5, Manager.Content.Count);
         Assert.All(Artifacts.DamageList, d => Assert.Equal(0.15f, d, 4));
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void APickedArtifactTakesEffectAndIsRecorded()
     {
-        StartRun();
+        StartRun(seed: 7);
         int maxHealth = Health.MaximumHealth, health = Health.CurrentHealth, armor = Health.CurrentArmor;
         var coins = Player.CharacterInventory.MainInventory;
 
@@ -147,13 +112,13 @@ public class ArtifactDebuffFxTests : GameTest
         Assert.Equal(new[] { 86, 98, 52 }, Manager.Content.Select(d => d.ItemID));
         MMGameEvent.Trigger("Save");
         Assert.Equal(new[] { 86, 98, 52 }, ES3.Load<int[]>("ArtifactList"));
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void TriggerArtifactsActOnHitAndOnRoomClear()
     {
-        StartRun();
+        StartRun(seed: 7);
         var artifact = Template<TriggerArtifact>(a =>
         {
             a.OnHitAddDamage = true;
@@ -197,13 +162,13 @@ public class ArtifactDebuffFxTests : GameTest
         LevelManager.Instance.SpawnNormalRoomReward(Player.transform.position);
         Assert.Equal(0f, Player.CharacterHandleWeapon.DamageCausedRatio);
         Assert.Equal(Gun.WeaponAmmo.MaxAmmo, Gun.WeaponAmmo.CurrentAmmoAvailable);
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void TerrainSlowsOrBurnsAndAnArtifactDelaysTheSlow()
     {
-        StartRun();
+        StartRun(seed: 7);
         var movement = Player.CharacterMovement;
 
         // Scene 1 is mud: 40% slower on it and for a second after leaving it, with its effect.
@@ -251,13 +216,13 @@ public class ArtifactDebuffFxTests : GameTest
         OnTerrain = true;
         During(0.5f);
         Assert.Equal(1f, movement.MovementSpeedRatio, 3);
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void EffectsArePooledAndReused()
     {
-        StartRun();
+        StartRun(seed: 7);
         var fx = Singleton<FxManager>.Get();
         var smoke = Resources.Load<GameObject>("Fx/fx_smoke");
 
@@ -282,13 +247,13 @@ public class ArtifactDebuffFxTests : GameTest
         Assert.All(new[] { c, d }, f => Assert.True(f.gameObject.activeSelf && f.transform.parent == fx.fxRoot && f.name == "fx_smoke"));
         // A third one while both are out is a new instance.
         Assert.DoesNotContain(fx.SpawnFx("fx_smoke", Vector3.zero), new[] { a, b });
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void EveryEffectTakesWhatItsCallersPass()
     {
-        StartRun();
+        StartRun(seed: 7);
         var player = Player;
         var weapon = ScriptableObject.CreateInstance<InventoryWeapon>();
         weapon.EquippableWeapon = Resources.Load<GameObject>("Characters/prefab_player_1_0").transform.Find("weapon").GetComponent<Weapon>();
@@ -349,6 +314,6 @@ public class ArtifactDebuffFxTests : GameTest
         // Each plays out its life and, when it has one, goes back to the pool.
         During(10);
         Assert.All(spawned.Values.Where(f => f.lifeTime > 0), f => Assert.False(f.gameObject.activeSelf, f.name));
-        AssertNoException();
+        AssertNoErrors();
     }
 }

@@ -18,17 +18,6 @@ public abstract class CombatTest : GameTest
     protected static Character Player => LevelManager.Instance.Player;
     protected static Inventory Main => Player.CharacterInventory.MainInventory;
 
-    /// <summary>Into a run from the title screen: save sets saved values first, Random is seeded.</summary>
-    protected void StartRun(Action save = null, int seed = 1)
-    {
-        BootToLogo();
-        ES3.Save("GuideIndex", 12);
-        save?.Invoke();
-        GameManager.IsGaming = true;
-        UnityEngine.Random.InitState(seed);
-        LoadScene("scene_game");
-    }
-
     protected static void Seconds(float seconds) => EngineLoop.Step(Mathf.CeilToInt(seconds / EngineLoop.FrameTime));
 
     /// <summary>An enemy of the level's kind placed as a battle room places one (no spawn effect),

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
 using Nova.Manager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,12 +17,23 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>Errors and exceptions the game logged (the engine logs what a script throws).</summary>
+    protected readonly List<string> Errors = new List<string>();
+
     protected GameTest()
     {
         Directory.CreateDirectory(DataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         ResetEngine();
+        Application.logMessageReceived += OnLog;
     }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error) Errors.Add(condition + "\n" + stackTrace);
+    }
+
+    protected void AssertNoErrors() => Assert.True(Errors.Count == 0, string.Join("\n", Errors));
 
     /// <summary>A fresh engine, as when the program stops and starts again on the same save.</summary>
     protected static void ResetEngine()
@@ -34,14 +47,16 @@ public abstract class GameTest : IDisposable
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
         SkillManager.CurSkill1Id = SkillManager.CurSkill2Id = -1;
-        MoreMountains.TopDownEngine.InputManager.InputBlock = false;
-        MoreMountains.TopDownEngine.GameManager.NewGame = MoreMountains.TopDownEngine.GameManager.FreeResources = MoreMountains.TopDownEngine.GameManager.IsDying = false;
+        InputManager.InputBlock = false;
+        GameManager.NewGame = GameManager.FreeResources = GameManager.IsDying = false;
     }
 
     public virtual void Dispose()
     {
+        Application.logMessageReceived -= OnLog;
         EngineLoop.Reset();
         SceneManager.SceneBuilders.Clear();
+        SceneBuilders.ConfigureLevel = null;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
     }
@@ -71,6 +86,28 @@ public abstract class GameTest : IDisposable
         Singleton<LoadingManager>.Get().LoadLoadingScene(name);
         Assert.True(EngineLoop.StepUntil(() => SceneName == name && View("prefab_ui_loadingpanel") == null, 1000));
         EngineLoop.Step(2);
+    }
+
+    /// <summary>From the title screen into a run, as the mode screen starts one: the save values set by
+    /// save, Random seeded, then scene_game through the loading screen (configure may change the level
+    /// generator's inspector values first).</summary>
+    protected void StartRun(Action save = null, int seed = 1, Action<TilemapManager> configure = null)
+    {
+        BootToLogo();
+        ES3.Save("GuideIndex", 12);
+        save?.Invoke();
+        GameManager.IsGaming = true;
+        SceneBuilders.ConfigureLevel = configure;
+        UnityEngine.Random.InitState(seed);
+        LoadScene("scene_game");
+    }
+
+    /// <summary>The next level, as the level reward screen goes on: "Save", the HUD closed, scene_game again.</summary>
+    protected static void NextLevel()
+    {
+        MMGameEvent.Trigger("Save");
+        Singleton<UINotify>.Get().SendNotification(UIEvent.CloseView);
+        LoadScene("scene_game");
     }
 
     /// <summary>A save past the tutorial, then the colony with its hub open; save lets a test set

@@ -20,23 +20,6 @@ public class InRunScreenTests : CombatTest
     const string RoomReward = Ui + "prefab_ui_roomrewardpanel/bottom/";
     const string LevelReward = Ui + "prefab_ui_levelrewardpanel/root/";
 
-    readonly List<string> errors = new List<string>();
-
-    public InRunScreenTests() => Application.logMessageReceived += OnLog;
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) errors.Add(condition + "\n" + stackTrace);
-    }
-
-    void AssertClean() => Assert.True(errors.Count == 0, string.Join("\n", errors));
-
     /// <summary>The object at a hierarchy path below a screen, active or not.</summary>
     static GameObject At(string path)
     {
@@ -130,7 +113,7 @@ public class InRunScreenTests : CombatTest
         Assert.Null(View("prefab_ui_pausepanel"));
         Assert.Equal(3, ES3.Load<int>("PassRoomCount"));
         Assert.Equal(1, Time.timeScale);
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -169,7 +152,7 @@ public class InRunScreenTests : CombatTest
         WaitClosed("prefab_ui_respawnpanel");
         Assert.NotNull(View("prefab_ui_defeatpanel"));
         Assert.False(Player.gameObject.activeSelf);
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -209,7 +192,7 @@ public class InRunScreenTests : CombatTest
         Click(Defeat + "btns/confirmbtn");
         WaitScene("scene_colony");
         Assert.Null(View("prefab_ui_defeatpanel"));
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -238,7 +221,7 @@ public class InRunScreenTests : CombatTest
         Click(Victory + "btns/confirmbtn");
         WaitScene("scene_colony");
         Assert.Null(View("prefab_ui_victorypanel"));
-        AssertClean();
+        AssertNoErrors();
     }
 
     /// <summary>Kills every enemy the room spawned, as the player's shots would.</summary>
@@ -302,7 +285,7 @@ public class InRunScreenTests : CombatTest
         Assert.Equal(110 - price, Main.GetQuantity("coin"));
         WaitClosed("prefab_ui_roomrewardpanel");
         Assert.Contains("UnlockDoors", events.Raised);
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -336,7 +319,7 @@ public class InRunScreenTests : CombatTest
         Assert.Equal((2, 1), (ES3.Load<int>("CurrentWorld"), ES3.Load<int>("CurrentLevel")));
         Assert.Null(View("prefab_ui_levelrewardpanel"));
         Assert.Equal("weapon_02", Player.CharacterInventory.WeaponInventory.Content[0].ItemID);
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -362,7 +345,7 @@ public class InRunScreenTests : CombatTest
         Assert.Equal(0, Main.GetQuantity("key"));
         Assert.Equal("x0", TextAt(Wheel + "top/key/value"));
         Assert.Null(View("prefab_ui_freekeypanel"));
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -408,7 +391,7 @@ public class InRunScreenTests : CombatTest
         Click(Hud + "bottomright/grid/freehp");
         WaitOpen("prefab_ui_freehppanel");
         Assert.Equal("200", TextAt(FreeHp + "hpbtn/value"));
-        AssertClean();
+        AssertNoErrors();
     }
 
     [Fact]
@@ -422,7 +405,7 @@ public class InRunScreenTests : CombatTest
 
         // Confirm closes it and asks for the level selection (E_PortalLevelSelect), which has no screen.
         Assert.Throws<NullReferenceException>(() => Program.Click(Ui + "prefab_ui_portalpanel/btns/confirmbtn"));
-        Assert.Contains(errors, e => e.Contains("is not exist"));
+        Assert.Contains(Errors, e => e.Contains("is not exist"));
         WaitClosed("prefab_ui_portalpanel");
         Assert.False(InputManager.InputBlock);
     }

@@ -11,38 +11,10 @@ using Xunit;
 
 public class LevelTests : GameTest
 {
-    public override void Dispose()
-    {
-        SceneBuilders.ConfigureLevel = null;
-        base.Dispose();
-    }
-
     const string Hud = "UIRoot/CanvasRoot/prefab_ui_gamepanel/";
 
     static TilemapManager Map => TilemapManager.Instance;
     static Character Player => LevelManager.Instance.Player;
-
-    /// <summary>From the title screen into a run, as the mode screen starts one: the save values set by
-    /// save, Random seeded, then scene_game through the loading screen (configure may change the level
-    /// generator's inspector values first).</summary>
-    void StartRun(int seed, Action save = null, Action<TilemapManager> configure = null)
-    {
-        BootToLogo();
-        ES3.Save("GuideIndex", 12);
-        save?.Invoke();
-        GameManager.IsGaming = true;
-        SceneBuilders.ConfigureLevel = configure;
-        UnityEngine.Random.InitState(seed);
-        LoadScene("scene_game");
-    }
-
-    /// <summary>The next level, as the level reward screen goes on: "Save", the HUD closed, scene_game again.</summary>
-    static void NextLevel()
-    {
-        MMGameEvent.Trigger("Save");
-        Singleton<UINotify>.Get().SendNotification(UIEvent.CloseView);
-        LoadScene("scene_game");
-    }
 
     static List<TilemapRoom> Rooms => GameObject.Find("TilemapManager/Rooms").GetComponentsInChildren<TilemapRoom>().OrderBy(r => r.index).ToList();
     static TilemapRoom Room(TilemapRoomType type) => Rooms.FirstOrDefault(r => r.tilemapRoomType == type);
@@ -97,7 +69,7 @@ public class LevelTests : GameTest
     [Fact]
     public void GeneratingALevelBuildsConnectedRoomsWithDoorsAndWalls()
     {
-        StartRun(1);
+        StartRun(seed: 1);
 
         // The battle rooms, then the entry and exit rooms and the optional ones.
         var rooms = Rooms;
@@ -175,7 +147,7 @@ public class LevelTests : GameTest
                 tm.randomFactor1 = f[1]; tm.randomFactor2 = f[2]; tm.randomFactor3 = f[3]; tm.randomFactor4 = f[4];
                 tm.randomFactor5 = f[5]; tm.randomFactor6 = f[6]; tm.randomFactor7 = f[7];
             };
-            if (shape == 1) StartRun(shape, configure: configure);
+            if (shape == 1) StartRun(seed: shape, configure: configure);
             else
             {
                 SceneBuilders.ConfigureLevel = configure;
@@ -215,7 +187,7 @@ public class LevelTests : GameTest
     public void TheLastLevelOfAWorldEndsInTheBossRoom()
     {
         // Level 3 of world 1, played in scene 6 (index 5) as chosen on level 1.
-        StartRun(2, () => { ES3.Save("CurrentLevel", 3); ES3.Save("CurrentScene", 5); ES3.Save("CurrentBuildScene", new[] { 5, 0, 0, 0, 0 }); });
+        StartRun(seed: 2, save: () => { ES3.Save("CurrentLevel", 3); ES3.Save("CurrentScene", 5); ES3.Save("CurrentBuildScene", new[] { 5, 0, 0, 0, 0 }); });
         Assert.Equal(3, Map.CurrentTotalLevel);
         Assert.NotNull(Room(TilemapRoomType.TilemapRoomType_Entry));
         Assert.Null(Room(TilemapRoomType.TilemapRoomType_Exit));
@@ -250,7 +222,7 @@ public class LevelTests : GameTest
     [Fact]
     public void OptionalRoomsGetTheirTrapsShopAndAirDrop()
     {
-        StartRun(376, () => ES3.Save("CurrentWorld", 2));
+        StartRun(seed: 376, save: () => ES3.Save("CurrentWorld", 2));
 
         // The trap room: the layout's traps, two pillars and a chest; they wait for the player.
         var trapRoom = Room(TilemapRoomType.TilemapRoomType_Trap);
@@ -293,7 +265,7 @@ public class LevelTests : GameTest
     [Fact]
     public void ThePlayerStartsInTheEntryAndTheHudMapsTheLevel()
     {
-        StartRun(1);
+        StartRun(seed: 1);
         var entry = Room(TilemapRoomType.TilemapRoomType_Entry);
         Assert.Equal(Map.InitialSpawnPoint.transform.position, Player.transform.position);
         Assert.True(Vector3.Distance(Centre(entry), Player.transform.position) < 1);
@@ -340,7 +312,7 @@ public class LevelTests : GameTest
     [Fact]
     public void BattleRoomsLockUntilTheirEnemiesDieThenGiveTheRoomReward()
     {
-        StartRun(1);
+        StartRun(seed: 1);
         var doors = Doors;
         var chest = GameObject.Find(Hud + "topright/minimap/chest").transform;
         for (int i = 0; i < Map.battleRoomCount; i++)
@@ -370,7 +342,7 @@ public class LevelTests : GameTest
     [Fact]
     public void TheChallengeRoomLocksItsDoorsAndScansItsOwnFloor()
     {
-        StartRun(31, () => ES3.Save("CurrentWorld", 2));
+        StartRun(seed: 31, save: () => ES3.Save("CurrentWorld", 2));
         var challenge = (TilemapChallengeRoom)Room(TilemapRoomType.TilemapRoomType_Challenge);
         var doors = Doors;
         Enter(challenge);
@@ -388,7 +360,7 @@ public class LevelTests : GameTest
     public void TheHudFollowsHealthArmourAmmoSkillsAndBuffs()
     {
         // A run carried over with 7 of 7 health and one armour; adventure buff 2 at level 3.
-        StartRun(1, () =>
+        StartRun(seed: 1, save: () =>
         {
             ES3.Save("CurrentHealth", 7); ES3.Save("MaximumHealth", 7);
             ES3.Save("CurrentArmor", 1); ES3.Save("MaximumArmor", 1);
@@ -462,7 +434,7 @@ public class LevelTests : GameTest
     public void SavingAdvancesTheLevelAndWorldAndANewGameStartsOver()
     {
         // A scene set to two levels per world.
-        StartRun(1, configure: tm => tm.LevelCountPerScene = 2);
+        StartRun(seed: 1, configure: tm => tm.LevelCountPerScene = 2);
         Assert.Equal((1, 1, 1), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
         int scene = Map.CurrentScene;
 

@@ -18,42 +18,6 @@ public class SkillTests : GameTest
     static Health Health => Player.Health;
     static T HudPart<T>(string path) where T : Component => GameObject.Find(Hud + path).GetComponent<T>();
 
-    readonly List<string> exceptions = new List<string>();
-
-    public SkillTests() => Application.logMessageReceived += OnLog;
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) exceptions.Add(condition + "\n" + stackTrace);
-    }
-
-    void AssertNoException() => Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-
-    /// <summary>From the title screen into a run with the save values set by save, as the mode screen starts one.</summary>
-    void StartRun(Action save = null)
-    {
-        BootToLogo();
-        ES3.Save("GuideIndex", 12);
-        save?.Invoke();
-        GameManager.IsGaming = true;
-        UnityEngine.Random.InitState(7);
-        LoadScene("scene_game");
-    }
-
-    /// <summary>The next level, as the level reward screen goes on.</summary>
-    static void NextLevel()
-    {
-        MMGameEvent.Trigger("Save");
-        Singleton<UINotify>.Get().SendNotification(UIEvent.CloseView);
-        LoadScene("scene_game");
-    }
-
     /// <summary>A skill upgraded to lv, as the upgrade screen leaves it.</summary>
     static void SaveSkillLevel(int itemId, int lv)
     {
@@ -90,7 +54,7 @@ public class SkillTests : GameTest
     {
         // Skill 1 saved as ItemID 5 at level 2; skill 2 unsaved (-1): the character's own skill 2,
         // 25 for the first character, at level 3.
-        StartRun(() =>
+        StartRun(seed: 7, save: () =>
         {
             ES3.Save("Skill1", 5);
             SaveSkillLevel(5, 2);
@@ -116,14 +80,14 @@ public class SkillTests : GameTest
         Assert.Equal(39 + 5, SkillManager.CurSkill1Id);
         Assert.Equal("prefab_skill_05_2", PrefabName(Skills.Skill1));
         Assert.Single(Player.GetComponentsInChildren<Skill>(), s => s.Index == 1);
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void ASkillStartsAfterItsCloseUpAndCoolsDownOnTheHud()
     {
         // The first character's skill 1 is ItemID 1: a projectile with a 10 s cooldown.
-        StartRun();
+        StartRun(seed: 7);
         var button = HudPart<Button>("bottomright/skill1");
         var mask = HudPart<Image>("bottomright/skill1/skillmask");
         var timer = HudPart<Text>("bottomright/skill1/timer");
@@ -163,14 +127,14 @@ public class SkillTests : GameTest
         Assert.Equal(0f, mask.fillAmount);
         Assert.Equal("", timer.text);
         Assert.True(Skills.Skill1.Cooldown.Ready());
-        AssertNoException();
+        AssertNoErrors();
     }
 
     [Fact]
     public void ConsumableSkillsChargeTheirCostOnceOrRefuse()
     {
         // Skill 1: ItemID 20 costs 2 health; skill 2: ItemID 25 costs 2 armour, else 2 health.
-        StartRun(() =>
+        StartRun(seed: 7, save: () =>
         {
             ES3.Save("Skill1", 20);
             ES3.Save("Skill2", 25);
@@ -206,7 +170,7 @@ public class SkillTests : GameTest
         Health.CurrentArmor = 1;
         Assert.True(Use(1));
         Assert.Equal(0, Health.CurrentArmor);
-        AssertNoException();
+        AssertNoErrors();
     }
 
     static DamageOnTouch enemyBullet;
@@ -446,7 +410,7 @@ public class SkillTests : GameTest
         var classes = typeof(Skill03).Assembly.GetTypes().Where(t => System.Text.RegularExpressions.Regex.IsMatch(t.Name, @"^Skill\d\d$"))
             .Select(t => t.Name).ToList();
         Assert.Equal(Enumerable.Range(1, 39), SkillEffects.Keys.OrderBy(i => i));
-        StartRun();
+        StartRun(seed: 7);
 
         foreach (var (id, (arrange, effect)) in SkillEffects)
         {
@@ -466,7 +430,7 @@ public class SkillTests : GameTest
             effect();
             // Effects run out before the next skill.
             EngineLoop.Step(400);
-            AssertNoException();
+            AssertNoErrors();
         }
     }
 
@@ -474,7 +438,7 @@ public class SkillTests : GameTest
     public void TheLuckyWheelEquipsWhatCharacterSkillLoadsNextLevel()
     {
         // The wheel's six slots are ItemIDs 1 to 6 (saved as ItemID - 1), all upgraded to level 2.
-        StartRun(() => { for (int id = 1; id <= 6; id++) SaveSkillLevel(id, 2); });
+        StartRun(seed: 7, save: () => { for (int id = 1; id <= 6; id++) SaveSkillLevel(id, 2); });
         MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, "MainInventory", Resources.Load<InventoryItem>("Data/data_item_key"), 1, 0);
 
         Click(Hud + "bottomright/luckywheel");
@@ -511,6 +475,6 @@ public class SkillTests : GameTest
         NextLevel();
         Assert.Equal(39 + id, SkillManager.CurSkill1Id);
         Assert.Equal($"prefab_skill_{id:00}_2", PrefabName(Skills.Skill1));
-        AssertNoException();
+        AssertNoErrors();
     }
 }
