@@ -54,10 +54,7 @@ namespace BestHTTP
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         CancellationTokenSource abort;
         internal Task<Outcome> Running;
-
-        public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, true, false, null) { }
         public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, true, false, callback) { }
-        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback) : this(uri, methodType, true, false, callback) { }
         public HTTPRequest(Uri uri, bool isKeepAlive, bool disableCache, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, isKeepAlive, disableCache, callback) { }
         public HTTPRequest(Uri uri, HTTPMethods methodType, bool isKeepAlive, bool disableCache, OnRequestFinishedDelegate callback)
         {
@@ -67,9 +64,6 @@ namespace BestHTTP
             DisableCache = disableCache;
             Callback = callback;
         }
-
-        /// <summary>Adds a form field; the fields go as an url-encoded form body.</summary>
-        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
 
         /// <summary>Starts the request; the callback runs on a later frame. A request in flight is not sent twice.</summary>
         public HTTPRequest Send()
@@ -85,12 +79,6 @@ namespace BestHTTP
             Running = Task.Run(() => HTTPSender.Run(message, timeout, token));
             HTTPSender.Track(this);
             return this;
-        }
-
-        /// <summary>Stops a request in flight; its callback then reports Aborted.</summary>
-        public void Abort()
-        {
-            if (State == HTTPRequestStates.Queued || State == HTTPRequestStates.Processing) abort?.Cancel();
         }
 
         HttpRequestMessage BuildMessage()

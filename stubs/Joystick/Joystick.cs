@@ -15,13 +15,10 @@ public class Joystick : MonoBehaviour
 
     public float Horizontal => snapX ? Mathf.Round(input.x) : input.x;
     public float Vertical => snapY ? Mathf.Round(input.y) : input.y;
-    public Vector2 Direction => new Vector2(Horizontal, Vertical);
 }
 
 public class VariableJoystick : Joystick
 {
     public float moveThreshold = 1f;
     public JoystickType joystickType = JoystickType.Fixed;
-
-    public void SetMode(JoystickType joystickType) => this.joystickType = joystickType;
 }

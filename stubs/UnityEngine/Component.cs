@@ -20,22 +20,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => go.GetComponents(results);
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
 
         internal override void DestroyNow()
         {
@@ -69,9 +59,6 @@ namespace UnityEngine
         internal bool awoken, started, onEnabledCalled;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-
-        public bool useGUILayout { get; set; }
-        public static void print(object message) => Debug.Log(message);
 
         // Lifecycle -----------------------------------------------------------------------
         internal void Wake()
@@ -167,16 +154,11 @@ namespace UnityEngine
             c.Advance();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value) => StartCoroutine(CallMessage(methodName, value) as IEnumerator);
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Stop(); coroutines.Remove(routine); } }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in coroutines.Where(c => c.Root == routine).ToList()) StopCoroutine(c);
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in coroutines.Where(c => c.MethodName == methodName).ToList()) StopCoroutine(c);
         }
         public void StopAllCoroutines()
         {
@@ -189,9 +171,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
 
         internal void RunInvokes()
         {
@@ -204,6 +183,4 @@ namespace UnityEngine
             }
         }
     }
-
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 }

@@ -84,12 +84,6 @@ namespace UnityEngine
         static IEnumerable<MonoBehaviour> Snapshot(string message) =>
             MonoBehaviour.All.Where(mb => mb.HasMessage(message)).ToList().Where(mb => mb.Runnable && mb.started);
 
-        /// <summary>Raises OnApplicationPause on every live script.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (var mb in MonoBehaviour.All.ToList()) if (mb.Runnable) mb.CallMessage("OnApplicationPause", paused);
-        }
-
         /// <summary>Raises OnApplicationQuit on every live script.</summary>
         public static void Quit()
         {
@@ -127,13 +121,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float fixedTime => time;
         public static float fixedDeltaTime { get; set; } = EngineLoop.FrameTime;
-        public static float fixedUnscaledDeltaTime => EngineLoop.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
         static float levelLoadTime;
 
@@ -157,7 +146,6 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
@@ -174,7 +162,6 @@ namespace UnityEngine
     {
         public float waitTime { get; set; }
         float until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting
         {
             get
@@ -189,13 +176,11 @@ namespace UnityEngine
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
     public sealed class WaitWhile : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => predicate();
     }
 
@@ -203,7 +188,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete()

@@ -18,10 +18,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { Register(true); }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var c in components) AddComponent(c);
-        }
         internal GameObject(string name, bool rect, bool unregistered)
         {
             this.name = name;
@@ -55,7 +51,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene { get; internal set; }
         public bool activeSelf => activeSelfRaw;
         public bool activeInHierarchy => !destroyed && registered && activeSelfRaw && (t.parent == null || t.parent.gameObject.activeInHierarchy);
@@ -146,8 +141,6 @@ namespace UnityEngine
                 if (includeInactive || x.gameObject.IsActiveForSearch) list.AddRange(x.gameObject.GetComponents<T>());
             return list.ToArray();
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -185,7 +178,6 @@ namespace UnityEngine
         }
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Live.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal override void DestroyNow()
         {

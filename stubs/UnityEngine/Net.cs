@@ -51,7 +51,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public byte[] data => System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""))));
     }
 
@@ -59,9 +58,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task<(byte[] data, long code, string error, Dictionary<string, string> headers)> task;
-        public WWW(string url) { this.url = url; task = WebFetch.Fetch(url, "GET", null, null); }
-        public WWW(string url, byte[] postData) { this.url = url; task = WebFetch.Fetch(url, "POST", postData, null); }
-        public WWW(string url, WWWForm form) { this.url = url; task = WebFetch.Fetch(url, "POST", form.data, form.headers); }
         public string url { get; }
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
@@ -69,9 +65,7 @@ namespace UnityEngine
         public byte[] bytes => isDone ? task.Result.data ?? new byte[0] : new byte[0];
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Dictionary<string, string> responseHeaders => isDone ? task.Result.headers : new Dictionary<string, string>();
-        public float progress => isDone ? 1 : 0;
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -114,10 +108,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle[] GetAllLoadedAssetBundles() => loaded.ToArray();
-        public string[] GetAllAssetNames() => entries.Keys.ToArray();
-        public bool Contains(string name) => Key(name) != null;
-
         string Key(string name)
         {
             if (name == null) return null;
@@ -137,7 +127,6 @@ namespace UnityEngine
             if (type.IsInstanceOfType(asset)) return asset;
             return asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
         }
-        public Object[] LoadAllAssets() => entries.Keys.Select(k => LoadAsset(k)).ToArray();
         public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
         public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
@@ -160,10 +149,6 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => default;
-        public void Call(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default;
-        public void CallStatic(string methodName, params object[] args) { }
-        public T Get<T>(string fieldName) => default;
         public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
     }
@@ -179,7 +164,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -214,7 +198,6 @@ namespace UnityEngine.Networking
             op.Complete();
             return op;
         }
-        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
         public void Dispose() { }
     }
 }

@@ -14,12 +14,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         public string name { get; internal set; }
-        public int buildIndex => handle - 1;
-        public bool isLoaded => handle != 0;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() { var h = handle; return GameObject.Live.Where(g => g.transform.parent == null && g.scene.handle == h).ToArray(); }
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;
     }
@@ -36,7 +30,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
 
         public static Scene GetActiveScene() => active;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

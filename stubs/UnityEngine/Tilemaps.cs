@@ -9,9 +9,7 @@ namespace UnityEngine
     public class GridLayout : Behaviour
     {
         public Vector3 cellSize { get; set; } = Vector3.one;
-        public Vector3Int WorldToCell(Vector3 p) => Vector3Int.FloorToInt(Vector3.Scale(transform.InverseTransformPoint(p), new Vector3(1 / cellSize.x, 1 / cellSize.y, 1)));
         public Vector3 CellToWorld(Vector3Int c) => transform.TransformPoint(Vector3.Scale(c, cellSize));
-        public Vector3 GetCellCenterWorld(Vector3Int c) => CellToWorld(c) + Vector3.Scale(cellSize, new Vector3(0.5f, 0.5f, 0));
     }
     public class Grid : GridLayout { }
 }
@@ -22,10 +20,6 @@ namespace UnityEngine.Tilemaps
 
     public class Tile : TileBase
     {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public GameObject gameObject { get; set; }
-        public ColliderType colliderType { get; set; }
         public enum ColliderType { None, Sprite, Grid }
     }
 
@@ -35,13 +29,9 @@ namespace UnityEngine.Tilemaps
         public Vector3Int origin { get; set; }
         public Vector3Int size { get; set; }
         public BoundsInt cellBounds => new BoundsInt(origin, size);
-        public Color color { get; set; } = Color.white;
-        public Vector3 tileAnchor { get; set; } = new Vector3(0.5f, 0.5f, 0);
 
         public TileBase GetTile(Vector3Int position) => cells.TryGetValue(position, out var t) ? t : null;
-        public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
         public bool HasTile(Vector3Int position) => cells.ContainsKey(position);
-        public int GetUsedTilesCount() => cells.Values.Distinct().Count();
 
         public void SetTile(Vector3Int position, TileBase tile)
         {
@@ -68,17 +58,7 @@ namespace UnityEngine.Tilemaps
         }
 
         public void RefreshAllTiles() { }
-        public void RefreshTile(Vector3Int position) { }
         public void ResizeBounds() { }
-
-        public void CompressBounds()
-        {
-            if (cells.Count == 0) { origin = Vector3Int.zero; size = Vector3Int.zero; return; }
-            var min = new Vector3Int(cells.Keys.Min(k => k.x), cells.Keys.Min(k => k.y), cells.Keys.Min(k => k.z));
-            var max = new Vector3Int(cells.Keys.Max(k => k.x), cells.Keys.Max(k => k.y), cells.Keys.Max(k => k.z));
-            origin = min;
-            size = max - min + Vector3Int.one;
-        }
 
         void Include(Vector3Int p)
         {
@@ -90,8 +70,6 @@ namespace UnityEngine.Tilemaps
             size = max - min;
         }
     }
-
-    public class TilemapRenderer : Renderer { }
 
     public class TilemapCollider2D : Collider2D
     {

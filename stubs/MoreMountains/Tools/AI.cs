@@ -161,7 +161,6 @@ namespace MoreMountains.Tools
 
         public T this[int index] { get => array[index]; set => array[index] = value; }
         public int Count => array.Count;
-        public int Length => array.Count;
         public bool IsReadOnly => false;
         public void Add(T item) => array.Add(item);
         public void Clear() => array.Clear();

@@ -26,12 +26,6 @@ namespace MoreMountains.Tools
     public class MMProgressBar : MonoBehaviour
     {
         public float BarProgress;
-
-        /// <summary>Stores the progress as a 0..1 fraction of the range.</summary>
-        public virtual void UpdateBar(float currentValue, float minValue, float maxValue)
-        {
-            BarProgress = maxValue > minValue ? Mathf.Clamp01((currentValue - minValue) / (maxValue - minValue)) : 0f;
-        }
     }
 
     public class MMConeOfVision : MonoBehaviour

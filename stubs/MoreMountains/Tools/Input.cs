@@ -16,10 +16,6 @@ namespace MoreMountains.Tools
                 ButtonID = string.IsNullOrEmpty(playerID) ? buttonID : playerID + "_" + buttonID;
                 State = new MMStateMachine<ButtonStates>(null, false);
             }
-
-            public virtual void TriggerButtonDown() => State.ChangeState(ButtonStates.ButtonDown);
-            public virtual void TriggerButtonPressed() => State.ChangeState(ButtonStates.ButtonPressed);
-            public virtual void TriggerButtonUp() => State.ChangeState(ButtonStates.ButtonUp);
         }
     }
 }
