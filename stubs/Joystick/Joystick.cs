@@ -12,9 +12,6 @@ public class Joystick : MonoBehaviour
     public bool snapY = false;
 
     protected Vector2 input = Vector2.zero;
-
-    public float Horizontal => snapX ? Mathf.Round(input.x) : input.x;
-    public float Vertical => snapY ? Mathf.Round(input.y) : input.y;
 }
 
 public class VariableJoystick : Joystick

@@ -154,7 +154,6 @@ namespace UnityEngine
             c.Advance();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName, object value) => StartCoroutine(CallMessage(methodName, value) as IEnumerator);
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Stop(); coroutines.Remove(routine); } }
         public void StopCoroutine(IEnumerator routine)
         {

@@ -108,20 +108,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) => ComponentsInChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => ComponentsInChildren(type, includeInactive).ToArray();
         /// <summary>As Unity does, the object itself is searched even when inactive.</summary>
         IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive) =>
             transform.SelfAndDescendants(x => includeInactive || x == transform || x.gameObject.IsActiveForSearch).SelectMany(x => x.gameObject.GetComponents(type));
@@ -134,22 +128,10 @@ namespace UnityEngine
                 if (x.gameObject.IsActiveForSearch || x == transform) { var c = x.gameObject.GetComponent(type); if (c != null) return c; }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var x = transform; x != null; x = x.parent)
-                if (includeInactive || x.gameObject.IsActiveForSearch) list.AddRange(x.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             foreach (var c in components.OfType<MonoBehaviour>().ToList()) c.CallMessage(methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var x in transform.SelfAndDescendants().ToList())
-                if (x.gameObject.activeInHierarchy) x.gameObject.SendMessage(methodName, value, options);
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

@@ -49,7 +49,6 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
         public byte[] data => System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""))));
     }
@@ -58,7 +57,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task<(byte[] data, long code, string error, Dictionary<string, string> headers)> task;
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
         public string error => isDone ? task.Result.error : null;

@@ -42,12 +42,6 @@ namespace UnityEngine
     }
     public class CharacterController : Collider
     {
-        public Vector3 velocity { get; private set; }
-    }
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    public class Rigidbody : Component
-    {
     }
 
     public class Collider2D : Behaviour
@@ -55,9 +49,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.one);
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
-    public class PhysicsMaterial2D : Object { }
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
@@ -71,25 +63,18 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         readonly List<Vector2[]> paths = new List<Vector2[]> { new Vector2[0] };
-        public int pathCount { get => paths.Count; set { while (paths.Count < value) paths.Add(new Vector2[0]); if (paths.Count > value) paths.RemoveRange(value, paths.Count - value); } }
         public Vector2[] points { get => paths[0]; set => paths[0] = value; }
     }
     public class CompositeCollider2D : Collider2D
     {
         public int GetPath(int index, List<Vector2> points) { points.Clear(); return 0; }
-        public enum GeometryType { Outlines, Polygons }
     }
 
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
 
     public class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType { get; set; }
-        public float rotation { get; set; }
         public void AddForce(Vector2 force) { }
     }
 
@@ -120,7 +105,6 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => default;
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1) => new Collider2D[0];
     }
-    public struct ContactPoint2D { }
 
     /// <summary>Particle systems hold their module settings and emit nothing.</summary>
     public class ParticleSystem : Component
@@ -130,8 +114,6 @@ namespace UnityEngine
         public EmissionModule emission { get; } = new EmissionModule();
         public ShapeModule shape { get; } = new ShapeModule();
         public TextureSheetAnimationModule textureSheetAnimation { get; } = new TextureSheetAnimationModule();
-        public void Play(bool withChildren) => playing = true;
-        public void Stop(bool withChildren) => playing = false;
         public void Simulate(float t, bool withChildren, bool restart) { }
 
         public class MainModule
@@ -167,11 +149,7 @@ namespace UnityEngine
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
             public MinMaxGradient(Color color) { this.color = colorMin = colorMax = color; }
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
     }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemSimulationSpace { Local, World, Custom }
-    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
     public class ParticleSystemRenderer : Renderer { }
 }

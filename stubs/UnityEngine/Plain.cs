@@ -15,7 +15,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
         public void SetFloat(string name, float value) => props[name] = value;
     }
 
@@ -24,16 +23,11 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
-
-    public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
@@ -44,7 +38,6 @@ namespace UnityEngine
     }
 
     public class Font : Object { }
-    public class Mesh : Object { }
 
     public class Renderer : Component
     {
@@ -58,7 +51,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
     }
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
     public class MeshRenderer : Renderer { }
     public class MeshFilter : Component { }
 
@@ -115,13 +107,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void Play(string stateName) => parameters["$state"] = stateName;
         public static int StringToHash(string name) => name.GetHashCode();
-    }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public struct AnimatorStateInfo
-    {
-        internal string state;
     }
 
     [Serializable]
@@ -151,7 +137,6 @@ namespace UnityEngine
                 }
             return keys[keys.Length - 1].value;
         }
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
     }
 
     public static class Screen
@@ -169,26 +154,14 @@ namespace UnityEngine
     public struct Touch
     {
     }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, RightShift = 303, LeftControl = 306,
-        Mouse0 = 323, Mouse1, Mouse2,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
-    }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
-    public struct Matrix4x4 { }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }
-    public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
     /// <summary>Reads the host machine where .NET can tell; graphics figures are fixed.</summary>
     public static class SystemInfo
@@ -252,7 +225,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }
 
 namespace UnityEngine

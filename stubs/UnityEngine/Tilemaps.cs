@@ -9,7 +9,6 @@ namespace UnityEngine
     public class GridLayout : Behaviour
     {
         public Vector3 cellSize { get; set; } = Vector3.one;
-        public Vector3 CellToWorld(Vector3Int c) => transform.TransformPoint(Vector3.Scale(c, cellSize));
     }
     public class Grid : GridLayout { }
 }
@@ -20,7 +19,6 @@ namespace UnityEngine.Tilemaps
 
     public class Tile : TileBase
     {
-        public enum ColliderType { None, Sprite, Grid }
     }
 
     public class Tilemap : GridLayout

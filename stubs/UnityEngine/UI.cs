@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
@@ -58,14 +57,11 @@ namespace UnityEngine.UI
         public Texture texture { get; set; }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class Text : MaskableGraphic
     {
         [SerializeField] string value = "";
         public virtual string text { get => value; set => this.value = value ?? ""; }
         public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
@@ -106,7 +102,6 @@ namespace UnityEngine.UI
             if (IsInteractable()) onClick.Invoke();
         }
     }
-    public class ToggleGroup : UIBehaviour { }
 
     public class Slider : Selectable
     {
@@ -131,12 +126,9 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
     }
-    public class LayoutGroup : UIBehaviour { }
 }
 
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 }
