@@ -109,7 +109,6 @@ namespace UnityEngine
     /// <summary>Particle systems hold their module settings and emit nothing.</summary>
     public class ParticleSystem : Component
     {
-        bool playing;
         public MainModule main { get; } = new MainModule();
         public EmissionModule emission { get; } = new EmissionModule();
         public ShapeModule shape { get; } = new ShapeModule();
