@@ -7,10 +7,10 @@ using UnityEngine;
 
 namespace MoreMountains.Tools
 {
-    public abstract class AIAction : MonoBehaviour
+    /// <summary>What actions and decisions share: their label and brain, initialized once.</summary>
+    public abstract class AIBrainPart : MonoBehaviour
     {
         public string Label;
-        public bool ActionInProgress { get; set; }
         protected AIBrain _brain;
         bool _initialized;
 
@@ -23,8 +23,16 @@ namespace MoreMountains.Tools
             if (_initialized) return;
             _initialized = true;
             if (_brain == null) _brain = GetComponent<AIBrain>();
-            Initialization();
+            RunInitialization();
         }
+
+        private protected abstract void RunInitialization();
+    }
+
+    public abstract class AIAction : AIBrainPart
+    {
+        public bool ActionInProgress { get; set; }
+        private protected override void RunInitialization() => Initialization();
 
         protected virtual void Initialization()
         {
@@ -36,24 +44,10 @@ namespace MoreMountains.Tools
         public virtual void OnExitState() => ActionInProgress = false;
     }
 
-    public abstract class AIDecision : MonoBehaviour
+    public abstract class AIDecision : AIBrainPart
     {
-        public string Label;
         public bool DecisionInProgress { get; set; }
-        protected AIBrain _brain;
-        bool _initialized;
-
-        protected virtual void Start() => InitializeOnce(null);
-
-        /// <summary>Sets _brain (the AIBrain on this object) before Initialization, once.</summary>
-        internal void InitializeOnce(AIBrain brain)
-        {
-            if (brain != null) _brain = brain;
-            if (_initialized) return;
-            _initialized = true;
-            if (_brain == null) _brain = GetComponent<AIBrain>();
-            Initialization();
-        }
+        private protected override void RunInitialization() => Initialization();
 
         public virtual void Initialization()
         {

@@ -32,30 +32,10 @@ namespace MoreMountains.Tools
         }
     }
 
-    public class MMPersistentSingleton<T> : MonoBehaviour where T : Component
+    public class MMPersistentSingleton<T> : MMSingleton<T> where T : Component
     {
-        protected static T _instance;
-
-        /// <summary>The instance; found with FindObjectOfType, or created on a new GameObject.</summary>
-        public static T Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null)
-                    {
-                        var go = new GameObject(typeof(T).Name + "_AutoCreated");
-                        _instance = go.AddComponent<T>();
-                    }
-                }
-                return _instance;
-            }
-        }
-
         /// <summary>The first instance is kept across scene loads; any later one destroys itself.</summary>
-        protected virtual void Awake()
+        protected override void Awake()
         {
             if (_instance == null || _instance == this)
             {
