@@ -104,7 +104,7 @@ public class ArtifactDebuffFxTests : GameTest
         Assert.Equal((maxHealth + 1, health + 1), (Health.MaximumHealth, Health.CurrentHealth));
         Assert.Equal(armor + 1, Health.CurrentArmor);
         Assert.All(Artifacts.CriticalRateList, c => Assert.Equal(0.03f, c, 4));
-        Assert.Equal(Artifacts.CriticalRateList[(int)Gun.WeaponType] * 100f, Gun.CriticalRate, 3);
+        Assert.Equal(5 + Artifacts.CriticalRateList[(int)Gun.WeaponType] * 100f, Gun.CriticalRate, 3);   // on pistol I's own 5
 
         // A consumable pays out at once but is not kept for the next level.
         PickUp(Data(66));

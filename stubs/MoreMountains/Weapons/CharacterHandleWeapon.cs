@@ -51,6 +51,23 @@ namespace MoreMountains.TopDownEngine
             return weapon;
         }
 
+        /// <summary>Puts weapon in hand (a prefab is instantiated, a weapon put away earlier comes out
+        /// again): the one held so far stops and is put away; a melee weapon is also the one Melee()
+        /// strikes with.</summary>
+        public virtual Weapon ChangeWeapon(Weapon weapon)
+        {
+            if (WeaponAttachment == null) WeaponAttachment = transform;
+            if (CurrentWeapon != null && CurrentWeapon != weapon)
+            {
+                if (CurrentWeapon.WeaponState != null) CurrentWeapon.CaseWeaponStop();
+                CurrentWeapon.gameObject.SetActive(false);
+            }
+            CurrentWeapon = SetupWeapon(weapon);
+            CurrentWeapon.gameObject.SetActive(true);
+            CurrentMeleeWeapon = CurrentWeapon.WeaponType == InventoryWeapon.WeaponTypes.Melee ? CurrentWeapon : null;
+            return CurrentWeapon;
+        }
+
         protected override void HandleInput()
         {
             if (!AbilityPermitted || Stealth || CurrentWeapon == null) return;
@@ -77,7 +94,9 @@ namespace MoreMountains.TopDownEngine
     /// <summary>
     /// Links a character to its inventories, found by game object name: MainInventory (coins, keys,
     /// loot) and WeaponInventory (the two weapon slots; weaponIndex is the one in hand). Both get
-    /// this character as Owner.
+    /// this character as Owner. With a weapon inventory the character carries the weapons of its two
+    /// slots, the one of weaponIndex in hand: the switch button swaps them, a picked weapon takes the
+    /// slot in hand, and the game view shows both with their ammo.
     /// </summary>
     public class CharacterInventory : CharacterAbility
     {
@@ -88,6 +107,8 @@ namespace MoreMountains.TopDownEngine
 
         protected Inventory _mainInventory;
         protected Inventory _weaponInventory;
+        /// <summary>The weapons of the two slots once carried (the one not in hand is put away with its ammo).</summary>
+        protected readonly Weapon[] _weapons = new Weapon[2];
 
         public Inventory MainInventory { get => Bind(ref _mainInventory, MainInventoryName); set => _mainInventory = value; }
         public Inventory WeaponInventory { get => Bind(ref _weaponInventory, WeaponInventoryName); set => _weaponInventory = value; }
@@ -97,6 +118,52 @@ namespace MoreMountains.TopDownEngine
             base.Initialization();
             Bind(ref _mainInventory, MainInventoryName);
             Bind(ref _weaponInventory, WeaponInventoryName);
+            if (Slot(1 - weaponIndex) != null) Hold(1 - weaponIndex);
+            if (Slot(weaponIndex) != null) EquipWeapon();
+        }
+
+        protected override void HandleInput()
+        {
+            if (_inputManager.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown) SwitchWeapon();
+        }
+
+        /// <summary>Swaps the weapon in hand with the other slot's, when there is one.</summary>
+        public virtual void SwitchWeapon()
+        {
+            if (Slot(1 - weaponIndex) == null) return;
+            weaponIndex = 1 - weaponIndex;
+            EquipWeapon();
+        }
+
+        /// <summary>A picked weapon takes the slot in hand, replacing the weapon held so far.</summary>
+        public virtual void PickWeapon(InventoryWeapon weapon)
+        {
+            if (_weapons[weaponIndex] != null) Destroy(_weapons[weaponIndex].gameObject);
+            _weapons[weaponIndex] = null;
+            WeaponInventory.Content[weaponIndex] = weapon;
+            EquipWeapon();
+        }
+
+        protected InventoryWeapon Slot(int index)
+        {
+            var content = WeaponInventory != null ? WeaponInventory.Content : null;
+            return content != null && index < content.Length ? content[index] as InventoryWeapon : null;
+        }
+
+        protected Weapon Hold(int index) =>
+            _weapons[index] = _character.CharacterHandleWeapon.ChangeWeapon(_weapons[index] != null ? _weapons[index] : Slot(index).EquippableWeapon);
+
+        /// <summary>Puts the weapon of slot weaponIndex in hand and shows both weapons on the game view.</summary>
+        protected virtual void EquipWeapon()
+        {
+            var ammo = Hold(weaponIndex).WeaponAmmo;
+            var notify = Singleton<UINotify>.Get();
+            notify.SendNotification(UIEvent.UpdateFirstWeapon, Slot(weaponIndex).Icon);
+            notify.SendNotification(UIEvent.UpdateFirstWeaponAmmo, ammo != null ? ammo.CurrentAmmoAvailable : 0, ammo != null ? ammo.MaxAmmo : 0);
+            var other = Slot(1 - weaponIndex);
+            var otherAmmo = _weapons[1 - weaponIndex] != null ? _weapons[1 - weaponIndex].WeaponAmmo : null;
+            notify.SendNotification(UIEvent.UpdateSecondWeapon, other != null, other != null ? other.Icon : null,
+                otherAmmo != null ? otherAmmo.CurrentAmmoAvailable : 0, otherAmmo != null ? otherAmmo.MaxAmmo : 0);
         }
 
         protected Inventory Bind(ref Inventory inventory, string inventoryName)

@@ -1,7 +1,7 @@
 // Stand-in for the TopDownEngine weapon classes (MoreMountains.TopDownEngine), as this project
 // extended them: Weapon (input -> state machine -> use, delay between uses, the no-ammo fallback,
-// artifact and skill ratios), WeaponAim (script or movement aiming) and WeaponAmmo (one magazine
-// that can be refilled).
+// artifact and skill ratios), ProjectileWeapon (fires pooled bullets), WeaponAim (script or
+// movement aiming) and WeaponAmmo (one magazine that can be refilled).
 using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using UnityEngine;
@@ -314,6 +314,33 @@ namespace MoreMountains.TopDownEngine
         }
 
         static float Slot(float[] list, int i) => list != null && i >= 0 && i < list.Length ? list[i] : 0f;
+    }
+
+    /// <summary>
+    /// A weapon that fires projectiles: each use spawns the level's plain bullet from its GamePool at
+    /// SpawnPosition, flying along the weapon's aim (its right axis) at the bullet's speed x
+    /// BulletSpeed and carrying the weapon's damage, critical and knockback; it spares its shooter.
+    /// </summary>
+    public class ProjectileWeapon : Weapon
+    {
+        public override void WeaponUse()
+        {
+            base.WeaponUse();
+            DetermineSpawnPosition();
+            SpawnProjectile(SpawnPosition);
+        }
+
+        public virtual GameObject SpawnProjectile(Vector3 spawnPosition)
+        {
+            var bullet = MMSingleton<LevelManager>.Instance.GamePool.Spawn("prefab_bullet_00_00").gameObject;
+            bullet.transform.position = spawnPosition;
+            var projectile = bullet.GetComponent<Projectile>();
+            projectile.SetWeapon(this, 1f);
+            projectile.Speed = projectile.OriginalSpeed * BulletSpeed;
+            if (Owner != null) projectile.SetOwner(Owner.gameObject, false);
+            projectile.SetDirection(transform.right, transform.rotation);
+            return bullet;
+        }
     }
 
     /// <summary>

@@ -12,8 +12,9 @@ namespace MoreMountains.TopDownEngine
     /// <summary>
     /// An item the player picks by touching it (OnTriggerEnter2D) or, with AutoAbsorb, that flies to
     /// the player once within AbsorbDistance and is picked on arrival. Picking: CheckIfPickable,
-    /// PickableItemEvent, the ItemPicker on the same object (if any) fills its inventory, Pick
-    /// applies the effect, and the object is disabled. Listens to MMGameEvent (OnMMEvent).
+    /// PickableItemEvent, the ItemPicker on the same object (if any) fills its inventory (a weapon goes
+    /// to the picker's hand: CharacterInventory.PickWeapon), Pick applies the effect, and the object
+    /// is disabled. Listens to MMGameEvent (OnMMEvent).
     /// </summary>
     public class PickableItem : MonoBehaviour, MMEventListener<MMGameEvent>
     {
@@ -81,7 +82,9 @@ namespace MoreMountains.TopDownEngine
             if (_itemPicker == null) _itemPicker = GetComponent<ItemPicker>();
             if (!gameObject.activeInHierarchy || !CheckIfPickable()) return;
             PickableItemEvent.Trigger(this, picker);
-            if (_itemPicker != null) _itemPicker.Pick();
+            var inventory = picker != null ? picker.GetComponentInParent<CharacterInventory>() : null;
+            if (_itemPicker != null && _itemPicker.Item is InventoryWeapon weapon && inventory != null) inventory.PickWeapon(weapon);
+            else if (_itemPicker != null) _itemPicker.Pick();
             Pick(picker);
             isActive = false;
             gameObject.SetActive(false);

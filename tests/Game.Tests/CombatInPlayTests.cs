@@ -1,0 +1,76 @@
+using System.Linq;
+using MoreMountains.InventoryEngine;
+using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CombatInPlayTests : CombatTest
+{
+    static string Text(string path) => GameObject.Find(Hud + path).GetComponent<Text>().text;
+    static string Icon(string path) => GameObject.Find(Hud + path).GetComponent<Image>().sprite.name;
+    static Weapon InHand => Player.CharacterHandleWeapon.CurrentWeapon;
+
+    static void Shoot()
+    {
+        var shoot = GameObject.Find(Hud + "bottomright/shoot").GetComponent<NovaButton>();
+        shoot.OnPointerDown(null);
+        EngineLoop.Step();
+        shoot.OnPointerUp(null);
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void APistolShotMakesAPooledBulletThatTakesSixFromAnEnemy()
+    {
+        StartRun();
+        // The run's first weapon, pistol I, is in hand and on the HUD.
+        Assert.Equal(("Pistol", 6), (InHand.WeaponType.ToString(), InHand.DamageCaused));
+        Assert.Equal("weapon_icon_01", Icon("bottomright/shoot/shootgunicon"));
+        var enemy = SpawnEnemy(0, Player.transform.position + new Vector3(20, 0));
+        int health = enemy.Health.CurrentHealth;
+
+        Shoot();
+        Assert.Equal("59/60", Text("bottomright/ammo/ammovalue"));
+        var bullet = LevelManager.Instance.GamePool.GetComponentsInChildren<Projectile>().Single();
+        Assert.Equal(InHand.transform.right, bullet.Direction);
+        var touch = bullet.GetComponent<DamageOnTouch>();
+        Assert.Equal((6, 5f, 2f, Player.gameObject), (touch.DamageCaused, touch.CriticalRate, touch.ExtraKnockbackForce, touch.Owner));
+        Touch(touch, enemy);
+        Assert.Equal(health - 6, enemy.Health.CurrentHealth);
+        Assert.False(bullet.gameObject.activeSelf);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheSwitchButtonSwapsTheTwoWeaponsAndAPickedOneTakesTheHand()
+    {
+        StartRun();
+        Assert.Equal(("weapon_icon_31", "30"), (Icon("bottomright/secgun/secgunicon"), Text("bottomright/secgun/secgunammovalue")));
+        Shoot();
+
+        // The grenade gun comes out, the pistol goes on the button with its rounds left.
+        Click(Hud + "bottomright/secgun");
+        EngineLoop.Step();
+        Assert.Equal(InventoryWeapon.WeaponTypes.GrenadeGun, InHand.WeaponType);
+        Assert.Equal(1, Player.CharacterInventory.weaponIndex);
+        Assert.Equal(("weapon_icon_31", "30/30"), (Icon("bottomright/shoot/shootgunicon"), Text("bottomright/ammo/ammovalue")));
+        Assert.Equal(("weapon_icon_01", "59"), (Icon("bottomright/secgun/secgunicon"), Text("bottomright/secgun/secgunammovalue")));
+        Click(Hud + "bottomright/secgun");
+        EngineLoop.Step();
+        Assert.Equal(("Pistol", 59), (InHand.WeaponType.ToString(), InHand.WeaponAmmo.CurrentAmmoAvailable));
+
+        // A machine gun picked up replaces the pistol in its slot and in hand.
+        var pickup = Object.Instantiate(WeaponManager.GetWeaponData(11).Prefab, Player.transform.position, Quaternion.identity);
+        EngineLoop.Step();
+        Touch(pickup.GetComponent<PickableWeapon>(), Player);
+        Click(Hud + "bottomright/pickup");
+        // The picked weapon's trigger goes away (the engine raises the exit): the shoot button is back.
+        Touch(pickup.GetComponent<PickableWeapon>(), Player, "OnTriggerExit2D");
+        Assert.Equal(new[] { "weapon_11", "weapon_31" }, Player.CharacterInventory.WeaponInventory.Content.Select(w => w.ItemID));
+        Assert.Equal(InventoryWeapon.WeaponTypes.MachineGun, InHand.WeaponType);
+        Assert.Equal("weapon_icon_11", Icon("bottomright/shoot/shootgunicon"));
+        AssertNoErrors();
+    }
+}
