@@ -73,4 +73,29 @@ public class CombatInPlayTests : CombatTest
         Assert.Equal("weapon_icon_11", Icon("bottomright/shoot/shootgunicon"));
         AssertNoErrors();
     }
+
+    [Fact]
+    public void ATrapsAnEnemysAndABosssTouchTakeThePlayersArmourThenHealth()
+    {
+        StartRun();
+        var health = Player.Health;
+        int hp = health.CurrentHealth;
+        Assert.Equal(1, health.CurrentArmor);
+
+        var thorn = Object.Instantiate(Resources.Load<GameObject>("Level/prefab_trap_thorn"), new Vector3(100, 100), Quaternion.identity).GetComponent<TrapThorn>();
+        thorn.initTime = 0.1f; thorn.stayTime = 1; thorn.delayTime = 1;
+        EngineLoop.Step();
+        thorn.Initialization();
+        Assert.True(EngineLoop.StepUntil(() => thorn.GetComponent<BoxCollider2D>().enabled, 20));
+        Touch(thorn.GetComponent<DamageOnTouch>(), Player);
+        Assert.Equal((hp, 0), (health.CurrentHealth, health.CurrentArmor));
+        Seconds(3.1f);
+
+        var enemy = SpawnEnemy(0, Player.transform.position + new Vector3(20, 0));
+        Touch(enemy.GetComponent<DamageOnTouch>(), Player);
+        Assert.Equal(hp - 2, health.CurrentHealth);
+        var boss = Spawn(Map.BossPrefabs[9], Player.transform.position + new Vector3(-20, 0));
+        Touch(boss.GetComponent<DamageOnTouch>(), Player);
+        Assert.Equal(hp - 4, health.CurrentHealth);
+    }
 }
