@@ -98,4 +98,12 @@ public class CombatInPlayTests : CombatTest
         Touch(boss.GetComponent<DamageOnTouch>(), Player);
         Assert.Equal(hp - 4, health.CurrentHealth);
     }
+
+    [Fact]
+    public void TheExtraMagazineBoughtInTheColonyEnlargesTheRunsMagazines()
+    {
+        StartRun(() => ES3.Save("ExtraMagazine", 0.2f));
+        Assert.Equal(72, InHand.WeaponAmmo.MaxAmmo);
+        Assert.Equal("60/72", Text("bottomright/ammo/ammovalue"));
+    }
 }

@@ -296,7 +296,7 @@ namespace MoreMountains.TopDownEngine
                 CriticalRate = _baseCriticalRate + Slot(artifact.CriticalRateList, i) * 100f;
                 CriticalDamageRate = _baseCriticalDamageRate + Slot(artifact.CriticalDamageRateList, i);
                 ExtraKnockbackForce = _baseKnockbackForce + Slot(artifact.KnockbackForceList, i);
-                if (WeaponAmmo != null) WeaponAmmo.ApplyMagazineRatio(Slot(artifact.MagazineSizeList, i));
+                if (WeaponAmmo != null) WeaponAmmo.ApplyMagazineRatio(Slot(artifact.MagazineSizeList, i) + ES3.Load<float>("ExtraMagazine", 0f));
 
                 FlipBullet = artifact.FlipBullet;
                 FlipBulletRatio = artifact.FlipBulletRatio;
