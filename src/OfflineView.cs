@@ -74,9 +74,9 @@ public class OfflineView : BaseView
         MMPersistentSingleton<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
         if (curReward > 0)
         {
-            // The claim restarts the offline clock; claiming with nothing to grant leaves it
-            // untouched.
-            ES3.Save("LastPlayTime", DateTime.Now);
+            // The flag is saved so the last play time can be updated elsewhere; claiming with
+            // nothing to grant leaves it untouched.
+            ES3.Save("UpdateLastPlayTime", true);
             var coin = ES3.Load<int>("SpaceEssence") + curReward;
             ES3.Save("SpaceEssence", coin);
             Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateCoin, coin);
@@ -93,7 +93,7 @@ public class OfflineView : BaseView
         {
             SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() =>
             {
-                ES3.Save("LastPlayTime", DateTime.Now);
+                ES3.Save("UpdateLastPlayTime", true);
                 var coin = ES3.Load<int>("SpaceEssence") + curReward * 4;
                 ES3.Save("SpaceEssence", coin);
                 Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateCoin, coin);

@@ -54,6 +54,10 @@ public class RewardAndModeTests : GameTest
         Assert.Null(View("prefab_ui_offlinepanel"));
         Assert.Equal(103, ES3.Load<int>("SpaceEssence"));
         Assert.Equal("103", TextAt(Hub + "root/topright/coin/coinvalue"));
+        // The claim sets the flag; the next save stamps the time and clears it.
+        Assert.True(ES3.Load<bool>("UpdateLastPlayTime"));
+        MMSaveGameEvent.Trigger("Save");
+        Assert.False(ES3.Load<bool>("UpdateLastPlayTime"));
         Assert.InRange(DateTime.Now - ES3.Load<DateTime>("LastPlayTime"), TimeSpan.Zero, TimeSpan.FromMinutes(1));
 
         // Two days away are capped at 24; the ad grants four times that.
@@ -64,7 +68,7 @@ public class RewardAndModeTests : GameTest
         EngineLoop.Step(5);
         Assert.Null(View("prefab_ui_offlinepanel"));
         Assert.Equal(103 + 96, ES3.Load<int>("SpaceEssence"));
-        Assert.InRange(DateTime.Now - ES3.Load<DateTime>("LastPlayTime"), TimeSpan.Zero, TimeSpan.FromMinutes(1));
+        Assert.True(ES3.Load<bool>("UpdateLastPlayTime"));
     }
 
     [Fact]
@@ -80,7 +84,7 @@ public class RewardAndModeTests : GameTest
         EngineLoop.Step(5);
         Assert.Null(View("prefab_ui_offlinepanel"));
         Assert.Equal(100, ES3.Load<int>("SpaceEssence"));
-        Assert.Equal(future, ES3.Load<DateTime>("LastPlayTime"));
+        Assert.False(ES3.Load<bool>("UpdateLastPlayTime"));
     }
 
     [Fact]
