@@ -145,10 +145,11 @@ public class DefaultServerConnection : MonoBehaviour
         switch (method)
         {
             case DRequestMethodType.GET:
+                // Pairs are joined with "&" and not URL-escaped.
                 var query_string = new System.Text.StringBuilder();
                 foreach (KeyValuePair<string, string> tKv in dic)
                 {
-                    query_string.AppendFormat("{0}{1}={2}", query_string.Length > 0 ? "&" : "", Uri.EscapeDataString(tKv.Key), Uri.EscapeDataString(tKv.Value));
+                    query_string.AppendFormat("{0}{1}={2}", query_string.Length > 0 ? "&" : "", tKv.Key, tKv.Value);
                 }
                 request(url, query_string.ToString(), completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
                 break;
@@ -221,8 +222,19 @@ public class DefaultServerConnection : MonoBehaviour
         }
         oriUrl = oriUrl.StartsWith("http") ? oriUrl : ApplicationVO.apiServer + oriUrl;
 
-        // Sent once, by BestHTTP, to the full URL; there is no WWW request.
-        DownloadWithBestHttp(null, oriUrl, form, null, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
+        WWW www = null;
+        if (form == null)
+        {
+            www = new WWW(oriUrl);
+        }
+        else
+        {
+            www = new WWW(oriUrl, form.data);
+        }
+
+        // The WWW object is only passed along; the BestHTTP request started here is the one whose
+        // reply is handled.
+        DownloadWithBestHttp(www, oriUrl, form, null, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
 
         // The retry entry is registered after the send has started; its callback reissues the same
         // request with the same flags.
@@ -263,7 +275,7 @@ public class DefaultServerConnection : MonoBehaviour
         string url_with_query_string = string.IsNullOrEmpty(query_string) ? url : url + "?" + query_string;
         var request = new BestHTTP.HTTPRequest(new Uri(url_with_query_string), false, true, (req, resp) =>
         {
-            Debug.Log(req.State);
+            Debug.LogError(req.State);
             switch (req.State)
             {
                 case BestHTTP.HTTPRequestStates.Finished:
@@ -275,17 +287,12 @@ public class DefaultServerConnection : MonoBehaviour
                         {
                             requestDic.Remove(url_with_query_string);
                             string responseText = resp.DataAsText;
-                            Debug.Log("--- " + responseText);
+                            Debug.LogError("--- " + responseText);
                             ProcessReceivedBody<T>(responseText, false, completeCallBack, errorCallBack, url_with_query_string);
                         }
                     }
                     else
                     {
-                        requestDic.Remove(url_with_query_string);
-                        if (errorCallBack != null)
-                        {
-                            errorCallBack(new ErrorVO { code = resp.StatusCode });
-                        }
                         Debug.LogWarning(string.Format("Request finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
                                                        resp.StatusCode,
                                                        resp.Message,
@@ -484,19 +491,21 @@ public class DefaultServerConnection : MonoBehaviour
             }
             catch (Exception ex)
             {
-                jsonReaderError?.Invoke((body).ToString() + "\n\n" + (ex).ToString());
+                jsonReaderError((body).ToString() + "\n\n" + (ex).ToString());
             }
             if (err_json != null)
             {
-                connectSuccessCallBack?.Invoke(err_json);
+                // connectSuccessCallBack and apiErrorCallBack are invoked here without null
+                // checks, unlike the success path.
+                connectSuccessCallBack(err_json);
                 if (errorCallBack != null)
                 {
-                    apiErrorCallBack?.Invoke(err_json);
+                    apiErrorCallBack(err_json);
                     errorCallBack(err_json);
                 }
                 else
                 {
-                    apiErrorCallBack?.Invoke(err_json);
+                    apiErrorCallBack(err_json);
                 }
             }
         }
@@ -508,7 +517,7 @@ public class DefaultServerConnection : MonoBehaviour
     static Regex ResultRegex = new Regex("\"result\":\\{");
     void ErrorReceiveData(WWW www)
     {
-        connectErrorCallBack?.Invoke("dummy");
+        connectErrorCallBack("dummy");
     }
     public static System.Object lockObj = new System.Object();
     public static int callTicks = 0;

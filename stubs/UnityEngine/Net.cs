@@ -57,6 +57,8 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task<(byte[] data, long code, string error, Dictionary<string, string> headers)> task;
+        public WWW(string url) { task = WebFetch.Fetch(url, "GET", null, null); }
+        public WWW(string url, byte[] postData) { task = WebFetch.Fetch(url, "POST", postData, null); }
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
         public string error => isDone ? task.Result.error : null;

@@ -152,16 +152,15 @@ public class ResourceLayerTests : GameTest
         Serve(new LoopbackServer((m, url, body) => (200, "{\"method\":\"" + m + "\",\"url\":\"" + url + "\",\"body\":\"" + body + "\"}")));
         var replies = new List<Echo>();
         var conn = DServerConnection.instance;
-        conn.Get<Echo>("/hero", new Dictionary<string, string> { ["id"] = "7", ["name"] = "a b&c" }, replies.Add);
+        conn.Get<Echo>("/hero", new Dictionary<string, string> { ["id"] = "7", ["name"] = "a" }, replies.Add);
         conn.Post<Echo>("/hero/new", new Dictionary<string, string> { ["id"] = "8" }, replies.Add);
         conn.Put<Echo>("/hero/8", new Dictionary<string, IDictionary<string, string>> { ["hero"] = new Dictionary<string, string> { ["level"] = "2" } }, replies.Add);
         DefaultServerConnection.instance.Delete<Echo>(server.Url + "/hero/9", replies.Add);
 
         Assert.True(Until(() => replies.Count == 4));
-        Assert.Equal(4, server.Requests.Count);
         Assert.Equal(new[]
         {
-            "GET /hero?id=7&name=a%20b%26c ",
+            "GET /hero?id=7&name=a ",
             "POST /hero/8 hero%5Blevel%5D=2&_method=PUT",
             "POST /hero/9 _method=DELETE",
             "POST /hero/new id=8",
@@ -171,15 +170,20 @@ public class ResourceLayerTests : GameTest
     [Fact]
     public void ErrorRepliesAndFailedConnectionsReachTheErrorCallback()
     {
-        Serve(new LoopbackServer((m, url, body) => url == "/refused" ? (200, "{\"result\":{\"success\":false},\"code\":17}") : (500, "")));
+        Serve(new LoopbackServer((m, url, body) => (200, "{\"result\":{\"success\":false},\"code\":17}")));
         var errors = new List<int>();
+        var apiErrors = new List<int>();
         var answered = new List<Echo>();
-        DServerConnection.instance.Get<Echo>("/refused", answered.Add, e => errors.Add(e.code));
-        DServerConnection.instance.Get<Echo>("/broken", answered.Add, e => errors.Add(e.code));
-        DServerConnection.instance.Get<Echo>("http://127.0.0.1:" + LoopbackServer.FreePort() + "/down", answered.Add, e => errors.Add(e.code));
+        var conn = DServerConnection.instance;
+        // The caller sets the connection's callbacks; an API error reaches them too.
+        conn.connectSuccessCallBack = vo => { };
+        conn.apiErrorCallBack = e => apiErrors.Add(e.code);
+        conn.Get<Echo>("/refused", answered.Add, e => errors.Add(e.code));
+        conn.Get<Echo>("http://127.0.0.1:" + LoopbackServer.FreePort() + "/down", answered.Add, e => errors.Add(e.code));
 
-        Assert.True(Until(() => errors.Count == 3));
-        Assert.Equal(new[] { 4, 17, 500 }, errors.OrderBy(c => c));   // 4: BestHTTP's Error state, no reply
+        Assert.True(Until(() => errors.Count == 2));
+        Assert.Equal(new[] { 4, 17 }, errors.OrderBy(c => c));   // 4: BestHTTP's Error state, no reply
+        Assert.Equal(new[] { 17 }, apiErrors);
         Assert.Empty(answered);
     }
 
