@@ -131,9 +131,10 @@ public class SkillTests : GameTest
     }
 
     [Fact]
-    public void ConsumableSkillsChargeTheirCostOnceOrRefuse()
+    public void ConsumableSkillsChargeTheirCostOrRefuse()
     {
-        // Skill 1: ItemID 20 costs 2 health; skill 2: ItemID 25 costs 2 armour, else 2 health.
+        // Skill 1: ItemID 20 costs 2 hearts (2 health points each); skill 2: ItemID 25 costs
+        // 2 armour, else 2 hearts.
         StartRun(seed: 7, save: () =>
         {
             ES3.Save("Skill1", 20);
@@ -143,14 +144,13 @@ public class SkillTests : GameTest
         Health.CurrentArmor = 0;
 
         Assert.True(Use(1));
-        Assert.Equal(4, Health.CurrentHealth);
+        Assert.Equal(2, Health.CurrentHealth);
 
         // Armour first; with neither 2 armour nor more than 2 health nothing is spent.
         Health.CurrentArmor = 2;
         Assert.True(Use(2));
-        Assert.Equal((0, 4), (Health.CurrentArmor, Health.CurrentHealth));
+        Assert.Equal((0, 2), (Health.CurrentArmor, Health.CurrentHealth));
         Assert.True(EngineLoop.StepUntil(() => Skills.Skill2.Cooldown.Ready(), 1100));
-        Health.CurrentHealth = 2;
         Assert.False(Use(2));
         Assert.Equal((0, 2), (Health.CurrentArmor, Health.CurrentHealth));
 
@@ -298,6 +298,7 @@ public class SkillTests : GameTest
             // Maximum health grows on every second sacrifice.
             int max = Health.MaximumHealth;
             Assert.True(EngineLoop.StepUntil(() => Skills.Skill1.Cooldown.Ready(), 600));
+            Health.CurrentHealth = 6;
             Assert.True(Use(1));
             Assert.Equal(max + 2, Health.MaximumHealth);
         }),

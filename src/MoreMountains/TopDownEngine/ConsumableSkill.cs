@@ -88,11 +88,11 @@ namespace MoreMountains.TopDownEngine
                         return false;   
                     }
                 case ConsumeTypes.Health:
-                    // The check keeps at least one health left. For example, a count of 3 needs
-                    // current health of at least 4 and removes 3.
+                    // The health cost is charged at twice ConsumeCount. For example, a count of 3
+                    // needs current health of at least 4 and removes 6.
                     if (Health.CurrentHealth > 2 && Health.CurrentHealth > ConsumeCount)
                     {
-                        Health.RemoveHealth(ConsumeCount);
+                        Health.RemoveHealth(ConsumeCount * 2);
                         return true;
                     }
                     else
@@ -119,7 +119,7 @@ namespace MoreMountains.TopDownEngine
                     }
                     if(Health.CurrentHealth > 2 && Health.CurrentHealth > ConsumeCount)
                     {
-                        Health.RemoveHealth(ConsumeCount);
+                        Health.RemoveHealth(ConsumeCount * 2);
                         return true;
                     }
                     return false;
