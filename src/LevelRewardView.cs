@@ -122,11 +122,11 @@ public class LevelRewardView : BaseView
 
         for (int i = 0; i < grid.childCount; i++)
         {
-            // Cumulative bands over a roll in [0, 1): band 1 is 0 to 0.15 (new weapon), 2 is
-            // 0.15 to 0.6 (skill), 3 is 0.6 to 0.75 (health), 4 is 0.75 to 0.9 (ammo). A roll of
-            // 0.9 or more matches no band and stays 0 (upgrade).
+            // Cumulative bands over a roll in [0, 0.9): band 1 is 0 to 0.15 (new weapon), 2 is
+            // 0.15 to 0.6 (skill), 3 is 0.6 to 0.75 (health), 4 is 0.75 to 0.9 (ammo). No roll is
+            // below 0, so band 0 (upgrade) is never chosen here.
             float[] r = new float[] { 0f, 0.15f, 0.6f, 0.75f, 0.9f };
-            float randomValue = Random.Range(0f, 1f);
+            float randomValue = Random.Range(0f, 0.9f);
             int rewardNumber = 0;
             for (int j = 0; j < r.Length; j++)
             {
@@ -143,13 +143,12 @@ public class LevelRewardView : BaseView
                 case 0:
                     // upgrade weapon
                     rv = 0;
-                    // With no upgrades left the card is rolled again. With one left, choose the
-                    // slot not already offered and not maxed, so the same slot is never offered twice.
+                    // With no upgrades left rv stays 0. With one left, choose the slot not already
+                    // offered and not maxed, so the same slot is never offered twice.
                     switch (leftTimes)
                     {
                         case 0:
-                            i--;
-                            continue;
+                            break;
                         case 1:
                             if (rewardType.Contains(LevelRewardType.LevelRewardType_PrimaryWeaponUpgrade))
                             {

@@ -295,30 +295,28 @@ public class InRunScreenTests : CombatTest
         KillBoss();
         WaitOpen("prefab_ui_levelrewardpanel");
 
-        // Three cards (new weapon, second skill, full health or ammo, or a weapon's next quality): here
-        // full ammo, a skill and the pistol in hand upgraded.
+        // Three cards (new weapon, second skill, full health or ammo): here full health, a skill
+        // and full ammo.
         string Card(int i, string part) => TextAt(LevelReward + "bottom/Grid/card" + i + "/" + part);
-        Assert.Equal(new[] { "弹药回满", "必杀技能", "主手武器升级" }, Enumerable.Range(1, 3).Select(i => Card(i, "info")));
-        Assert.Equal(ArtifactObserver.ArtifactsList[69].data.ItemName, Card(1, "name"));
-        Assert.Contains(SkillManager.SkillData2List, s => s.ItemName == Card(2, "name"));
-        Assert.Equal(WeaponManager.GetWeaponData(2).ItemName, Card(3, "name"));
+        Assert.Equal(new[] { "血量回满", "必杀技能", "弹药回满" }, Enumerable.Range(1, 3).Select(i => Card(i, "info")));
+        Assert.Equal(ArtifactObserver.ArtifactsList[67].data.ItemName, Card(1, "name"));
+        var skill = SkillManager.SkillData2List.First(s => s.ItemName == Card(2, "name"));
+        Assert.Equal(ArtifactObserver.ArtifactsList[69].data.ItemName, Card(3, "name"));
 
-        // The upgrade, taken once its video is watched, replaces the weapon; a second card is not given.
+        // The skill, taken once its video is watched, becomes the second skill; a second card is not given.
         int videos = GameManager.Instance.AdPlayTimes;
-        int skill2 = ES3.Load<int>("Skill2");
-        Click(LevelReward + "bottom/Grid/card3/base1");
-        Assert.Equal("weapon_02", Player.CharacterInventory.WeaponInventory.Content[0].ItemID);
-        Assert.Equal(videos + 1, GameManager.Instance.AdPlayTimes);
         Click(LevelReward + "bottom/Grid/card2/base1");
-        Assert.Equal((skill2, videos + 1), (ES3.Load<int>("Skill2"), GameManager.Instance.AdPlayTimes));
+        Assert.Equal((skill.ItemID, videos + 1), (ES3.Load<int>("Skill2"), GameManager.Instance.AdPlayTimes));
+        Click(LevelReward + "bottom/Grid/card3/base1");
+        Assert.Equal(videos + 1, GameManager.Instance.AdPlayTimes);
 
-        // Closing saves and goes on to the next level, with the upgraded weapon.
+        // Closing saves and goes on to the next level.
         Assert.True(EngineLoop.StepUntil(() => SceneName == "scene_game" && Map != null && Map.CurrentTotalLevel == 4, 2000));
         WaitScene("scene_game");
         EngineLoop.Step(2);
         Assert.Equal((2, 1), (ES3.Load<int>("CurrentWorld"), ES3.Load<int>("CurrentLevel")));
         Assert.Null(View("prefab_ui_levelrewardpanel"));
-        Assert.Equal("weapon_02", Player.CharacterInventory.WeaponInventory.Content[0].ItemID);
+        Assert.Equal(skill.ItemID, ES3.Load<int>("Skill2"));
         AssertNoErrors();
     }
 
