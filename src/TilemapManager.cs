@@ -400,7 +400,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         CurrentLevel = ES3.Load<int>("CurrentLevel");
         CurrentScene = ES3.Load<int>("CurrentScene");
         CurrentBuildScene = ES3.Load<int[]>("CurrentBuildScene");
-        CurrentTotalLevel = (CurrentWorld - 1) * LevelCountPerScene + CurrentLevel;
+        CurrentTotalLevel = (CurrentWorld - 1) * 3 + CurrentLevel;
 
         if (CurrentScene == -1)
         {

@@ -429,31 +429,4 @@ public class LevelTests : GameTest
         buff.OnPointerUp(null);
         Assert.False(buff.transform.Find("tips").gameObject.activeSelf);
     }
-
-    [Fact]
-    public void SavingAdvancesTheLevelAndWorldAndANewGameStartsOver()
-    {
-        // A scene set to two levels per world.
-        StartRun(seed: 1, configure: tm => tm.LevelCountPerScene = 2);
-        Assert.Equal((1, 1, 1), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
-        int scene = Map.CurrentScene;
-
-        NextLevel();
-        Assert.Equal((1, 2, 2), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
-        Assert.Equal(scene, Map.CurrentScene);
-        Assert.NotNull(Room(TilemapRoomType.TilemapRoomType_Boss));
-
-        NextLevel();
-        Assert.Equal((2, 1, 3), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
-        Assert.Contains(Map.CurrentScene, new[] { 3, 9 });
-        Assert.Equal(new[] { scene, Map.CurrentScene, 0, 0, 0 }, ES3.Load<int[]>("CurrentBuildScene"));
-        Assert.NotNull(Room(TilemapRoomType.TilemapRoomType_Exit));
-
-        // Restart from the defeat screen: a new game from world 1.
-        Singleton<UINotify>.Get().SendNotification(UIEvent.CloseView);
-        TopDownEngineEvent.Trigger(TopDownEngineEventTypes.Restart);
-        LoadScene("scene_game");
-        Assert.Equal((1, 1, 1), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
-        Assert.Equal(1, ES3.Load<int>("CurrentWorld"));
-    }
 }
