@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -80,6 +81,10 @@ public class ResourceLayerTests : GameTest
     {
         res = Singleton<PckChecker>.Get().CacheResFolder;
         Directory.CreateDirectory(res);
+        // ResMgr is one per process: each test starts it as a new process would, with no index
+        // file read yet.
+        foreach (var field in typeof(ResMgr).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("_loaded")))
+            field.SetValue(ResMgr.Get(), false);
     }
 
     public override void Dispose()

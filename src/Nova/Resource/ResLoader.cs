@@ -33,6 +33,7 @@ namespace Nova.Resource
 
 		private ResLoaderConfig _conf;
 		private HashSet<string> _cacheIndex = new HashSet<string>();
+		private List<KeyValuePair<string, System.Action<string, ResLoadStatus>>> _missing = new List<KeyValuePair<string, System.Action<string, ResLoadStatus>>>();
 
 		public int 	LoadStatus 	{ get; private set; } = ST_NOT_STARTED;
 		public bool IsReady 	{ get { return LoadStatus == 0; } }
@@ -48,6 +49,7 @@ namespace Nova.Resource
 		public void Shutdown()
 		{
 			Clear();
+			_missing.Clear();
 			LoadStatus = ST_NOT_STARTED;
 		}
 
@@ -72,13 +74,23 @@ namespace Nova.Resource
 			}
 		}
 
+		/// <summary>
+		/// Answers the requests for files in neither folder with status -1.
+		/// </summary>
 		public void Update()
 		{
+			List<KeyValuePair<string, System.Action<string, ResLoadStatus>>> missing = _missing;
+			_missing = new List<KeyValuePair<string, System.Action<string, ResLoadStatus>>>();
+			foreach (var it in missing)
+			{
+				it.Value(it.Key, new ResLoadStatus { status = -1, res_path = GetAssetPath(it.Key) });
+			}
 		}
 
 		/// <summary>
-		/// Answers at once, as the files are local. An empty name asks for nothing and gets no
-		/// answer: ResMgr leaves an index file's name empty when there is no such file.
+		/// A local file is answered at once; a file in neither folder, which there is no server to
+		/// fetch from, is answered as failed on the next Update. An empty name asks for nothing and
+		/// gets no answer: ResMgr leaves an index file's name empty when there is no such file.
 		/// </summary>
 		public void LoadRes(string file, System.Action<string, ResLoadStatus> callback)
 		{
@@ -89,7 +101,11 @@ namespace Nova.Resource
 
 			ResLoadStatus st = new ResLoadStatus();
 			st.res_path = GetAssetPath(file);
-			st.status = File.Exists(st.res_path) ? 0 : -1;
+			if (!File.Exists(st.res_path))
+			{
+				_missing.Add(new KeyValuePair<string, System.Action<string, ResLoadStatus>>(file, callback));
+				return;
+			}
 			callback(file, st);
 		}
 

@@ -103,7 +103,6 @@ namespace Nova.Resource
 			bundle_map_file = conf.bundle_map_file;
 			bundle_met_file = conf.bundle_met_file;
 			atlas_map_file = conf.atlas_met_file;
-			asset_map_loaded = atlas_map_loaded = bundle_map_loaded = bundle_met_loaded = false;
 			Status = ResMgrStatus.ST_WAITING;
 			
 			loader.Start(conf.loaderConf);
@@ -160,11 +159,11 @@ namespace Nova.Resource
 						Status = ResMgrStatus.ST_READY;
 					else 
 					{
-						Status = ResMgrStatus.ST_DOWNLOADING_MAP;
 						loader.LoadRes(bundle_map_file, OnLoadBundleMap);
 						loader.LoadRes(asset_map_file, OnLoadAssetMap);
 						loader.LoadRes(bundle_met_file, OnLoadBundleMet);	
 						loader.LoadRes(atlas_map_file, OnLoadAtlasMap);
+						Status = ResMgrStatus.ST_DOWNLOADING_MAP;
 					}
 				}else if(loader.IsError)
 					Status = ResMgrStatus.ST_RES_LOADER_ERROR;
