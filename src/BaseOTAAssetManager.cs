@@ -69,8 +69,8 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
     }
 
     /// <summary>
-    /// Calls callback once, when the last URL is done (a malformed URL counts as done); with an
-    /// empty list it is never called. The resource index is read again after each unpacked pack.
+    /// Calls callback once, when the last URL is done; with an empty list it is never called, and a
+    /// malformed URL returns early leaving the count unfinished.
     /// </summary>
     public virtual void GetAssetList(List<string> urlList, int version, Action callback, OTADownloaderType type)
     {
@@ -81,8 +81,7 @@ public class BaseOTAAssetManager : Singleton<BaseOTAAssetManager>
             if (url.LastIndexOf('/') + 1 > url.Length - 1)
             {
                 Debug.LogError("The url format is not right :" + url);
-                if (--urlCount == 0) callback();
-                continue;
+                return;
             }
             filename = url.Substring(url.LastIndexOf('/') + 1);
             string savePath = Path.Combine(Singleton<PckChecker>.Get().CacheResFolder, filename);

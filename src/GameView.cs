@@ -1168,8 +1168,7 @@ public class GameView : BaseView
     public void ArtifactRewardChestAnimation(int index)
     {
         // Chest stages cycle 0, 1, 2: each call hides the previous stage, and stage 0 hides stage
-        // 2. A counter past the last stage (no room reward left in this scene) keeps the last one.
-        index = Mathf.Min(index, chestdotween.Length - 1);
+        // 2.
         if(index == 0)
         {
             chestdotween[2].gameObject.SetActive(false);

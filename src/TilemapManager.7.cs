@@ -32,7 +32,7 @@ MMEventListener<MMSaveGameEvent>
 		{
 			Vector3Int point;
 			List<Vector3Int> originPointList = new List<Vector3Int>();
-			// The int overload excludes 3 as an upper bound, so this is case 1 or case 2 with
+			// The int overload excludes 2 as an upper bound, so this is case 1 or case 2 with
 			// equal odds.
 			int chosenCase = Random.Range(1, 3);
 			switch (chosenCase)
@@ -72,7 +72,8 @@ MMEventListener<MMSaveGameEvent>
 											 Random.Range(3, height - 3), 0);
 
 							// Only the quadrants where the whole cluster stays inside a 3-tile
-							// margin are offered; a cluster with none that fits is skipped.
+							// margin are offered. At least one must fit, otherwise indexing
+							// directionX below is out of range.
 							List<int> directionX = new List<int>();
 							List<int> directionY = new List<int>();
 							if (startPosition.x + irregularWidth < width - 3
@@ -99,7 +100,6 @@ MMEventListener<MMSaveGameEvent>
 								directionX.Add(-1);
 								directionY.Add(-1);
 							}
-							if (directionX.Count == 0) continue;
 							int randomIndex = Random.Range(0, directionX.Count);
 							int currDirX = directionX[randomIndex];
 							int currDirY = directionY[randomIndex];

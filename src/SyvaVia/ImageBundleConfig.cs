@@ -42,11 +42,11 @@ namespace SyvaVia
         public void OnEnable()
         {
             _image = GetComponent<Image>();
+            //这种动画，图片只修改透明度，会导致图片直接展示最终效果而后透出， 这个要去除
+            oldImageEnableState = _image.enabled;
+            _image.enabled =  false;
             if (_image != null)
             {
-                //这种动画，图片只修改透明度，会导致图片直接展示最终效果而后透出， 这个要去除
-                oldImageEnableState = _image.enabled;
-                _image.enabled =  false;
                 _originalColor = _image.color;
             }
 

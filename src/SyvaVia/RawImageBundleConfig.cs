@@ -55,7 +55,7 @@ namespace SyvaVia
         
         public override IEnumerator ChangeHolderAsset()
         {
-	        Debug.Log("--------------------------texture : "+this.texture);
+	        Debug.LogError("--------------------------texture : "+this.texture);
 	        _rawImage.enabled = true;
             // The image is shown fully transparent until the texture is assigned.
             _rawImage.color = new Color(_rawImage.color.r, _rawImage.color.g, _rawImage.color.b, 0);

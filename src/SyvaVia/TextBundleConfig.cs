@@ -41,11 +41,11 @@ namespace SyvaVia
         public void OnEnable()
         {
             _textT = GetComponent<Text>();
+            // The text is hidden until a font is applied.
+            _textT.enabled =  false;
             StartCoroutine(ChangeHolderAsset());
             if (_textT != null)
             {
-                // The text is hidden until a font is applied.
-                _textT.enabled =  false;
                 // Color.clear means "not captured yet": the first enable records the color and
                 // later enables restore it.
                 if (_originalColor == Color.clear)

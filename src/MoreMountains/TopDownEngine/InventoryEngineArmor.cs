@@ -10,9 +10,9 @@ namespace MoreMountains.TopDownEngine
 	[CreateAssetMenu(fileName="InventoryEngineArmor", menuName="MoreMountains/TopDownEngine/InventoryEngineArmor", order=1)]
 	public class InventoryEngineArmor : InventoryEngine.InventoryItem 
 	{
-		/// the amount of armor to add when using this item
+		/// the amount of health to add when using this item
 		[Header("Armor")]
-		[MMInformation("Here you need specify the amount of armor gained when using this item.",MMInformationAttribute.InformationType.Info,false)]
+		[MMInformation("Here you need specify the amount of health gained when using this item.",MMInformationAttribute.InformationType.Info,false)]
 
 				
 		public int ArmorBonus;

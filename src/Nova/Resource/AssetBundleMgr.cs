@@ -104,8 +104,6 @@ namespace Nova.Resource
 		{
 			foreach (var info in _assetBundleMap.Values)
 			{
-				// A bundle still loading has no AssetBundle yet.
-				if (info.bundle == null) continue;
 				info.bundle.Unload(true);
 				Object.Destroy(info.bundle);
 			}
@@ -153,8 +151,7 @@ namespace Nova.Resource
 				}
 				else
 				{
-					// A bundle still loading is taken from its request, which then finishes at once.
-					Object asset = (info.bundle ?? info.createRequest.assetBundle).LoadAsset(name);
+					Object asset = info.bundle.LoadAsset(name);
 
 					if (asset != null)
 					{
@@ -953,7 +950,7 @@ namespace Nova.Resource
 			Asset = asset;
 			count = 1;
 
-			AssetList[name] = this;
+			AssetList.Add(name, this);
 		}
 
 		public void AddRef()

@@ -52,6 +52,7 @@ namespace Nova.Resource
 			#endregion
 
 			AssetBundle bundle = AssetBundle.LoadFromFile(assetPath);
+			Object.DontDestroyOnLoad(bundle);
 
 
 			#region debug
@@ -66,7 +67,6 @@ namespace Nova.Resource
 				UnityEngine.Debug.LogError("create bundle failed: " + bdName);
 				return null;
 			}
-			Object.DontDestroyOnLoad(bundle);
 
 			return bundle;
 		}
