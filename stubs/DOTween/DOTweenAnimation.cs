@@ -32,10 +32,6 @@ namespace DG.Tweening
         public Color endValueColor = new Color(1, 1, 1, 1);
         public string endValueString = "";
 
-        public bool hasOnStart;
-        public bool hasOnPlay;
-        public bool hasOnUpdate;
-        public bool hasOnStepComplete;
         public bool hasOnComplete;
         public bool hasOnRewind;
         public UnityEvent onStart = new UnityEvent();

@@ -22,7 +22,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => Calls.Add(call);
         public void RemoveListener(UnityAction call) => Calls.Remove(call);
         public override void RemoveAllListeners() => Calls.Clear();
-        public int GetListenerCount() => Calls.Count;
         public void Invoke() { foreach (var c in Calls.ToArray()) c(); }
     }
 

@@ -6,10 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class GridLayout : Behaviour
-    {
-        public Vector3 cellSize { get; set; } = Vector3.one;
-    }
+    public class GridLayout : Behaviour { }
     public class Grid : GridLayout { }
 }
 

@@ -13,15 +13,12 @@ namespace Nova.Resource
 	{
 		public Ziper ziper = new Ziper();
 
-		private string _cacheResFolder;
-
 		/// <summary>
-		/// persistentDataPath/Res unless set.
+		/// persistentDataPath/Res.
 		/// </summary>
 		public string CacheResFolder
 		{
-			get { return _cacheResFolder ?? Path.Combine(Application.persistentDataPath, "Res"); }
-			set { _cacheResFolder = value; }
+			get { return Path.Combine(Application.persistentDataPath, "Res"); }
 		}
 
 		/// <summary>

@@ -94,18 +94,13 @@ namespace Nova.Resource
 	}
 
 	/// <summary>
-	/// Bundle metadata read from "bundle,md5,size" lines, kept by bundle name.
+	/// Bundle metadata ("bundle,md5,size" lines). ResMgr hands it the file, but nothing reads the
+	/// metadata, so none is kept.
 	/// </summary>
 	public class ResMetMap
 	{
-		private Dictionary<string, string[]> _map = new Dictionary<string, string[]>();
-
 		public void Parse(string text)
 		{
-			foreach (string[] fields in ResIdxMap.Lines(text))
-			{
-				_map[fields[0]] = fields;
-			}
 		}
 	}
 }

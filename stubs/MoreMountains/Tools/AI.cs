@@ -7,10 +7,9 @@ using UnityEngine;
 
 namespace MoreMountains.Tools
 {
-    /// <summary>What actions and decisions share: their label and brain, initialized once.</summary>
+    /// <summary>What actions and decisions share: their brain, initialized once.</summary>
     public abstract class AIBrainPart : MonoBehaviour
     {
-        public string Label;
         protected AIBrain _brain;
         bool _initialized;
 

@@ -25,7 +25,6 @@ namespace MoreMountains.Tools
 
     public class MMProgressBar : MonoBehaviour
     {
-        public float BarProgress;
     }
 
     public class MMConeOfVision : MonoBehaviour

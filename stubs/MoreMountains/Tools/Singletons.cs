@@ -18,7 +18,7 @@ namespace MoreMountains.Tools
                     _instance = FindObjectOfType<T>();
                     if (_instance == null)
                     {
-                        var go = new GameObject(typeof(T).Name + "_AutoCreated");
+                        var go = new GameObject(typeof(T).Name);
                         _instance = go.AddComponent<T>();
                     }
                 }
