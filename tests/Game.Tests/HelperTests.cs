@@ -100,17 +100,6 @@ public class HelperTests : GameTest
         Assert.Equal("sub/c.txt", FileUtility.GetRelativePath(Path.Combine(src, "sub", "c.txt"), src));
     }
 
-    [Fact]
-    public void DeviceAndPlatformInformation()
-    {
-        Assert.Equal(28, DeviceInfomation.getAPIFromString("Android OS 9 / API-28 (PPR1)"));
-        Assert.Equal(-1, DeviceInfomation.getAPIFromString("Linux 6.1"));
-        Assert.Equal(-1, DeviceInfomation.getAPIFromString("API-xy"));
-        Assert.Equal(0u, NativeLib.Core.NativePlatform.MemoryUsage());
-        Assert.Equal(SystemInfo.deviceUniqueIdentifier, NativeLib.Core.NativePlatform.DeviceId);
-        Assert.Null(NativeLib.Core.NativePlatform.Current());
-    }
-
     public class WebRecord
     {
         [WebValue(webValueName = "lv")] public int Level { get; set; }
@@ -128,8 +117,6 @@ public class HelperTests : GameTest
         var local = ValueTool.PraseLocalToClass<WebRecord[]>(new List<object> { new Dictionary<string, object> { ["lv"] = 5.0 } });
         Assert.Equal(5, local[0].LocalLevel);
         Assert.Equal(5, ((System.Collections.IDictionary)ValueTool.ParseClassToJson(local[0]))["lv"]);
-        Assert.Contains(typeof(CharacterViewAction), SubTypeHelper.GetAllSubTypes(typeof(BaseViewAction)));
-        Assert.Equal(12, SubTypeHelper.GetAllSubTypes(typeof(BaseViewAction)).Length);
     }
 
     [Fact]

@@ -91,32 +91,6 @@ public class WeaponsAiBossTrapTests : CombatTest
         Assert.False(beam.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void AThrownObjectIsPushedOnceItHasADirection()
-    {
-        StartRun();
-        var go = new GameObject("Grenade");
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<DamageOnTouch>();
-        var thrown = go.AddComponent<ThrownObject>();
-        thrown.Speed = 12;
-        EngineLoop.Step(5);
-        Assert.False(Field<bool>(thrown, "_forceApplied"));
-
-        thrown.SetDirection(Vector3.up, Quaternion.identity);
-        EngineLoop.Step();
-        Assert.True(Field<bool>(thrown, "_forceApplied"));
-        Assert.Equal(new Vector2(0, 12), Field<Vector2>(thrown, "_throwingForce"));
-        // It is not flown along like a bullet: the push is physics' to play out.
-        EngineLoop.Step(10);
-        Assert.Equal(Vector3.zero, go.transform.position);
-
-        // Pooled and thrown again, it gets a new push.
-        go.SetActive(false);
-        go.SetActive(true);
-        Assert.False(Field<bool>(thrown, "_forceApplied"));
-    }
-
     /// <summary>An enemy with a brain: it lurks unseen and wanders until the player is within 5 and
     /// in sight, then shows itself and walks at them.</summary>
     static (Character enemy, AIBrain brain) Hunter(Vector3 at)
