@@ -174,9 +174,6 @@ public class TalkingView : BaseView
 	    // talkingQuestIndex is only set when some row has a quest; otherwise it keeps the value
 	    // from the previous NPC shown by this view.
 	    talkingSubIndex = talkingState[npcIndex - 1] ? talkingQuestIndex : 1;
-	    // As in SelectBranch, the flag follows the first row of the stage shown, so a talk that opens
-	    // on its quest stage shows and checks the quest.
-	    talkingState[npcIndex - 1] = stTalkingBranchs[talkingSubIndex - 1][0].quest != 0;
 
 	    npchead.sprite = npcData.Icon;
 	    npchead.SetNativeSize();

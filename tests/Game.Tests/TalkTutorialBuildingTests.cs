@@ -119,9 +119,11 @@ public class TalkTutorialBuildingTests : GameTest
         Assert.Equal(new[] { 1, 0, 0, 2 }, ES3.Load<int[]>("LootCount").Take(4));
         Assert.Equal(2, ES3.Load<int[]>("NpcTalkingIndex")[1]);
 
-        // The NPC's second talk opens on its quest stage.
+        // The NPC's second talk.
         Click(Hub + "root/bottomright/pickup");
         EngineLoop.Step(40);
+        Assert.False(Shown(Talk + "list/quest"));
+        Reply(1);
         Assert.Equal("Soul essence for a few more things?", TextAt(Talk + "content"));
         Assert.True(Shown(Talk + "list/quest"));
         Assert.Equal("1/1", TextAt(Talk + "list/quest/items/item1/count"));
@@ -133,6 +135,15 @@ public class TalkTutorialBuildingTests : GameTest
         Assert.Equal("5", TextAt(Hub + "root/topright/soul/soulvalue"));
         Assert.All(ES3.Load<int[]>("LootCount"), n => Assert.Equal(0, n));
         Assert.Equal(3, ES3.Load<int[]>("NpcTalkingIndex")[1]);
+
+        // Its last talk holds no quest.
+        Click(Hub + "root/bottomright/pickup");
+        EngineLoop.Step(40);
+        Assert.Equal("Thanks for the trades. Come back any time.", TextAt(Talk + "content"));
+        Assert.False(Shown(Talk + "list/quest"));
+        Reply(1);
+        Assert.Null(View("prefab_ui_talkingpanel"));
+        AssertNoErrors();
     }
 
     [Fact]
