@@ -66,6 +66,7 @@ public class LogoView : BaseView
         Singleton<LoadingManager>.Get().LoadLoadingScene(ES3.Load<int>("GuideIndex") == 0 ? "scene_guide" : "scene_colony");
         // Starting a new game clears the save flag, so continue is hidden on the next visit.
         ES3.Save<bool>("SavedData", false);
+        GameManager.NewGame = true;
         ES3.Save<int>("TemporaryCharacterId", 0);
     }
 

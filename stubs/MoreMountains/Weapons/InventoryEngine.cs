@@ -65,10 +65,10 @@ namespace MoreMountains.InventoryEngine
     /// <summary>
     /// A list of item stacks, named by its game object (for example "MainInventory"). It answers
     /// Pick events sent to its name; Owner is the character it belongs to. A Persistent inventory
-    /// writes its slots (ItemID and quantity each) on the "Save" MMGameEvent and reads them back on
-    /// "Load" (file "&lt;name&gt;.inventory" in the "Inventory" save folder).
+    /// writes its slots (ItemID and quantity each) on the "Save" MMGameEvent or MMSaveGameEvent and
+    /// reads them back on "Load" (file "&lt;name&gt;.inventory" in the "Inventory" save folder).
     /// </summary>
-    public class Inventory : MonoBehaviour, MMEventListener<MMInventoryEvent>, MMEventListener<MMGameEvent>
+    public class Inventory : MonoBehaviour, MMEventListener<MMInventoryEvent>, MMEventListener<MMGameEvent>, MMEventListener<MMSaveGameEvent>
     {
         /// <summary>Coin drop bonus ratio from artifacts; coins picked in the world get this much extra.</summary>
         public static float CoinDrop;
@@ -210,16 +210,23 @@ namespace MoreMountains.InventoryEngine
             else if (gameEvent.EventName == "Load") LoadSavedInventory();
         }
 
+        public virtual void OnMMEvent(MMSaveGameEvent saveEvent)
+        {
+            if (Persistent && saveEvent.EventName == "Save") SaveInventory();
+        }
+
         protected virtual void OnEnable()
         {
             this.MMEventStartListening<MMInventoryEvent>();
             this.MMEventStartListening<MMGameEvent>();
+            this.MMEventStartListening<MMSaveGameEvent>();
         }
 
         protected virtual void OnDisable()
         {
             this.MMEventStopListening<MMInventoryEvent>();
             this.MMEventStopListening<MMGameEvent>();
+            this.MMEventStopListening<MMSaveGameEvent>();
         }
 
         protected virtual void SaveInventory()
