@@ -35,7 +35,7 @@ public class DataLayerTests : GameTest
         Assert.Equal(new[] { 1, 2, 2, 1 }, new[] { data.StQuest[0].item1, data.StQuest[0].count1, data.StQuest[0].item2, data.StQuest[0].count2 });
 
         Assert.Equal(Enumerable.Range(1, 13), data.StTalking.Keys.OrderBy(k => k));
-        Assert.Empty(data.StTalking[13]);
+        Assert.Equal(8, data.StTalking[13].Length);
         var stage = LocalDataService.GetStTalkingByIndex(1, 1);
         Assert.Equal(6, stage.Count);
         Assert.Equal(new[] { 0, 2, -1, 0, 666, 999 }, stage.Select(t => t.jump));
