@@ -153,6 +153,9 @@ public class PathTools
             case UI_Type_Enum.E_Portal:
                 path = "UI/prefab_ui_portalpanel";
                 break;
+            case UI_Type_Enum.E_PortalLevelSelect:
+                path = "UI/prefab_ui_portallevelselectpanel";
+                break;
         }
 
         return path;

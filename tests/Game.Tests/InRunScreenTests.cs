@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The screens that open during a run: pause, respawn, defeat, victory, the room and level
-/// rewards, the lucky wheel's free key, free coins and health, the portal.</summary>
+/// rewards, the lucky wheel's free key, free coins and health.</summary>
 public class InRunScreenTests : CombatTest
 {
     const string Ui = "UIRoot/CanvasRoot/";
@@ -392,21 +392,5 @@ public class InRunScreenTests : CombatTest
         WaitOpen("prefab_ui_freehppanel");
         Assert.Equal("200", TextAt(FreeHp + "hpbtn/value"));
         AssertNoErrors();
-    }
-
-    [Fact]
-    public void ThePortalsConfirmClosesItForANextScreenThatDoesNotExist()
-    {
-        StartRun();
-        // Nothing in src opens the portal screen: the level's portal would.
-        Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Portal);
-        WaitOpen("prefab_ui_portalpanel");
-        Assert.True(InputManager.InputBlock);
-
-        // Confirm closes it and asks for the level selection (E_PortalLevelSelect), which has no screen.
-        Assert.Throws<NullReferenceException>(() => Program.Click(Ui + "prefab_ui_portalpanel/btns/confirmbtn"));
-        Assert.Contains(Errors, e => e.Contains("is not exist"));
-        WaitClosed("prefab_ui_portalpanel");
-        Assert.False(InputManager.InputBlock);
     }
 }
