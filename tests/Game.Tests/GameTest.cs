@@ -90,7 +90,8 @@ public abstract class GameTest : IDisposable
 
     /// <summary>From the title screen into a run, as the mode screen starts one: the save values set by
     /// save, Random seeded, then scene_game through the loading screen (configure may change the level
-    /// generator's inspector values first).</summary>
+    /// generator's inspector values first); the level intro ends in the lucky wheel's offer, which the
+    /// player turns down.</summary>
     protected void StartRun(Action save = null, int seed = 1, Action<TilemapManager> configure = null)
     {
         BootToLogo();
@@ -100,6 +101,9 @@ public abstract class GameTest : IDisposable
         SceneBuilders.ConfigureLevel = configure;
         UnityEngine.Random.InitState(seed);
         LoadScene("scene_game");
+        if (EngineLoop.StepUntil(() => View("prefab_ui_luckywheelpanel") != null, 200))
+            Click("UIRoot/CanvasRoot/prefab_ui_luckywheelpanel/top/backbtn");
+        Assert.True(EngineLoop.StepUntil(() => View("prefab_ui_luckywheelpanel") == null, 100));
     }
 
     /// <summary>The next level, as the level reward screen goes on: "Save", the HUD closed, scene_game again.</summary>

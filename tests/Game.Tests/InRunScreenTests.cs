@@ -184,6 +184,10 @@ public class InRunScreenTests : CombatTest
         Assert.Equal(0, GameManager.Instance.PassRoomCount);
         Assert.NotNull(View("prefab_ui_gamepanel"));
         Assert.Null(View("prefab_ui_defeatpanel"));
+        // Its intro ends in the lucky wheel's offer, turned down.
+        WaitOpen("prefab_ui_luckywheelpanel");
+        Click(Ui + "prefab_ui_luckywheelpanel/top/backbtn");
+        WaitClosed("prefab_ui_luckywheelpanel");
 
         // Dead again, quit: back to the colony.
         Die();
