@@ -67,6 +67,7 @@ public class LogoView : BaseView
         // Starting a new game clears the save flag, so continue is hidden on the next visit.
         ES3.Save<bool>("SavedData", false);
         GameManager.NewGame = true;
+        MMPersistentSingleton<GameManager>.Instance.ResetAllSaves();
         ES3.Save<int>("TemporaryCharacterId", 0);
     }
 

@@ -137,21 +137,29 @@ public class RunProgressTests : CombatTest
         ES3.Save("MaximumHealth", 6);
         ES3.Save("ArtifactList", new[] { 8 });
 
-        Click(Ui + "prefab_ui_logopanel/start/grid/startbtn");
-        WaitScene("scene_colony");
-        CloseOffline();
-        RunFromNpc5();
+        void NewGame()
+        {
+            Click(Ui + "prefab_ui_logopanel/start/grid/startbtn");
+            WaitScene("scene_colony");
+            CloseOffline();
+            RunFromNpc5();
+        }
+        void PauseQuit()
+        {
+            Click(Hud + "topright/pause");
+            WaitOpen("prefab_ui_pausepanel");
+            Click(Ui + "prefab_ui_pausepanel/bottomright/exitbtn");
+            Click(Ui + "prefab_ui_subpanel/btns/confirmbtn");
+            WaitScene("scene_logo");
+        }
+        NewGame();
         Assert.Equal((1, 1, 1), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
         Assert.Equal(Player.Health.MaximumHealth, Player.Health.CurrentHealth);
         Assert.DoesNotContain(8, ES3.Load<int[]>("ArtifactList"));
 
         Main.AddItem("coin", 25);
         Main.AddItem("key", 2);
-        Click(Hud + "topright/pause");
-        WaitOpen("prefab_ui_pausepanel");
-        Click(Ui + "prefab_ui_pausepanel/bottomright/exitbtn");
-        Click(Ui + "prefab_ui_subpanel/btns/confirmbtn");
-        WaitScene("scene_logo");
+        PauseQuit();
         Assert.True(Shown(Ui + "prefab_ui_logopanel/start/grid/loadbtn"));
 
         Click(Ui + "prefab_ui_logopanel/start/grid/loadbtn");
@@ -159,6 +167,11 @@ public class RunProgressTests : CombatTest
         EngineLoop.Step(2);
         Assert.Equal((1, 1, 1), (Map.CurrentWorld, Map.CurrentLevel, Map.CurrentTotalLevel));
         Assert.Equal((25, 2), (Main.GetQuantity("coin"), Main.GetQuantity("key")));
+
+        // Quit again: a new game's run starts with none of them.
+        PauseQuit();
+        NewGame();
+        Assert.Equal((0, 0), (Main.GetQuantity("coin"), Main.GetQuantity("key")));
         AssertNoErrors();
     }
 
