@@ -86,6 +86,7 @@ public class App : Singleton<App>
     public void OnApplicationQuit()
     {
         SavePlayTime();
+        MMSaveGameEvent.Trigger("Save");
     }
 
     /// <summary>

@@ -54,9 +54,9 @@ public class RewardAndModeTests : GameTest
         Assert.Null(View("prefab_ui_offlinepanel"));
         Assert.Equal(103, ES3.Load<int>("SpaceEssence"));
         Assert.Equal("103", TextAt(Hub + "root/topright/coin/coinvalue"));
-        // The claim sets the flag; the next save stamps the time and clears it.
+        // The claim sets the flag; quitting the program saves, which stamps the time and clears it.
         Assert.True(ES3.Load<bool>("UpdateLastPlayTime"));
-        MMSaveGameEvent.Trigger("Save");
+        EngineLoop.Quit();
         Assert.False(ES3.Load<bool>("UpdateLastPlayTime"));
         Assert.InRange(DateTime.Now - ES3.Load<DateTime>("LastPlayTime"), TimeSpan.Zero, TimeSpan.FromMinutes(1));
 
