@@ -94,8 +94,12 @@ public class CombatInPlayTests : CombatTest
         var enemy = SpawnEnemy(0, Player.transform.position + new Vector3(20, 0));
         Touch(enemy.GetComponent<DamageOnTouch>(), Player);
         Assert.Equal(hp - 2, health.CurrentHealth);
+        // A hit that costs health leaves the player untouchable for a second.
         var boss = Spawn(Map.BossPrefabs[9], Player.transform.position + new Vector3(-20, 0));
         Touch(boss.GetComponent<DamageOnTouch>(), Player);
+        Assert.Equal(hp - 2, health.CurrentHealth);
+        Seconds(1.1f);
+        Touch(boss.GetComponent<DamageOnTouch>(), Player, "OnTriggerStay2D");
         Assert.Equal(hp - 4, health.CurrentHealth);
     }
 
