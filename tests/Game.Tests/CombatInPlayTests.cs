@@ -75,6 +75,29 @@ public class CombatInPlayTests : CombatTest
     }
 
     [Fact]
+    public void AMeleeWeaponInHandStrikesTheEnemyInFrontOnShootAndOnMelee()
+    {
+        StartRun();
+        Player.CharacterInventory.PickWeapon(WeaponManager.GetWeaponData(51));
+        Assert.Equal(("Melee", 20), (InHand.WeaponType.ToString(), InHand.DamageCaused));
+        var enemy = SpawnEnemy(0, InHand.transform.position + InHand.transform.right);
+        var behind = SpawnEnemy(0, InHand.transform.position - InHand.transform.right * 4);
+        enemy.Health.CurrentHealth = 50;
+        InHand.CriticalRate = 0;
+        int hp = Player.Health.CurrentHealth;
+
+        Shoot();
+        Assert.Equal(30, enemy.Health.CurrentHealth);
+        Seconds(0.5f);
+        // Skill 9 strikes with the melee weapon in hand.
+        Player.CharacterHandleWeapon.Melee();
+        EngineLoop.Step();
+        Assert.Equal(10, enemy.Health.CurrentHealth);
+        Assert.Equal((behind.Health.MaximumHealth, hp), (behind.Health.CurrentHealth, Player.Health.CurrentHealth));
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void ATrapsAnEnemysAndABosssTouchTakeThePlayersArmourThenHealth()
     {
         StartRun();

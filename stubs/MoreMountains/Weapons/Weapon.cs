@@ -1,7 +1,9 @@
 // Stand-in for the TopDownEngine weapon classes (MoreMountains.TopDownEngine), as this project
 // extended them: Weapon (input -> state machine -> use, delay between uses, the no-ammo fallback,
-// artifact and skill ratios), ProjectileWeapon (fires pooled bullets), WeaponAim (script or
-// movement aiming) and WeaponAmmo (one magazine that can be refilled).
+// artifact and skill ratios), ProjectileWeapon (fires pooled bullets), MeleeWeapon (strikes what is
+// within reach), WeaponAim (script or movement aiming) and WeaponAmmo (one magazine that can be
+// refilled).
+using System.Collections.Generic;
 using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using UnityEngine;
@@ -340,6 +342,44 @@ namespace MoreMountains.TopDownEngine
             if (Owner != null) projectile.SetOwner(Owner.gameObject, false);
             projectile.SetDirection(transform.right, transform.rotation);
             return bullet;
+        }
+    }
+
+    /// <summary>
+    /// A weapon that strikes: each use makes its damage area (once), a DamageOnTouch with
+    /// IsMeleeAttack carrying the weapon's damage, critical and knockback and sparing its wielder,
+    /// AreaOffset ahead along the weapon's aim; every Health whose collider lies within AreaRadius of
+    /// it is struck once (the engine stand-in raises no trigger, so the strike touches them itself).
+    /// </summary>
+    public class MeleeWeapon : Weapon
+    {
+        public float AreaOffset = 1f;
+        public float AreaRadius = 1.5f;
+
+        protected DamageOnTouch _damageArea;
+
+        public override void WeaponUse()
+        {
+            base.WeaponUse();
+            if (_damageArea == null)
+            {
+                _damageArea = new GameObject("MeleeDamageArea").AddComponent<DamageOnTouch>();
+                _damageArea.transform.SetParent(transform);
+                _damageArea.IsMeleeAttack = true;
+            }
+            _damageArea.transform.position = transform.position + transform.right * AreaOffset;
+            _damageArea.DamageCaused = DamageCaused;
+            _damageArea.CriticalRate = CriticalRate;
+            _damageArea.CriticalDamageRate = CriticalDamageRate;
+            _damageArea.ExtraKnockbackForce = ExtraKnockbackForce;
+            _damageArea.Owner = Owner.gameObject;
+            _damageArea.OwnerScript = Owner;
+            _damageArea.IgnoreGameObject(Owner.gameObject);
+            var struck = new HashSet<Health>();
+            foreach (var collider in FindObjectsOfType<Collider2D>())
+                if (Vector2.Distance(collider.transform.position, _damageArea.transform.position) <= AreaRadius
+                    && collider.GetComponentInParent<Health>() is Health health && struck.Add(health))
+                    _damageArea.OnTriggerEnter2D(collider);
         }
     }
 
