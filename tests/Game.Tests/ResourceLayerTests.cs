@@ -226,6 +226,19 @@ public class ResourceLayerTests : GameTest
     }
 
     [Fact]
+    public void GetAssetAsyncGivesASecondAssetFromTheOpenBundle()
+    {
+        Write("armor.ab", Bundle(("helm", "UnityEngine.Sprite"), ("boots", "UnityEngine.Sprite")));
+        StartResMgr(new[] { "helm,armor.ab", "boots,armor.ab" });
+        ResMgr.Get().GetAssetAsync("helm", new AssetLoadListener(this, "OnAsset"));
+        Assert.True(Until(() => loaded.Count == 1));
+
+        ResMgr.Get().GetAssetAsync("boots", new AssetLoadListener(this, "OnAsset"));
+        Assert.True(Until(() => loaded.Count == 2));
+        Assert.Equal("boots:boots", loaded[1]);
+    }
+
+    [Fact]
     public void ResMgrReportsAnErrorWhenAnIndexFileIsMissing()
     {
         ResMgr.Get().Shutdown();

@@ -228,11 +228,16 @@ namespace Nova.Resource
 					listener.Invoke(name, assetRef, -1);
 					return;
 				}
+				else if (info.bundle != null)
+				{
+					// The bundle is open: the asset is loaded from it.
+					CreateAsset(name, info.bundle, listener, isSyncLoad);
+					return;
+				}
 				else
 				{
-					// Queued until CallLoadAsset runs with the same name, which only happens when
-					// CreateAssetCor finishes an isSyncLoad load of that name. Otherwise the
-					// listener waits.
+					// The bundle is still opening: queued until CreateAssetCor finishes an
+					// isSyncLoad load of the same name and calls CallLoadAsset with it.
 					LoadAssetInfo loadAssetInfo = new LoadAssetInfo();
 					loadAssetInfo.name = name;
 					loadAssetInfo.listener = listener;
