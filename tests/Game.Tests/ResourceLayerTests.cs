@@ -334,6 +334,26 @@ public class ResourceLayerTests : GameTest
     }
 
     [Fact]
+    public void PacksUnpackedOnceCountAsInstalledOnTheNextStart()
+    {
+        StartResMgr(new[] { "sword,hero.ab" });
+        Serve(new LoopbackServer(new Dictionary<string, byte[]>
+        {
+            ["/assetbundle/axes.pck"] = Zip(("asset_map.txt", Text("sword,hero.ab", "axe,axe.ab")), ("axe.ab", Bundle(("axe", "UnityEngine.Sprite")))),
+            ["/assetbundle/bows.pck"] = Zip(("asset_map.txt", Text("sword,hero.ab", "axe,axe.ab", "bow,bow.ab")), ("bow.ab", Bundle(("bow", "UnityEngine.Sprite")))),
+        }));
+        var packs = new List<string> { BaseOTAAssetManager.OTA_AssetBundle_Url + "axes.pck", BaseOTAAssetManager.OTA_AssetBundle_Url + "bows.pck" };
+        var ota = Singleton<BaseOTAAssetManager>.Get();
+        int done = 0;
+        ota.GetAssetList(packs, 1, () => done++, OTADownloaderType.Pck);
+        Assert.True(Until(() => done == 1));
+
+        // The next start: both packs are installed, so the list calls back at once, unpacking nothing.
+        ota.GetAssetList(packs, 1, () => done++, OTADownloaderType.Pck);
+        Assert.Equal(2, done);
+    }
+
+    [Fact]
     public void ResUpdateMgrDownloadsItsFilesIntoTheCacheAndReportsAMissingOne()
     {
         Serve(new LoopbackServer(new Dictionary<string, byte[]> { ["/res/v2/asset_map.txt"] = Text("bow,bow.ab"), ["/res/v2/bow.ab"] = Bundle(("bow", "UnityEngine.Sprite")) }));

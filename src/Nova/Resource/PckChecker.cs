@@ -22,8 +22,8 @@ namespace Nova.Resource
 		}
 
 		/// <summary>
-		/// True unless the whole pack is saved and every file in it lies unpacked in the cache folder
-		/// with the same size.
+		/// True unless the whole pack is saved and every bundle (*.ab) in it lies unpacked in the cache
+		/// folder with the same size. Its index files are not compared: a later pack's replace them.
 		/// </summary>
 		public bool IsLocalPckNeedUpdate(string pckName)
 		{
@@ -38,7 +38,7 @@ namespace Nova.Resource
 				foreach (ZipEntry entry in zip)
 				{
 					FileInfo file = new FileInfo(Path.Combine(CacheResFolder, entry.Name));
-					if (entry.IsFile && (!file.Exists || file.Length != entry.Size))
+					if (entry.IsFile && entry.Name.EndsWith(".ab") && (!file.Exists || file.Length != entry.Size))
 					{
 						return true;
 					}
