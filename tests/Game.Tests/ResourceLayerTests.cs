@@ -226,6 +226,19 @@ public class ResourceLayerTests : GameTest
     }
 
     [Fact]
+    public void GetAssetAsyncGivesASecondAssetFromTheOpenBundle()
+    {
+        Write("armor.ab", Bundle(("helm", "UnityEngine.Sprite"), ("boots", "UnityEngine.Sprite")));
+        StartResMgr(new[] { "helm,armor.ab", "boots,armor.ab" });
+        ResMgr.Get().GetAssetAsync("helm", new AssetLoadListener(this, "OnAsset"));
+        Assert.True(Until(() => loaded.Count == 1));
+
+        ResMgr.Get().GetAssetAsync("boots", new AssetLoadListener(this, "OnAsset"));
+        Assert.True(Until(() => loaded.Count == 2));
+        Assert.Equal("boots:boots", loaded[1]);
+    }
+
+    [Fact]
     public void ResMgrReportsAnErrorWhenAnIndexFileIsMissing()
     {
         ResMgr.Get().Shutdown();
@@ -318,6 +331,26 @@ public class ResourceLayerTests : GameTest
         ResMgr.Get().GetAssetAsync("dragon", new AssetLoadListener(this, "OnAsset"));
         Assert.True(Until(() => loaded.Count == 1));
         Assert.Equal("dragon:dragon", loaded[0]);
+    }
+
+    [Fact]
+    public void PacksUnpackedOnceCountAsInstalledOnTheNextStart()
+    {
+        StartResMgr(new[] { "sword,hero.ab" });
+        Serve(new LoopbackServer(new Dictionary<string, byte[]>
+        {
+            ["/assetbundle/axes.pck"] = Zip(("asset_map.txt", Text("sword,hero.ab", "axe,axe.ab")), ("axe.ab", Bundle(("axe", "UnityEngine.Sprite")))),
+            ["/assetbundle/bows.pck"] = Zip(("asset_map.txt", Text("sword,hero.ab", "axe,axe.ab", "bow,bow.ab")), ("bow.ab", Bundle(("bow", "UnityEngine.Sprite")))),
+        }));
+        var packs = new List<string> { BaseOTAAssetManager.OTA_AssetBundle_Url + "axes.pck", BaseOTAAssetManager.OTA_AssetBundle_Url + "bows.pck" };
+        var ota = Singleton<BaseOTAAssetManager>.Get();
+        int done = 0;
+        ota.GetAssetList(packs, 1, () => done++, OTADownloaderType.Pck);
+        Assert.True(Until(() => done == 1));
+
+        // The next start: both packs are installed, so the list calls back at once, unpacking nothing.
+        ota.GetAssetList(packs, 1, () => done++, OTADownloaderType.Pck);
+        Assert.Equal(2, done);
     }
 
     [Fact]
