@@ -52,12 +52,7 @@ namespace MoreMountains.TopDownEngine
         {
             _weapon = newWeapon;
             if (_damageOnTouch == null) _damageOnTouch = GetComponent<DamageOnTouch>();
-            if (_damageOnTouch == null || newWeapon == null) return;
-            _damageOnTouch.DamageCaused = Mathf.RoundToInt(newWeapon.DamageCaused * damageRatio);
-            _damageOnTouch.CriticalRate = newWeapon.CriticalRate;
-            _damageOnTouch.CriticalDamageRate = newWeapon.CriticalDamageRate;
-            _damageOnTouch.ExtraKnockbackForce = newWeapon.ExtraKnockbackForce;
-            _damageOnTouch.QuantumEntanglement = newWeapon.QuantumEntanglement;
+            if (_damageOnTouch != null && newWeapon != null) _damageOnTouch.SetWeapon(newWeapon, damageRatio);
         }
 
         /// <summary>Names the shooter on the DamageOnTouch; unless damageOwner, the shooter is not hurt.</summary>
@@ -65,10 +60,7 @@ namespace MoreMountains.TopDownEngine
         {
             _owner = newOwner;
             if (_damageOnTouch == null) _damageOnTouch = GetComponent<DamageOnTouch>();
-            if (_damageOnTouch == null) return;
-            _damageOnTouch.Owner = newOwner;
-            _damageOnTouch.OwnerScript = newOwner != null ? newOwner.GetComponent<Character>() : null;
-            if (!damageOwner && newOwner != null) _damageOnTouch.IgnoreGameObject(newOwner);
+            if (_damageOnTouch != null) _damageOnTouch.SetOwner(newOwner, damageOwner);
         }
 
         /// <summary>Mirrors the projectile on x.</summary>
@@ -132,6 +124,24 @@ namespace MoreMountains.TopDownEngine
         public Character OwnerScript;
 
         protected readonly List<GameObject> _ignoredGameObjects = new List<GameObject>();
+
+        /// <summary>Takes the weapon's damage (x damageRatio, rounded), critical and knockback stats.</summary>
+        public virtual void SetWeapon(Weapon weapon, float damageRatio)
+        {
+            DamageCaused = Mathf.RoundToInt(weapon.DamageCaused * damageRatio);
+            CriticalRate = weapon.CriticalRate;
+            CriticalDamageRate = weapon.CriticalDamageRate;
+            ExtraKnockbackForce = weapon.ExtraKnockbackForce;
+            QuantumEntanglement = weapon.QuantumEntanglement;
+        }
+
+        /// <summary>Names the attacker; unless damageOwner, it is not hurt.</summary>
+        public virtual void SetOwner(GameObject newOwner, bool damageOwner)
+        {
+            Owner = newOwner;
+            OwnerScript = newOwner != null ? newOwner.GetComponent<Character>() : null;
+            if (!damageOwner && newOwner != null) IgnoreGameObject(newOwner);
+        }
 
         public virtual void IgnoreGameObject(GameObject newIgnoredGameObject)
         {

@@ -366,15 +366,10 @@ namespace MoreMountains.TopDownEngine
                 _damageArea = new GameObject("MeleeDamageArea").AddComponent<DamageOnTouch>();
                 _damageArea.transform.SetParent(transform);
                 _damageArea.IsMeleeAttack = true;
+                _damageArea.SetOwner(Owner.gameObject, false);
             }
             _damageArea.transform.position = transform.position + transform.right * AreaOffset;
-            _damageArea.DamageCaused = DamageCaused;
-            _damageArea.CriticalRate = CriticalRate;
-            _damageArea.CriticalDamageRate = CriticalDamageRate;
-            _damageArea.ExtraKnockbackForce = ExtraKnockbackForce;
-            _damageArea.Owner = Owner.gameObject;
-            _damageArea.OwnerScript = Owner;
-            _damageArea.IgnoreGameObject(Owner.gameObject);
+            _damageArea.SetWeapon(this, 1f);
             var struck = new HashSet<Health>();
             foreach (var collider in FindObjectsOfType<Collider2D>())
                 if (Vector2.Distance(collider.transform.position, _damageArea.transform.position) <= AreaRadius
