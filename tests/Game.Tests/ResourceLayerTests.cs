@@ -239,6 +239,22 @@ public class ResourceLayerTests : GameTest
     }
 
     [Fact]
+    public void GetAssetAsyncAnswersEveryAssetAskedForWhileItsBundleOpens()
+    {
+        Write("tools.ab", Bundle(("hammer", "UnityEngine.Sprite"), ("saw", "UnityEngine.Sprite")));
+        Write("gems.ab", Bundle(("ruby", "UnityEngine.Sprite"), ("emerald", "UnityEngine.Sprite")));
+        StartResMgr(new[] { "hammer,tools.ab", "saw,tools.ab", "ruby,gems.ab", "emerald,gems.ab" });
+        ResMgr.Get().GetAssetAsync("hammer", new AssetLoadListener(this, "OnAsset"));
+        ResMgr.Get().GetAssetAsync("saw", new AssetLoadListener(this, "OnAsset"));
+        ResMgr.Get().GetAssetAsync("ruby", new AssetLoadListener(this, "OnAsset"));
+        ResMgr.Get().Update();
+        ResMgr.Get().GetAssetAsync("emerald", new AssetLoadListener(this, "OnAsset"));
+
+        Until(() => loaded.Count == 4);
+        Assert.Equal(new[] { "emerald:emerald", "hammer:hammer", "ruby:ruby", "saw:saw" }, loaded.OrderBy(l => l));
+    }
+
+    [Fact]
     public void ResMgrReportsAnErrorWhenAnIndexFileIsMissing()
     {
         ResMgr.Get().Shutdown();
@@ -351,6 +367,28 @@ public class ResourceLayerTests : GameTest
         // The next start: both packs are installed, so the list calls back at once, unpacking nothing.
         ota.GetAssetList(packs, 1, () => done++, OTADownloaderType.Pck);
         Assert.Equal(2, done);
+    }
+
+    [Fact]
+    public void DamagedPacksAreUnpackedOneAtATimeAndTheListCallsBackOnce()
+    {
+        StartResMgr(new[] { "sword,hero.ab" });
+        // A long bundle map, first in each pack: ResMgr reads it right after a pack is unpacked.
+        var bundleMap = Text(Enumerable.Range(0, 300000).Select(i => "dep" + i + ".ab,hero.ab").ToArray());
+        var urls = new List<string>();
+        foreach (var name in new[] { "gloves", "rings", "capes" })
+        {
+            Write(name + ".pck", Zip(("bundle_map.txt", bundleMap), ("asset_map.txt", Text(name + "," + name + ".ab")), (name + ".ab", Bundle((name, "UnityEngine.Sprite")))));
+            Write(name + ".ab", Bundle((name, "UnityEngine.Sprite")));
+            urls.Add(BaseOTAAssetManager.OTA_AssetBundle_Url + name + ".pck");
+        }
+        Write("gloves.ab", new byte[3]);
+        Write("rings.ab", new byte[3]);
+        int done = 0;
+
+        Singleton<BaseOTAAssetManager>.Get().GetAssetList(urls, 1, () => done++, OTADownloaderType.Pck);
+        Assert.True(Until(() => done == 1));
+        Assert.True(Singleton<BaseOTAAssetManager>.Get().IsLocalExistAsset("rings"));
     }
 
     [Fact]

@@ -237,7 +237,7 @@ namespace Nova.Resource
 				else
 				{
 					// The bundle is still opening: queued until CreateAssetCor finishes an
-					// isSyncLoad load of the same name and calls CallLoadAsset with it.
+					// isSyncLoad load from the same bundle and calls CallLoadAsset.
 					LoadAssetInfo loadAssetInfo = new LoadAssetInfo();
 					loadAssetInfo.name = name;
 					loadAssetInfo.listener = listener;
@@ -593,7 +593,7 @@ namespace Nova.Resource
 						ar = new AssetRef(this, name, assetBundleRequest.asset);
 					}
 
-					// Completes the requests that were queued by name while this bundle was
+					// Completes the requests that were queued for this bundle while it was
 					// loading.
 					CallLoadAsset(name);
 				}
@@ -628,10 +628,11 @@ namespace Nova.Resource
 			{
 				dels.Clear();
 			}
+			string bundleName = IdxMap.GetBundle(name);
 			for (int i = _JobsystemLoadingAssets.Count - 1; i >= 0; --i)
 			{
 				LoadAssetInfo asset = _JobsystemLoadingAssets[i];
-				if (asset.name == name)
+				if (IdxMap.GetBundle(asset.name) == bundleName)
 				{
 					sw.Reset();
 					sw.Start();
@@ -644,10 +645,7 @@ namespace Nova.Resource
 					}
 					else
 					{
-						// The queued entries never get a request assigned. This works only when
-						// the asset is already in AssetList, which CreateAssetCor guarantees just
-						// before calling here.
-						ar = new AssetRef(this, asset.name, asset.request.asset);
+						ar = new AssetRef(this, asset.name, _assetBundleMap[bundleName].bundle.LoadAsset(asset.name));
 					}
 					sw.Stop();
 				

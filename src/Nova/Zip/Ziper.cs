@@ -9,7 +9,8 @@ namespace Nova.Zip
 {
 	/// <summary>
 	/// Unpacks zip files with SharpZipLib off the frame loop, then calls the handler back on the
-	/// frame loop with a SharpZipResult.
+	/// frame loop with a SharpZipResult. A job's extraction starts only after the handler of the
+	/// job before it has run.
 	/// </summary>
 	public class Ziper
 	{
@@ -31,8 +32,10 @@ namespace Nova.Zip
 			SharpZipResult result = new SharpZipResult();
 			result.name = entry.name;
 			result.outPath = entry.outPath;
-			_worker = _worker.ContinueWith(t => UnZip(entry, result));
-			Coroutines.Run(WaitUnZip(_worker, entry, result));
+			Task task = _worker.ContinueWith(t => UnZip(entry, result));
+			TaskCompletionSource<bool> handled = new TaskCompletionSource<bool>();
+			_worker = handled.Task;
+			Coroutines.Run(WaitUnZip(task, entry, result, handled));
 		}
 
 		private void UnZip(ZipFileEntry entry, SharpZipResult result)
@@ -50,7 +53,7 @@ namespace Nova.Zip
 			}
 		}
 
-		private IEnumerator WaitUnZip(Task task, ZipFileEntry entry, SharpZipResult result)
+		private IEnumerator WaitUnZip(Task task, ZipFileEntry entry, SharpZipResult result, TaskCompletionSource<bool> handled)
 		{
 			while (!task.IsCompleted)
 			{
@@ -61,9 +64,16 @@ namespace Nova.Zip
 			{
 				HDebug.LogError("unzip failed: " + entry.srcPath + ", " + result.message);
 			}
-			if (entry.handler != null)
+			try
 			{
-				entry.handler(result);
+				if (entry.handler != null)
+				{
+					entry.handler(result);
+				}
+			}
+			finally
+			{
+				handled.SetResult(true);
 			}
 		}
 	}
