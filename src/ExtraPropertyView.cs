@@ -87,9 +87,9 @@ public class ExtraPropertyView : BaseView
         extraarmorLv = ES3.Load<int>("ExtraArmor");
         extrahealthLv = ES3.Load<int>("ExtraHealth");
         // The magazine upgrade is stored as a fraction, 0.1 per level, and turned back into a
-        // level here. The float division can land just under a whole number, and the int cast
-        // would then drop a level (for example 0.3f / 0.1f giving 2.9999).
-        extramagazineLv = (int)(ES3.Load<float>("ExtraMagazine") / 0.1f);
+        // level here. The float division can land just under a whole number (for example
+        // 0.3f / 0.1f giving 2.9999), so it is rounded to the nearest level.
+        extramagazineLv = Mathf.RoundToInt(ES3.Load<float>("ExtraMagazine") / 0.1f);
 
         coin.text = spaceEssence.ToString();
         extraarmorPrice = extraPropertyPrice[0] * Mathf.RoundToInt(Mathf.Pow(extraarmorLv + 1, 2));
