@@ -160,9 +160,8 @@ public class FxBase : MonoBehaviour
 					}
 				}
 
-				// Keeps firing OnHide every frame after expiry; each call starts another
-				// coroutine.
-				if (Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime)
+				// Fires OnHide once after expiry; later frames skip it while the hide is pending.
+				if (Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime && !isDestroyed)
 				{
 					OnHide(true);
 				}
