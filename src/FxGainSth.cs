@@ -37,6 +37,10 @@ public class FxGainSth : FxBase
 			// 0.025s after the previous one, so icon 4 leaves at 0.45s.
 			root.GetChild(i).DOLocalMove((Vector3)param[2]-(Vector3)param[1], 0.5f).SetDelay(0.35f+0.025f*i).SetEase(Ease.OutQuad).SetUpdate(true);
 		}
+		for (int i = cnt; i < root.childCount; ++i)
+		{
+			root.GetChild(i).gameObject.SetActive(false);
+		}
 
 	}
 }
