@@ -104,7 +104,7 @@ public class FxIceRune : FxBase
 
 		if (collision.CompareTag("Enemy"))
 		{
-			Explode();
+			OnHideImmediate(true);
         }
 	}
 }
