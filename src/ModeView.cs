@@ -80,6 +80,7 @@ public class ModeView : BaseView
 
         chapterroot.DOKill();
         isMoving = false;
+        startGame = false;
         difficultyIndex = 0;
         modegroups[0].alpha = 1;
         modegroups[1].alpha = 0.3f;
