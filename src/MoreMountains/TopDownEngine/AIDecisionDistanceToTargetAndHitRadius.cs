@@ -99,6 +99,9 @@ public class AIDecisionDistanceToTargetAndHitRadius : AIDecision {
     if (_brain.Target == null)
       return false;
 
+    if (_targetCollider == null)
+      _targetCollider = _brain.Target.gameObject.MMGetComponentNoAlloc<Collider2D>();
+
     // we draw our raycast
     Vector3 _closestYBoudPoint = _brain.Target.transform.position.x > transform.position.x
       ? _targetCollider.bounds.center
