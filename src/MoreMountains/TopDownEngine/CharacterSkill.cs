@@ -163,12 +163,12 @@ namespace MoreMountains.TopDownEngine
 				return;
             }
 			
-			if (_inputManager.SkillButton1.State.CurrentState == MMInput.ButtonStates.ButtonDown)
+			if (Skill1 != null && _inputManager.SkillButton1.State.CurrentState == MMInput.ButtonStates.ButtonDown)
             {
 				Skill1.CaseSkillUse();
 			}
 			
-			if (_inputManager.SkillButton2.State.CurrentState == MMInput.ButtonStates.ButtonDown)
+			if (Skill2 != null && _inputManager.SkillButton2.State.CurrentState == MMInput.ButtonStates.ButtonDown)
             {
 				Skill2.CaseSkillUse();
 			}
