@@ -24,6 +24,7 @@ namespace MoreMountains.TopDownEngine
         {
             base.Awake();
             _collider = this.GetComponent<BoxCollider> ();
+            BoundsCollider = _collider;
         }
         
         protected virtual void Start()
