@@ -481,7 +481,7 @@ namespace MoreMountains.TopDownEngine
 				DamageDisabled();
 				// Every DamageEnabled coroutine clears the flag when its own delay ends, so a
 				// shorter timer can end a longer one early.
-				StartCoroutine(DamageEnabled(invincibilityDuration));
+				StartCoroutine(DamageEnabled(hitArmor ? Mathf.Max(invincibilityDuration, 3f) : invincibilityDuration));
 			}
 
 			// lastHealth is the value from before armor and damage were applied, so listeners can
