@@ -39,10 +39,8 @@ namespace MoreMountains.TopDownEngine
                 for (int j = 0; j < value[i]; j++)
                 {
                     Transform newCoin = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.CoinPrefabs[i]);
-                    // The int Range excludes its maximum, so the spread is -i to i-1 and -j to
-                    // j-1. The first coin of each denomination, and every coin of denomination 0,
-                    // gets no offset.
-                    newCoin.localPosition = coinroot.position + new Vector3(UnityEngine.Random.Range(-i, i), UnityEngine.Random.Range(-j, j));
+                    // Each coin is scattered at random within xRange and yRange of coinroot.
+                    newCoin.position = coinroot.position + new Vector3(UnityEngine.Random.Range(-xRange, xRange), UnityEngine.Random.Range(-yRange, yRange));
                     newCoin.SetParent(coinroot);
                     coins.Add(newCoin.GetComponent<PickableItem>());
                 }
