@@ -121,7 +121,7 @@ namespace MoreMountains.TopDownEngine
             MMCameraEvent.Trigger(MMCameraEventTypes.SetConfiner, null, BoundsCollider);
             InitialSpawnPoint = checkPoint;
             // With no checkpoint, the spawn position falls back to the origin.
-            // SpawnSingleCharacter still calls the checkpoint directly.
+            // SpawnSingleCharacter then places the player at that position.
             _initialSpawnPointPosition = InitialSpawnPoint == null ? Vector3.zero : InitialSpawnPoint.transform.position;
             
 			// The player must be placed before LevelStart and before the camera targets it.
@@ -137,7 +137,14 @@ namespace MoreMountains.TopDownEngine
         /// </summary>
         protected virtual void SpawnSingleCharacter()
 		{
-            InitialSpawnPoint.SpawnPlayer(Player);
+            if (InitialSpawnPoint != null)
+            {
+                InitialSpawnPoint.SpawnPlayer(Player);
+            }
+            else
+            {
+                Player.transform.position = _initialSpawnPointPosition;
+            }
             Player.CharacterDebuff.InitializationSpecialTerrain();
 
             // Each active bonus weapon maps to a weapon id made of a base offset plus its saved
