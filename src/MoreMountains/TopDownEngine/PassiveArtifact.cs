@@ -437,13 +437,13 @@ namespace MoreMountains.TopDownEngine
                 {
                     Health.ResetHealthToMaxHealth();   
                 }
-                if (Ammo != 0)
+                if (Ammo != 0 && CharacterHandleWeapon.CurrentWeapon)
                 {
                     // The flat Ammo refill runs before the full refill, so with both set the
                     // weapon always ends at full.
                     CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmo(Ammo);
                 }
-                if (AddAmmoToMax)
+                if (AddAmmoToMax && CharacterHandleWeapon.CurrentWeapon)
                 {
                     CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmoToFull();   
                 }
