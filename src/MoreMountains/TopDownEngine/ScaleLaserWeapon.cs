@@ -213,7 +213,7 @@ namespace MoreMountains.TopDownEngine
 
 		public override void CaseWeaponNoAmmoUse()
 		{
-			if(!CharacterHandleWeapon.NoAmmo.activeSelf)
+			if(CharacterHandleWeapon.NoAmmo != null && !CharacterHandleWeapon.NoAmmo.activeSelf)
 			{
 				CharacterHandleWeapon.NoAmmo.SetActive(true);
 			}
@@ -397,7 +397,7 @@ namespace MoreMountains.TopDownEngine
 				{
 					// we "flip" our vector depending on the direction the character is facing
 					Vector3 direction = transform.right * (Flipped ? 1 : -1);
-						projectile.SetDirection(direction, transform.rotation, Owner.Orientation2D.IsFacingRight);
+						projectile.SetDirection(direction, transform.rotation, (Owner != null && Owner.Orientation2D != null) ? Owner.Orientation2D.IsFacingRight : true);
 				}
 
 				projectile.Flip();
