@@ -44,8 +44,8 @@ namespace MoreMountains.TopDownEngine
             }
             if (OnHitFillAmmo && Random.Range(0f,1f)<OnHitFillAmmoRatio)
             {
-                if (CharacterHandleWeapon.CurrentMeleeWeapon!=null)return;
-                CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmo(1);
+                if (CharacterHandleWeapon.CurrentMeleeWeapon==null)
+                    CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmo(1);
             }
 
             if (OnHitAddDamage)
@@ -72,8 +72,8 @@ namespace MoreMountains.TopDownEngine
         {
             if (OnClearRoomFillAmmo && Random.Range(0f,1f)<OnClearRoomFillAmmoRatio)
             {
-                if (CharacterHandleWeapon.CurrentMeleeWeapon!=null)return;
-                CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmo(1);
+                if (CharacterHandleWeapon.CurrentMeleeWeapon==null)
+                    CharacterHandleWeapon.CurrentWeapon.WeaponAmmo.FillAmmo(1);
             }
             
             if (OnHitAddDamage)
