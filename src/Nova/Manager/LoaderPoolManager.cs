@@ -55,6 +55,7 @@ namespace Nova.Manager
                 List<Transform> list = _pool[name];
                 for (int i = 0; i < list.Count; i++)
                 {
+                    if (!list[i]) continue;
                     GameObject objInsTmp = list[i].gameObject;
                     BundleLoadManager.Get().ReleaseLoader(_loadIdMap[objInsTmp]);
                 }
@@ -130,11 +131,12 @@ namespace Nova.Manager
                 _pool.Add(name, new List<Transform>());
             }
 
-            if (_pool[name].Count > 0)
+            while (_pool[name].Count > 0)
             {
                 int index = _pool[name].Count - 1;
                 Transform tmp = _pool[name][index];
                 _pool[name].RemoveAt(index);
+                if (!tmp) continue;
                 loaderId = _loadIdMap[tmp.gameObject];
                 _loadIdMap.Remove(tmp.gameObject);
                 return tmp;
@@ -150,7 +152,7 @@ namespace Nova.Manager
         /// </summary>
         public Transform GetPoolTypeParent(EntityType poolType)
         {
-            if (_PoolTypeRootMap.ContainsKey(poolType))
+            if (_PoolTypeRootMap.ContainsKey(poolType) && _PoolTypeRootMap[poolType])
             {
                 return _PoolTypeRootMap[poolType];
             }
@@ -189,7 +191,7 @@ namespace Nova.Manager
                 _PoolTypeRoot.transform.parent = _root.transform;
             }
 
-            _PoolTypeRootMap.Add(poolType, _PoolTypeRoot.transform);
+            _PoolTypeRootMap[poolType] = _PoolTypeRoot.transform;
             return _PoolTypeRoot.transform;
         }
 
