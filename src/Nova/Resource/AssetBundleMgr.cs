@@ -104,6 +104,10 @@ namespace Nova.Resource
 		{
 			foreach (var info in _assetBundleMap.Values)
 			{
+				if (info.bundle == null)
+				{
+					continue;
+				}
 				info.bundle.Unload(true);
 				Object.Destroy(info.bundle);
 			}
@@ -117,6 +121,7 @@ namespace Nova.Resource
 			}
 
 			_baseBundleMap.Clear();
+			AssetRef.AssetList.Clear();
 		}
 		/// <summary>
 		/// Blocking load. Returns null when the asset has no bundle in the index or the bundle file
@@ -151,6 +156,14 @@ namespace Nova.Resource
 				}
 				else
 				{
+					if (info.bundle == null && info.createRequest != null)
+					{
+						info.bundle = info.createRequest.assetBundle;
+					}
+					if (info.bundle == null)
+					{
+						return null;
+					}
 					Object asset = info.bundle.LoadAsset(name);
 
 					if (asset != null)
@@ -158,6 +171,7 @@ namespace Nova.Resource
 						// The AssetRef constructor registers itself in AssetList. Null assets are
 						// not wrapped, so the caller gets null.
 						assetRef = new AssetRef(this, name, asset);
+						info.count++;
 					}
 				}
 			}
@@ -175,6 +189,7 @@ namespace Nova.Resource
 				// AddAssetRef, so without this a new bundle would start at 0.
 				info.count = 1;
 				info.childBundles = DepMap.GetDepBundles(bundleName);
+				CreateSubAssets(info.childBundles);
 				info.bundle = bundle;
 				_assetBundleMap.Add(bundleName, info);
 
@@ -276,8 +291,7 @@ namespace Nova.Resource
 
 
 		/// <summary>
-		/// Adds the bundle without checking the map first. Dictionary.Add throws if bundleName is
-		/// already present.
+		/// An already loaded bundle is served through LoadAssetSync.
 		/// </summary>
 		public AssetRef GetUIAsset(string name)
 		{
@@ -286,6 +300,10 @@ namespace Nova.Resource
 			{
 				Debug.LogWarning(name + " is not exist in IdxMap!, please make sure then bundle you get is exist or map eixst!");
 				return null;
+			}
+			if (_assetBundleMap.ContainsKey(bundleName))
+			{
+				return LoadAssetSync(name);
 			}
 			AssetBundleInfo info = new AssetBundleInfo();
 			info.name = bundleName;
@@ -563,6 +581,7 @@ namespace Nova.Resource
 			if (info.createRequest.assetBundle == null)
 			{
 				UnityEngine.Debug.LogError("info.createRequest.assetBundle == null : " + name);
+				_assetBundleMap.Remove(info.name);
 				listener.Invoke(name, null, -1);
 				yield break;
 			}
