@@ -52,7 +52,7 @@ namespace Nova.Resource
 			#endregion
 
 			AssetBundle bundle = AssetBundle.LoadFromFile(assetPath);
-			Object.DontDestroyOnLoad(bundle);
+			if (bundle != null) Object.DontDestroyOnLoad(bundle);
 
 
 			#region debug
@@ -161,9 +161,25 @@ namespace Nova.Resource
 			else
 			{
 				bundle = CreateBundle(bundleName);
-				// A failed open stores null under this name, and later calls fail when they try to
-				// load from it.
-				_atlasAssetBundleDic.Add(bundleName, bundle);
+				// A failed open is not cached, so a later call tries to open the bundle again.
+				if (bundle != null)
+				{
+					_atlasAssetBundleDic.Add(bundleName, bundle);
+				}
+			}
+
+			if (bundle == null)
+			{
+				if (listener.OnLoadCallback != null)
+				{
+					listener.OnLoadCallback(name, null, -1);
+				}
+				else
+				{
+					listener.Invoke(name, null, -1);
+				}
+
+				return;
 			}
 
 			if (!isSyncLoad)
@@ -291,7 +307,27 @@ namespace Nova.Resource
 			else
 			{
 				bundle = CreateBundle(bundleName);
-				_atlasAssetBundleDic.Add(bundleName, bundle);
+				if (bundle != null)
+				{
+					_atlasAssetBundleDic.Add(bundleName, bundle);
+				}
+			}
+
+			if (bundle == null)
+			{
+				if (!isSyncLoad)
+				{
+					if (listener.OnLoadCallback != null)
+					{
+						listener.OnLoadCallback(name, null, -1);
+					}
+					else
+					{
+						listener.Invoke(name, null, -1);
+					}
+				}
+
+				return;
 			}
 
 			if (!isSyncLoad)
@@ -341,9 +377,9 @@ namespace Nova.Resource
 			}
 
 			// Completed names are collected in _dels and removed after the loop, because the
-			// dictionary cannot change during enumeration. Listeners that add new requests while
-			// this runs would break that enumeration.
-			foreach (var name in _loadingAssets.Keys)
+			// dictionary cannot change during enumeration. The loop walks a copy of the keys, so
+			// listeners may add new requests while this runs.
+			foreach (var name in new List<string>(_loadingAssets.Keys))
 			{
 				LoadAssetInfo info = _loadingAssets[name];
 
