@@ -283,6 +283,10 @@ namespace Nova.Resource
         /// <returns></returns>
         public float GetProgress()
         {
+            if (this.downloadFiles.Count == 0)
+            {
+                return (this.totalDownloadCount > 0 && this.completedDownloadCount >= this.totalDownloadCount) ? 1f : 0f;
+            }
             return this._downloader.GetProgress(this.CurrentFilename);
         }
 
