@@ -307,9 +307,17 @@ public  static class SQLiteHelper
         PropertyInfo[] propertyInfos = typeof(T).GetProperties();
         foreach (PropertyInfo p in propertyInfos)
         {
-            // Every public property must carry a ColumnAttribute, otherwise column is null and
-            // this throws; helper properties such as StQuest.RewardType make StQuest fail here.
+            // Public properties without a ColumnAttribute, such as StQuest.RewardType, are not
+            // columns and are skipped.
             ColumnAttribute column = (ColumnAttribute)Attribute.GetCustomAttribute(p, typeof(ColumnAttribute));
+            if (column == null)
+            {
+                continue;
+            }
+            if (i > 0)
+            {
+                builder.Append(" , ");
+            }
             string colName = column.columnName;
             string colType = GetSQLTypeByColumnType(column.columnType);
             builder.AppendFormat(" {0} {1} ", colName, colType);
@@ -330,12 +338,8 @@ public  static class SQLiteHelper
             {
                 builder.Append(" not null ");
             }
-            // The separator goes in after every property but the last, counted over all
-            // properties. Example: three columns give "a , b , c".
-            if (i < propertyInfos.Length - 1)
-            {
-                builder.Append(" , ");
-            }
+            // The separator goes in before every column but the first, counted over written
+            // columns. Example: three columns give "a , b , c".
             i++;
         }
         builder.Append(");");
