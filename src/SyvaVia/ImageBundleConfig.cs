@@ -45,7 +45,7 @@ namespace SyvaVia
             //这种动画，图片只修改透明度，会导致图片直接展示最终效果而后透出， 这个要去除
             oldImageEnableState = _image.enabled;
             _image.enabled =  false;
-            if (_image != null)
+            if (_image != null && _originalColor == Color.clear)
             {
                 _originalColor = _image.color;
             }
@@ -74,6 +74,7 @@ namespace SyvaVia
             }
             else
             {
+                _image.enabled = oldImageEnableState;
                 _image.color = _originalColor;
             }
         }
