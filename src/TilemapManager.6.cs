@@ -281,37 +281,45 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 }
                 // The parent may be any room placed so far. Because battle rooms are placed before
                 // special rooms, every index here is a battle room.
-                int baseIndex = UnityEngine.Random.Range(0, this.rectangleMatrix.Count);
-                Vector2Int basePos = this.rectangleMatrix[baseIndex];
-                // neighbours is kept untouched so that indexing stays stable while matching cells
-                // are removed from freeNeighbours.
-                List<Vector2Int> neighbours = new List<Vector2Int>
+                int baseIndex;
+                Vector2Int basePos;
+                List<Vector2Int> freeNeighbours;
+                // Keeps redrawing a parent until one has at least one free adjacent cell.
+                do
                 {
-                    basePos + Vector2Int.right,
-                    basePos + Vector2Int.up,
-                    basePos - Vector2Int.right,
-                    basePos - Vector2Int.up
-                };
-                List<Vector2Int> freeNeighbours = new List<Vector2Int>
-                {
-                    basePos + Vector2Int.right,
-                    basePos + Vector2Int.up,
-                    basePos - Vector2Int.right,
-                    basePos - Vector2Int.up
-                };
-                // Each occupied cell can match at most one neighbour, so the inner loop stops at
-                // the first hit.
-                foreach (Vector2Int occupied in this.rectangleMatrix)
-                {
-                    for (int k = 0; k < neighbours.Count; k++)
+                    baseIndex = UnityEngine.Random.Range(0, this.rectangleMatrix.Count);
+                    basePos = this.rectangleMatrix[baseIndex];
+                    // neighbours is kept untouched so that indexing stays stable while matching cells
+                    // are removed from freeNeighbours.
+                    List<Vector2Int> neighbours = new List<Vector2Int>
                     {
-                        if (occupied.x == neighbours[k].x && occupied.y == neighbours[k].y)
+                        basePos + Vector2Int.right,
+                        basePos + Vector2Int.up,
+                        basePos - Vector2Int.right,
+                        basePos - Vector2Int.up
+                    };
+                    freeNeighbours = new List<Vector2Int>
+                    {
+                        basePos + Vector2Int.right,
+                        basePos + Vector2Int.up,
+                        basePos - Vector2Int.right,
+                        basePos - Vector2Int.up
+                    };
+                    // Each occupied cell can match at most one neighbour, so the inner loop stops at
+                    // the first hit.
+                    foreach (Vector2Int occupied in this.rectangleMatrix)
+                    {
+                        for (int k = 0; k < neighbours.Count; k++)
                         {
-                            freeNeighbours.Remove(neighbours[k]);
-                            break;
+                            if (occupied.x == neighbours[k].x && occupied.y == neighbours[k].y)
+                            {
+                                freeNeighbours.Remove(neighbours[k]);
+                                break;
+                            }
                         }
                     }
                 }
+                while (freeNeighbours.Count <= 0);
                 int freeIndex = UnityEngine.Random.Range(0, freeNeighbours.Count);
                 this.rectangleMatrix.Add(freeNeighbours[freeIndex]);
                 Vector2Int offset = freeNeighbours[freeIndex] - basePos;
