@@ -199,9 +199,9 @@ public class TrapLaser : TrapBase
                         transform.localPosition += dirVector3 * speed * dir * Time.deltaTime;
                         pos = forward ? targetPos : originalPos;
                 
-                        // Reaching within 0.25 counts as arrival; a speed fast enough to skip past
-                        // that band in one frame never turns the trap back.
-                        if (Vector3.Distance(transform.localPosition, pos) <= minDistance)
+                        // Reaching within 0.25 counts as arrival, as does passing the end point
+                        // along the patrol axis in one frame.
+                        if (Vector3.Distance(transform.localPosition, pos) <= minDistance || Vector3.Dot(pos - transform.localPosition, dirVector3) * dir <= 0f)
                         {
                             waiting = true;
                             delayTime = forward ? finishDelayTime : startDelayTime;
