@@ -69,7 +69,7 @@ public class TrapRoller : TrapBase
                 
                 // Arrival reverses dir and swaps the end point and the pause length; the pause
                 // used is the one for the end just reached.
-                if (Vector3.Distance(transform.localPosition, pos) <= minDistance)
+                if (Vector3.Distance(transform.localPosition, pos) <= minDistance || Vector3.Dot(pos - transform.localPosition, dirVector3) * dir <= 0)
                 {
                     waiting = true;
                     delayTime = forward ? finishDelayTime : startDelayTime;
