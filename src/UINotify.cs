@@ -53,7 +53,7 @@ public class UINotify : Singleton<UINotify>
 
         if (m_observersDic.ContainsKey(data.Name))
         {
-            oberserverList = m_observersDic[data.Name];
+            oberserverList = new List<BaseViewAction>(m_observersDic[data.Name]);
         }
 
 		// Events with no observers are dropped silently.
