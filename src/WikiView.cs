@@ -152,6 +152,10 @@ public class WikiView : BaseView
             {
                 artifactWikiItemViews[ArtifactObserver.artifactWikiList[i] - 1].UpdateIcon(WikiType.WikiType_Artifact, ArtifactObserver.artifactWikiList[i] - 1, ArtifactObserver.ArtifactsList[ArtifactObserver.artifactWikiList[i] - 1].data.Icon, true);
             }
+            for (int i = 0; i < artifactWikiItemViews.Count; i++)
+            {
+                artifactWikiItemViews[i].gameObject.SetActive(ArtifactObserver.ArtifactsList[i].UnlockedStatus);
+            }
         }
     }
 
