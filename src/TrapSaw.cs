@@ -83,9 +83,9 @@ public class TrapSaw : TrapBase
                     transform.localPosition += dirVector3 * speed * dir * Time.deltaTime;
                     pos = forward ? targetPos : originalPos;
                 
-                    // Within 0.25 counts as arrival; this relies on the step per frame being small
-                    // enough.
-                    if (Vector3.Distance(transform.localPosition, pos) <= minDistance)
+                    // Within 0.25 counts as arrival, as does passing the end point along the
+                    // patrol axis in one frame.
+                    if (Vector3.Distance(transform.localPosition, pos) <= minDistance || Vector3.Dot(pos - transform.localPosition, dirVector3) * dir <= 0)
                     {
                         waiting = true;
                         delayTime = forward ? finishDelayTime : startDelayTime;
