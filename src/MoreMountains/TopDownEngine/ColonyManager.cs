@@ -65,6 +65,7 @@ namespace MoreMountains.TopDownEngine
         {
             base.Awake();
             _collider = GetComponent<BoxCollider>();
+            BoundsCollider = _collider;
 
         }
 
