@@ -84,12 +84,14 @@ public class DamageAndLootTests : CombatTest
         });
         var health = Player.Health;
 
-        // The armour point takes the whole hit, then three seconds of invulnerability let hits by.
-        Hit(health, 30);
+        // The armour point takes the whole hit, then three seconds of invulnerability let hits by,
+        // also when the hit brings a shorter invulnerability of its own.
+        health.Damage(30, Slime, 0f, 0.5f, false, false, false);
         Assert.Equal((10, 0), (health.CurrentHealth, health.CurrentArmor));
+        Seconds(1f);
         Hit(health, 30);
         Assert.Equal(10, health.CurrentHealth);
-        Seconds(3.1f);
+        Seconds(2.1f);
 
         // Every hit costs 2 whatever its size, 4 while the player is vulnerable.
         Hit(health, 30);

@@ -326,6 +326,21 @@ public class WeaponsAiBossTrapTests : CombatTest
         Assert.Equal(-1, saw.transform.Find("spark").localPosition.x);
         At(armed, 4.3f);
         Assert.InRange(saw.transform.position.x, 99.7f, 100.5f);
+
+        // A step that jumps past the end in one frame still counts as arriving there.
+        var fastSaw = Trap<TrapSaw>("prefab_trap_saw", t =>
+        {
+            t.initTime = 0; t.targetPos = new Vector3(104, 100); t.direction = TrapDirection.TrapDirection_Horizontal;
+            t.speed = 60; t.startDelayTime = 0.5f; t.finishDelayTime = 1;
+        });
+        var fastRoller = Trap<TrapRoller>("prefab_trap_roller", t =>
+        {
+            t.targetPos = new Vector3(100, 96); t.direction = TrapDirection.TrapDirection_Vertical;
+            t.speed = 60; t.startDelayTime = 0.5f; t.finishDelayTime = 1;
+        });
+        EngineLoop.Step(10);
+        Assert.InRange(fastSaw.transform.position.x, 104, 105);
+        Assert.InRange(fastRoller.transform.position.y, 95, 96);
     }
 
     [Fact]
