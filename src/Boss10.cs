@@ -7,13 +7,13 @@ public class Boss10 : BossBase
 	/// </summary>
 	public override void Attack()
 	{
-		int num;
+		int attackType;
 		do
 		{
-			num = UnityEngine.Random.Range(0, _attackFxList.Length);
+			attackType = UnityEngine.Random.Range(0, _attackFxList.Length);
 		}
-		while (num == _attackingType);
-		_attackingType = num;
+		while (attackType == _attackingType);
+		_attackingType = attackType;
 		base.Attack();
 	}
 }
