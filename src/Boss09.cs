@@ -56,13 +56,13 @@ public class Boss09 : BossBase
 	{
 		// Rerolls until the type differs from the last one and is not 2, so the list needs at
 		// least three entries besides index 2 or this never ends.
-		int num;
+		int attackType;
 		do
 		{
-			num = UnityEngine.Random.Range(0, _attackFxList.Length);
+			attackType = UnityEngine.Random.Range(0, _attackFxList.Length);
 		}
-		while (num == _attackingType || num == 2);
-		_attackingType = num;
+		while (attackType == _attackingType || attackType == 2);
+		_attackingType = attackType;
 		_isAttacking = true;
 		MMPersistentSingleton<SoundManager>.Instance.PlaySound(_attackSfxList[_attackingType], Vector3.zero);
 		switch (_attackingType)
@@ -80,10 +80,10 @@ public class Boss09 : BossBase
 		}
 		case 1:
 		{
-			Vector3 vector2 = primaryGunTransform.position - target.position;
+			Vector3 playerToGun = primaryGunTransform.position - target.position;
 			// 57.29578 converts radians to degrees; the vector points from the player to the gun,
 			// so the angle is clamped to a 90 degree fan before the gun turns.
-			float z = 0f - Mathf.Atan2(vector2.x, vector2.y) * 57.29578f;
+			float z = 0f - Mathf.Atan2(playerToGun.x, playerToGun.y) * 57.29578f;
 			primaryGunTransform.DOLocalRotate(Vector3.forward * Mathf.Clamp(z, -45f, 45f), 0.16f);
 			primaryGun.SetTrigger("Attacking");
 			break;
