@@ -50,7 +50,7 @@ public class AESEncryption : MonoBehaviour
         return resultArray;
     }
 
-    private static byte[] _key1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+    private static byte[] _zeroIV = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
     public static byte[] AESEncrypt(string plainText, string strKey)
     {
@@ -70,7 +70,7 @@ public class AESEncryption : MonoBehaviour
         newPlainTextBytes[newPlainTextBytes.Length - 1] = Convert.ToByte(advanceByte);
 
         rijndaelCipher.Key = Encoding.UTF8.GetBytes(strKey);
-        rijndaelCipher.IV = _key1;
+        rijndaelCipher.IV = _zeroIV;
         MemoryStream ms = new MemoryStream();
 
         CryptoStream cs = new CryptoStream(ms, rijndaelCipher.CreateEncryptor(), CryptoStreamMode.Write);
@@ -89,7 +89,7 @@ public class AESEncryption : MonoBehaviour
         SymmetricAlgorithm rijndaelCipher = Rijndael.Create();
 
         rijndaelCipher.Key = Encoding.UTF8.GetBytes(strKey);
-        rijndaelCipher.IV = _key1;
+        rijndaelCipher.IV = _zeroIV;
         var ms = new MemoryStream();
         var cs = new CryptoStream(ms, rijndaelCipher.CreateEncryptor(), CryptoStreamMode.Write);
         cs.Write(inputByteArray, 0, inputByteArray.Length);
@@ -105,7 +105,7 @@ public class AESEncryption : MonoBehaviour
     {
         SymmetricAlgorithm rijndaelCipher = Rijndael.Create();
         rijndaelCipher.Key = Encoding.UTF8.GetBytes(strKey);
-        rijndaelCipher.IV = _key1;
+        rijndaelCipher.IV = _zeroIV;
         var original = new byte[cipherText.Length];
         Stream memoryStream = new MemoryStream(cipherText);
         Stream cryptoStream = new CryptoStream(memoryStream, rijndaelCipher.CreateDecryptor(), CryptoStreamMode.Read);
