@@ -46,8 +46,7 @@ public class AESEncryption : MonoBehaviour
         };
 
         ICryptoTransform cTransform = rm.CreateEncryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, position, size);
-        return resultArray;
+        return cTransform.TransformFinalBlock(toEncryptArray, position, size);
     }
 
     private static byte[] _zeroIV = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
