@@ -528,7 +528,7 @@ public class DefaultServerConnection : MonoBehaviour
     /// </summary>
     public void CheckRequest()
     {
-        List<string> showLoadingUrlList = new List<string>();
+        List<string> timedOutUrls = new List<string>();
         foreach (KeyValuePair<string, RequestRetryVO> Kv in requestDic)
         {
             // Entries are mutated through the indexer while the dictionary is enumerated; only the
@@ -547,19 +547,19 @@ public class DefaultServerConnection : MonoBehaviour
                         showRetryDialog(confirmationVo);
                     }
                 }
-                if (!showLoadingUrlList.Contains(Kv.Key))
+                if (!timedOutUrls.Contains(Kv.Key))
                 {
-                    showLoadingUrlList.Add(Kv.Key);
+                    timedOutUrls.Add(Kv.Key);
                 }
             }
         }
         // Removal is deferred to this loop because removing keys during the foreach above would
         // invalidate the enumerator.
-        for (int i = 0; i < showLoadingUrlList.Count; i++)
+        for (int i = 0; i < timedOutUrls.Count; i++)
         {
-            requestDic.Remove(showLoadingUrlList[i]);
+            requestDic.Remove(timedOutUrls[i]);
         }
-        showLoadingUrlList.Clear();
+        timedOutUrls.Clear();
     }
 
     public delegate void ApiErrorCallback(ErrorVO vo);
