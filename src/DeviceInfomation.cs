@@ -7,10 +7,10 @@ public class DeviceInfomation : MonoBehaviour
 {
     private bool HasHighEndGPU()
     {
-        int openGLVersionCode = GetNumberFromString(SystemInfo.graphicsDeviceName);
-        if (openGLVersionCode <= 20)
+        int gpuModelNumber = GetNumberFromString(SystemInfo.graphicsDeviceName);
+        if (gpuModelNumber <= 20)
         {
-            openGLVersionCode = 10000;
+            gpuModelNumber = 10000;
         }
         if (SystemInfo.deviceType == DeviceType.Console || SystemInfo.deviceType == DeviceType.Desktop)
         {
