@@ -99,17 +99,17 @@ public class ColonyView : BaseView
         {
             // Copy of the loop variable, so each closure keeps its own index instead of the final
             // value of i.
-            int temp = i;
+            int buffIndex = i;
             buffbtn[i] = bufftrans.GetChild(i).GetComponent<NovaButton>();
             // The tip shows only while the button is held: pointer down opens it and pointer up
             // closes it.
             buffbtn[i].onPointDown = ()=> 
             {
-                OnBuffBtnDown(temp, true);
+                OnBuffBtnDown(buffIndex, true);
             };
             buffbtn[i].onPointUp = () =>
             {
-                OnBuffBtnDown(temp, false);
+                OnBuffBtnDown(buffIndex, false);
             };
 
             bufflevel[i] = GetChildComponent<Text>("level", buffbtn[i].gameObject);
