@@ -74,7 +74,7 @@ public class BossBase : MonoBehaviour
 	{
 		_isAttacking = false;
 		// Destroys an in-flight launcher so it stops acting after the boss begins dying.
-		if ((bool)currentLauncher)
+		if (currentLauncher)
 		{
 			UnityEngine.Object.Destroy(currentLauncher);
 			currentLauncher = null;
