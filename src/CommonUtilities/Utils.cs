@@ -25,7 +25,7 @@ namespace CommonUtilities
             long min = ts / 60;
             long sec = ts % 60;
 
-            return string.Format("{0}:{1:00}:{2:00}", (long)hour, (long)min, (long)sec);
+            return string.Format("{0}:{1:00}:{2:00}", hour, min, sec);
 
         }
         /// <summary>
