@@ -153,7 +153,7 @@ public class Building : MonoBehaviour
 						timer = BuildingData.BuildingTime - (int)t.TotalSeconds;
 						BuildingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
 						BuildingTitle.text = "建造 - " + BuildingData.Name;
-						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingData.BuildingTime, 1f, 1f);
+						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingData.BuildingTime, 1f, 1f);
 						counter = Time.time;
 					}
 				}
@@ -182,7 +182,7 @@ public class Building : MonoBehaviour
 					{
 						timer = BuildingManager.WorkingTimer[BuildingData.ID - 1] - (int)t.TotalSeconds;
 						WorkingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
-						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
+						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
 						WorkingIcon.sprite = ArtifactObserver.ArtifactsList[BuildingManager.WorkingArtifact[BuildingData.ID - 1] - 1].data.Icon;
 						counter = Time.time;
 					}
@@ -233,7 +233,7 @@ public class Building : MonoBehaviour
 					else
 					{
 						BuildingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
-						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingData.BuildingTime, 1f, 1f);
+						BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingData.BuildingTime, 1f, 1f);
 					}
 					break;
 				case BuildingPopup.BuildingPopup_Working:
@@ -254,7 +254,7 @@ public class Building : MonoBehaviour
 					else
 					{
 						WorkingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
-						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f); ;
+						WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f); ;
 					}
 					break;
 				default:
@@ -386,7 +386,7 @@ public class Building : MonoBehaviour
 					counter = Time.time;
 
 					BuildingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
-					BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingData.BuildingTime, 1f, 1f);
+					BuildingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingData.BuildingTime, 1f, 1f);
 					BuildingManager.BuildingTimers[BuildingData.ID - 1] = t;
 					BuildingManager.Save();
 				});
@@ -406,7 +406,7 @@ public class Building : MonoBehaviour
 					counter = Time.time;
 
 					WorkingTime.text = MyTools.ParseSecondsToHHMMSS(timer);
-					WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / (float)BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
+					WorkingTimeSlider.localScale = new Vector3(1f - (float)timer / BuildingManager.WorkingTimer[BuildingData.ID - 1], 1f, 1f);
 					BuildingManager.BuildingTimers[BuildingData.ID - 1] = t;
 					BuildingManager.Save();
 				});
