@@ -116,13 +116,13 @@ public class ExtraArtifactView : BaseView
                 : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
         }
 
-        // Both buttons are hidden at 200, which is the same value as the limit field.
-        donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+        // Both buttons are hidden at the limit.
+        donatebtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
         donatePrice.color = spaceEssence >= temporaryArtifactDonatePrice
             ? UIConstants.Color_UI_SpaceEssence_Enough
             : UIConstants.Color_UI_SpaceEssence_NotEnough;
         
-        adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+        adbtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
     }
 
     private void Donate()
@@ -180,12 +180,12 @@ public class ExtraArtifactView : BaseView
                 }
             }
 
-            donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+            donatebtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
             donatePrice.color = spaceEssence >= temporaryArtifactDonatePrice
                 ? UIConstants.Color_UI_SpaceEssence_Enough
                 : UIConstants.Color_UI_SpaceEssence_NotEnough;
             
-            adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+            adbtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
 
             // Other views showing the coin balance are told the new amount.
             Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateCoin, spaceEssence);
@@ -247,9 +247,9 @@ public class ExtraArtifactView : BaseView
                 }
             }
 
-            donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+            donatebtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
             
-            adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+            adbtn.gameObject.SetActive(temporaryArtifactProgress < temporaryArtifactProgressLimit);
         });
     }
 
