@@ -12,8 +12,7 @@ using UnityEngine.UI;
 public class FreeCoinView : BaseView
 {
     /// <summary>
-    /// Amount passed with the inventory pick event. The local display below adds a literal 100, so
-    /// the two must be changed together.
+    /// Amount passed with the inventory pick event and added to the local display.
     /// </summary>
     private int adCoinCount = 100;
     private Text curcoin;
@@ -64,7 +63,7 @@ public class FreeCoinView : BaseView
         SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() =>
         {
             MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, "MainInventory", coinItem, adCoinCount, 0);
-            coin+= 100;
+            coin+= adCoinCount;
             curcoin.text = coin.ToString();
             GameManager.Instance.AdPlayTimes++;
             Singleton<FxManager>.Get().SpawnFx(Singleton<UIManager>.Get().UIDefine.FxUIGainSth, transform, new Vector3(300, -225), new Vector3(645, 515), 20);
