@@ -100,10 +100,9 @@ public class FreeHpView : BaseView
         SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click, false);
         SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() =>
         {
-            // Inventory receives adCoinCount while the display adds a literal 100, so the two must
-            // match.
+            // Inventory and display both receive adCoinCount.
             MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, "MainInventory", coinItem, adCoinCount, 0);
-            coin += 100;
+            coin += adCoinCount;
             curcoin.text = coin.ToString();
             GameManager.Instance.AdPlayTimes++;
             Singleton<FxManager>.Get().SpawnFx(Singleton<UIManager>.Get().UIDefine.FxUIGainSth, transform, new Vector3(920, -350), new Vector3(645, 515), 20);
