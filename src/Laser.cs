@@ -40,12 +40,12 @@ public class Laser : MMPoolableObject
 		_damageOnTouch = GetComponent<DamageOnTouch>();
 		// Expects a child named Model holding Scaler (with a sprite as its first child) and
 		// BulletImpact; any missing one throws here.
-		Transform transform = base.transform.Find("Model");
-		Scaler = transform.Find("Scaler");
+		Transform model = base.transform.Find("Model");
+		Scaler = model.Find("Scaler");
 		// Reading .material gives this laser its own material instance, so _Scaler changes do not
 		// spread to other lasers.
 		_scalerMat = Scaler.GetChild(0).GetComponent<SpriteRenderer>().material;
-		_explosion = transform.Find("BulletImpact");
+		_explosion = model.Find("BulletImpact");
 	}
 
 	public virtual void SetWeapon(Weapon newWeapon)
@@ -63,12 +63,12 @@ public class Laser : MMPoolableObject
 	public virtual void SetOwner(GameObject newOwner)
 	{
 		_owner = newOwner;
-		DamageOnTouch component = base.gameObject.MMGetComponentNoAlloc<DamageOnTouch>();
-		if (component != null)
+		DamageOnTouch damageOnTouch = base.gameObject.MMGetComponentNoAlloc<DamageOnTouch>();
+		if (damageOnTouch != null)
 		{
-			component.Owner = newOwner;
+			damageOnTouch.Owner = newOwner;
 			// The owner is ignored so the beam cannot damage whoever fired it.
-			component.IgnoreGameObject(newOwner);
+			damageOnTouch.IgnoreGameObject(newOwner);
 		}
 	}
 
@@ -80,16 +80,16 @@ public class Laser : MMPoolableObject
 	private void RayCast()
 	{
 		// Multiplying by localScale.x flips the ray when the laser is mirrored.
-		RaycastHit2D raycastHit2D = MMDebug.RayCast(Scaler.position, base.transform.right * base.transform.localScale.x, MaxRayDistance, ObstacleMask, MMColors.Green);
-		if ((bool)raycastHit2D)
+		RaycastHit2D hit = MMDebug.RayCast(Scaler.position, base.transform.right * base.transform.localScale.x, MaxRayDistance, ObstacleMask, MMColors.Green);
+		if ((bool)hit)
 		{
 			// Hitbox centred at half the length. For a hit at 12 units: offset 6, size 12 by 1.
-			_collider2D.offset = Vector2.right * raycastHit2D.distance / 2f;
-			_collider2D.size = new Vector2(raycastHit2D.distance, 1f);
-			Scaler.transform.localScale = new Vector3(raycastHit2D.distance, 1f, 1f);
+			_collider2D.offset = Vector2.right * hit.distance / 2f;
+			_collider2D.size = new Vector2(hit.distance, 1f);
+			Scaler.transform.localScale = new Vector3(hit.distance, 1f, 1f);
 			// Shader parameter is half the beam length, matching the collider offset.
-			_scalerMat.SetFloat("_Scaler", raycastHit2D.distance / 2f);
-			_explosion.transform.localPosition = Vector3.right * raycastHit2D.distance;
+			_scalerMat.SetFloat("_Scaler", hit.distance / 2f);
+			_explosion.transform.localPosition = Vector3.right * hit.distance;
 			return;
 		}
 		_collider2D.offset = Vector2.right * MaxRayDistance / 2f;
