@@ -81,7 +81,7 @@ public class Laser : MMPoolableObject
 	{
 		// Multiplying by localScale.x flips the ray when the laser is mirrored.
 		RaycastHit2D hit = MMDebug.RayCast(Scaler.position, base.transform.right * base.transform.localScale.x, MaxRayDistance, ObstacleMask, MMColors.Green);
-		if ((bool)hit)
+		if (hit)
 		{
 			// Hitbox centred at half the length. For a hit at 12 units: offset 6, size 12 by 1.
 			_collider2D.offset = Vector2.right * hit.distance / 2f;
@@ -118,7 +118,7 @@ public class Laser : MMPoolableObject
 
 	protected override void OnEnable()
 	{
-		if ((bool)Light)
+		if (Light)
 		{
 			// Light follows the bloom setting each time the laser is enabled; this override does
 			// not call the base OnEnable.
