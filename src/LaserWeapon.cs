@@ -93,9 +93,9 @@ public class LaserWeapon : Weapon, MMEventListener<TopDownEngineEvent>
 			_currentLaser = null;
 			MMPersistentSingleton<SoundManager>.Instance.StopLoopingSound(_currentLaserAudio);
 		}
-		for (int num = _lasers.Count - 1; num >= 0; num--)
+		for (int i = _lasers.Count - 1; i >= 0; i--)
 		{
-			_lasers[num]?.Destroy();
+			_lasers[i]?.Destroy();
 		}
 		_lasers.Clear();
 	}
@@ -150,9 +150,9 @@ public class LaserWeapon : Weapon, MMEventListener<TopDownEngineEvent>
 			_currentLaser = null;
 			MMPersistentSingleton<SoundManager>.Instance.StopLoopingSound(_currentLaserAudio);
 		}
-		for (int num = _lasers.Count - 1; num >= 0; num--)
+		for (int i = _lasers.Count - 1; i >= 0; i--)
 		{
-			_lasers[num]?.Destroy();
+			_lasers[i]?.Destroy();
 		}
 		_lasers.Clear();
 	}
