@@ -73,7 +73,7 @@ public class LaserWeapon : Weapon, MMEventListener<TopDownEngineEvent>
 		base.LateUpdate();
 		// Keeps the beam pinned to the muzzle and aim each frame after movement and aiming have
 		// run.
-		if ((bool)_currentLaser)
+		if (_currentLaser)
 		{
 			DetermineSpawnPosition();
 			_currentLaser.transform.localPosition = SpawnPosition;
@@ -85,7 +85,7 @@ public class LaserWeapon : Weapon, MMEventListener<TopDownEngineEvent>
 	{
 		base.CaseWeaponIdle();
 		WeaponStopMMFeedback?.PlayFeedbacks();
-		if ((bool)_currentLaser)
+		if (_currentLaser)
 		{
 			// The current laser is also in _lasers, so it can get Destroy twice; the loop below
 			// covers any left over.
@@ -144,7 +144,7 @@ public class LaserWeapon : Weapon, MMEventListener<TopDownEngineEvent>
 	public override void WeaponStop()
 	{
 		WeaponStopMMFeedback?.PlayFeedbacks();
-		if ((bool)_currentLaser)
+		if (_currentLaser)
 		{
 			_currentLaser.Destroy();
 			_currentLaser = null;
