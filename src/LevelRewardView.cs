@@ -63,10 +63,10 @@ public class LevelRewardView : BaseView
         {
             selectbtns[i] = this.GetChildComponent<Button>("base1", grid.GetChild(i));
             // Copy of the loop variable, so each button's listener keeps its own card index.
-            int temp = i;
+            int cardIndex = i;
             selectbtns[i].onClick.AddListener(delegate ()
             {
-                this.Select(temp);
+                this.Select(cardIndex);
             });
             select[i] = this.GetChild("select", grid.GetChild(i));
             itemName[i] = this.GetChildComponent<Text>("name", grid.GetChild(i));
@@ -107,30 +107,30 @@ public class LevelRewardView : BaseView
         rewardType.Clear();
         rewardIndex.Clear();
 
-        List<int> q = new List<int>();
-        List<int> wi = new List<int>();
+        List<int> weaponQualities = new List<int>();
+        List<int> weaponAmmoIndexes = new List<int>();
         // Slots 0 and 1 are the primary and secondary weapons; both must hold an InventoryWeapon
         // or the cast throws.
-        q.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[0]).Quality);
-        wi.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[0]).AmmoIndex);
-        q.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[1]).Quality);
-        wi.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[1]).AmmoIndex);
+        weaponQualities.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[0]).Quality);
+        weaponAmmoIndexes.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[0]).AmmoIndex);
+        weaponQualities.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[1]).Quality);
+        weaponAmmoIndexes.Add(((InventoryWeapon)character.CharacterInventory.WeaponInventory.Content[1]).AmmoIndex);
         // Upgrades still available: quality 5 counts as maxed, so two maxed weapons give 0 and one
         // gives 1.
-        int leftTimes = q[0] == 5 && q[1] == 5 ? 0 :
-            q[0] == 5 || q[1] == 5 ? 1 : 2;
+        int leftTimes = weaponQualities[0] == 5 && weaponQualities[1] == 5 ? 0 :
+            weaponQualities[0] == 5 || weaponQualities[1] == 5 ? 1 : 2;
 
         for (int i = 0; i < grid.childCount; i++)
         {
             // Cumulative bands over a roll in [0, 0.9): band 1 is 0 to 0.15 (new weapon), 2 is
             // 0.15 to 0.6 (skill), 3 is 0.6 to 0.75 (health), 4 is 0.75 to 0.9 (ammo). No roll is
             // below 0, so band 0 (upgrade) is never chosen here.
-            float[] r = new float[] { 0f, 0.15f, 0.6f, 0.75f, 0.9f };
+            float[] rewardBands = new float[] { 0f, 0.15f, 0.6f, 0.75f, 0.9f };
             float randomValue = Random.Range(0f, 0.9f);
             int rewardNumber = 0;
-            for (int j = 0; j < r.Length; j++)
+            for (int j = 0; j < rewardBands.Length; j++)
             {
-                if (randomValue < r[j])
+                if (randomValue < rewardBands[j])
                 {
                     rewardNumber = j;
                     break;
@@ -158,7 +158,7 @@ public class LevelRewardView : BaseView
                             {
                                 rv = 0;
                             }
-                            else if (q[0] == 5)
+                            else if (weaponQualities[0] == 5)
                             {
                                 rv = 1;
                             }
@@ -174,12 +174,12 @@ public class LevelRewardView : BaseView
 
                     // The upgraded data id is the current AmmoIndex plus one; the same value is
                     // kept for Confirm.
-                    InventoryWeapon w = WeaponManager.GetWeaponData(wi[rv] + 1);
+                    InventoryWeapon w = WeaponManager.GetWeaponData(weaponAmmoIndexes[rv] + 1);
                     itemName[i].text = w.ItemName;
                     itemIcon[i].sprite = w.Icon;
                     itemInfo[i].text = rv == 0 ? "主手武器升级" : "副手武器升级";
                     rewardType.Add(rv == 0 ? LevelRewardType.LevelRewardType_PrimaryWeaponUpgrade : LevelRewardType.LevelRewardType_SecondaryWeaponUpgrade);
-                    rewardIndex.Add(wi[rv] + 1);
+                    rewardIndex.Add(weaponAmmoIndexes[rv] + 1);
 
                     // Each upgrade card uses up one of the remaining upgrades.
                     leftTimes--;
@@ -199,10 +199,10 @@ public class LevelRewardView : BaseView
                             }
                         }
                     } while (usedWeaponIndex.Contains(rewardNumber)
-                    || ((rewardNumber == wi[0]
-                    || rewardNumber == wi[1])
-                    && (rewardNumber != wi[0] || rewardNumber % 5 + 1 <= q[0])
-                    && (rewardNumber != wi[1] || rewardNumber % 5 + 1 <= q[1])));
+                    || ((rewardNumber == weaponAmmoIndexes[0]
+                    || rewardNumber == weaponAmmoIndexes[1])
+                    && (rewardNumber != weaponAmmoIndexes[0] || rewardNumber % 5 + 1 <= weaponQualities[0])
+                    && (rewardNumber != weaponAmmoIndexes[1] || rewardNumber % 5 + 1 <= weaponQualities[1])));
                     // Data ids are the table index plus one, both for lookup and for what gets
                     // saved.
                     usedWeaponIndex.Add(rewardNumber);
@@ -273,7 +273,7 @@ public class LevelRewardView : BaseView
 
     IEnumerator SelectFxThread()
     {
-        int temp = 0;
+        int highlightIndex = 0;
         selectFxLoop = true;
         while (selectFxLoop)
         {
@@ -282,12 +282,12 @@ public class LevelRewardView : BaseView
             // highlight alone.
             if (selectFxLoop)
             {
-                select[temp].SetActive(false);
-                if (++temp == 3)
+                select[highlightIndex].SetActive(false);
+                if (++highlightIndex == 3)
                 {
-                    temp = 0;
+                    highlightIndex = 0;
                 }
-                select[temp].SetActive(true);
+                select[highlightIndex].SetActive(true);
             }
         }
     }
