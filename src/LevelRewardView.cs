@@ -331,8 +331,7 @@ public class LevelRewardView : BaseView
         // Sets the lock Select checks, so only one reward is ever applied.
         isMoving = true;
 
-        LevelRewardType rt = rewardType[index];
-        switch (rt)
+        switch (rewardType[index])
         {
             case LevelRewardType.LevelRewardType_PrimaryWeaponUpgrade:
                 character.CharacterInventory.WeaponInventory.Content[0] = WeaponManager.GetWeaponData(rewardIndex[index]);
