@@ -152,8 +152,8 @@ public class GuideView : BaseView
             selectbtns[i] = GetChildComponent<Button>("prefab_ui_card/hide/base1", grid.GetChild(i), false);
             // Copy the loop variable so each listener captures its own card index rather than the
             // final value of i.
-            int temp = i;
-            selectbtns[i].onClick.AddListener(() => Select(temp));
+            int cardIndex = i;
+            selectbtns[i].onClick.AddListener(() => Select(cardIndex));
             select[i] = GetChild("select", grid.GetChild(i), true);
         }
 
