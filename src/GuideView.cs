@@ -93,7 +93,7 @@ public class GuideView : BaseView
         joypad = GetChild("joypad", root.gameObject, true).gameObject;
         joypadScript = joypad.GetComponent<VariableJoystick>();
 
-        pickupbtn = (NovaButton)GetChildComponent<NovaButton>("pickup", root.gameObject, true);
+        pickupbtn = GetChildComponent<NovaButton>("pickup", root.gameObject, true);
         pickupbtn.onClick.AddListener(() => Talking());
         #endregion
 
@@ -105,7 +105,7 @@ public class GuideView : BaseView
         #endregion
 
         #region  射击
-        shootbtn = (NovaButton)GetChildComponent<NovaButton>("shoot", root.gameObject, true);
+        shootbtn = GetChildComponent<NovaButton>("shoot", root.gameObject, true);
         shootbtn.onPointDown = () => InputManager.Instance.ShootButtonDown();
         shootbtn.onPointPressed = () => InputManager.Instance.ShootButtonPressed();
         shootbtn.onPointUp = () => InputManager.Instance.ShootButtonUp();
