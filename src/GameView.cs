@@ -203,10 +203,10 @@ public class GameView : BaseView
         {
             // Copies the index so each lambda keeps its own slot instead of the loop's final
             // value.
-            int temp = i;
+            int buffIndex = i;
             buffbtn[i] = buffgrid.GetChild(i).GetComponent<NovaButton>();
-            buffbtn[i].onPointDown = () => { OnBuffBtnDown(temp, true); };
-            buffbtn[i].onPointUp = () => { OnBuffBtnDown(temp, false); };
+            buffbtn[i].onPointDown = () => { OnBuffBtnDown(buffIndex, true); };
+            buffbtn[i].onPointUp = () => { OnBuffBtnDown(buffIndex, false); };
             bufflevel[i] = GetChildComponent<Text>("level", buffbtn[i].gameObject);
             bufftip[i] = GetChild("tips", buffbtn[i].gameObject);
             bufftipcontent[i] = GetChildComponent<Text>("info", bufftip[i].gameObject);
@@ -376,15 +376,15 @@ public class GameView : BaseView
         {
             guides[i] = guideroot.GetChild(i).gameObject;
             guidebtns[i] = guides[i].transform.Find("btnnext").GetComponent<Button>();
-            int temp = i;
+            int guideIndex = i;
             // Closing a guide undoes the input block set in RoomGuide. The guide named luckywheel
             // also opens the wheel.
             guidebtns[i].onClick.AddListener(() =>
             {
-                guides[temp].SetActive(false);
+                guides[guideIndex].SetActive(false);
                 InputManager.InputBlock = false;
                 LevelManager.Instance.Player.Controller.FreeMovement = true;
-                if (guides[temp].name.Equals("luckywheel"))
+                if (guides[guideIndex].name.Equals("luckywheel"))
                 {
                     LuckyWheel();
                 }
@@ -720,8 +720,8 @@ public class GameView : BaseView
         // 生成道路
         for (int i = 0; i < paths.Count; i++)
         {
-            PathView debugpath = Singleton<UIManager>.Get().CreateView<PathView>(UI_Type_Enum.E_Path);
-            debugpath.transform.SetParent(minimapRoot, false);
+            PathView pathView = Singleton<UIManager>.Get().CreateView<PathView>(UI_Type_Enum.E_Path);
+            pathView.transform.SetParent(minimapRoot, false);
 
             // Equal x positions mean the two rooms are stacked vertically, so the path is rotated
             // 90 degrees.
@@ -729,17 +729,17 @@ public class GameView : BaseView
             {
                 // The path sits half a cell (26.5) from the first room, toward the second room, so
                 // it lies between the two.
-                debugpath.transform.localPosition = new Vector2(roomViews[paths[i].x].transform.localPosition.x, roomViews[paths[i].x].transform.localPosition.y + 26.5f * Mathf.Sign(rectangles[paths[i].y].y - rectangles[paths[i].x].y));
-                debugpath.transform.localEulerAngles = Vector3.forward * 90;
+                pathView.transform.localPosition = new Vector2(roomViews[paths[i].x].transform.localPosition.x, roomViews[paths[i].x].transform.localPosition.y + 26.5f * Mathf.Sign(rectangles[paths[i].y].y - rectangles[paths[i].x].y));
+                pathView.transform.localEulerAngles = Vector3.forward * 90;
             }
             else
             {
-                debugpath.transform.localPosition = new Vector2(roomViews[paths[i].x].transform.localPosition.x + 26.5f * Mathf.Sign(rectangles[paths[i].y].x - rectangles[paths[i].x].x), roomViews[paths[i].x].transform.localPosition.y);
-                debugpath.transform.localEulerAngles = Vector3.zero;
+                pathView.transform.localPosition = new Vector2(roomViews[paths[i].x].transform.localPosition.x + 26.5f * Mathf.Sign(rectangles[paths[i].y].x - rectangles[paths[i].x].x), roomViews[paths[i].x].transform.localPosition.y);
+                pathView.transform.localEulerAngles = Vector3.zero;
             }
 
-            pathViews.Add(debugpath);
-            debugpath.gameObject.SetActive(false);
+            pathViews.Add(pathView);
+            pathView.gameObject.SetActive(false);
         }
 
         // Only the spawn room and the paths touching it are revealed at first.
