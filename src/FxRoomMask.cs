@@ -40,12 +40,12 @@ public class FxRoomMask : MonoBehaviour
         isFaded = true;
         maskMat.SetFloat("_X", direction.x);
         maskMat.SetFloat("_Y", direction.y);
-        float temp = 0;
+        float power = 0;
 
-        while (temp < 1)
+        while (power < 1)
         {
-            temp += Time.deltaTime;
-            maskMat.SetFloat("_Power", temp);
+            power += Time.deltaTime;
+            maskMat.SetFloat("_Power", power);
             yield return new WaitForEndOfFrame();
         }
     }
