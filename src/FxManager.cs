@@ -58,15 +58,15 @@ public class FxManager : Singleton<FxManager>
 		}
 		else
 		{
-			GameObject tmp = GameObject.Instantiate(prefab);
+			GameObject instance = GameObject.Instantiate(prefab);
 			
 			// Removes the 7 characters that Instantiate appends as "(Clone)", so the name matches
 			// prefab.name for pool lookups.
-			tmp.name = tmp.name.Substring(0, tmp.name.Length - 7);
+			instance.name = instance.name.Substring(0, instance.name.Length - 7);
 			// Takes ids from the same counter as bundle loads, so the two kinds of spawn never
 			// share an id.
 			fxId = BundleLoadManager.index++;
-			fxBase = tmp.GetComponent<FxBase>();
+			fxBase = instance.GetComponent<FxBase>();
 			fxBase.loaderId = fxId;
 			fxBase.OnSpawn(param);
 			fxMap.Add(fxId, fxBase);
