@@ -29,15 +29,15 @@ public class FxDamageNumber : FxBase
         transform.localScale = Vector3.zero;
         // One sprite slot per digit; 123 uses three slots. Digits beyond the child count are
         // dropped.
-        int valuechar = damagenumber.ToString().Length;
+        int digitCount = damagenumber.ToString().Length;
         for (int i = 0; i < number.Length; i++)
         {
-            if (i < valuechar)
+            if (i < digitCount)
             {
                 // A negative value would fail to parse at the "-" character.
-                int v = int.Parse(damagenumber.ToString().Substring(i, 1));
+                int digit = int.Parse(damagenumber.ToString().Substring(i, 1));
                 number[i].gameObject.SetActive(true);
-                number[i].sprite = isCrictal ? Singleton<UIManager>.Get().UIDefine.CrictalDamageNumberSprites[v] : Singleton<UIManager>.Get().UIDefine.NormalDamageNumberSprites[v];
+                number[i].sprite = isCrictal ? Singleton<UIManager>.Get().UIDefine.CrictalDamageNumberSprites[digit] : Singleton<UIManager>.Get().UIDefine.NormalDamageNumberSprites[digit];
                 number[i].DOFade(1f, 0f).SetEase(curve1);
             }
             else
