@@ -20,9 +20,9 @@ public class LoadingView : BaseView
 
     private void Awake()
     {
-        int i = ES3.Load<int>("CurrentWorld");
+        int currentWorld = ES3.Load<int>("CurrentWorld");
         // The game scene shows the child for the current world; every other scene shows child 0.
-        transform.GetChild(Singleton<LoadingManager>.Get().nextSceneName.Equals("scene_game") ? i : 0).gameObject.SetActive(true);
+        transform.GetChild(Singleton<LoadingManager>.Get().nextSceneName.Equals("scene_game") ? currentWorld : 0).gameObject.SetActive(true);
     }
 
     private void Update()
