@@ -49,10 +49,10 @@ public class FxDice : FxBase
         leftDice = Random.Range(1, 7);
         rightDice = Random.Range(1, 7);
         // Picks the face by fraction of the sheet; a roll of 3 gives 0.5.
-        DiceTextureSheetAnimationModule[0].startFrameMultiplier = (float)leftDice / 6f;
-        DiceTextureSheetAnimationModule[1].startFrameMultiplier = (float)rightDice / 6f;
+        DiceTextureSheetAnimationModule[0].startFrameMultiplier = leftDice / 6f;
+        DiceTextureSheetAnimationModule[1].startFrameMultiplier = rightDice / 6f;
         // Sums 2 to 12 map onto 11 frames: (sum - 1) / 11, so 7 gives 6/11.
-        FinalResultTextureSheetAnimationModule.startFrameMultiplier = (float)(leftDice + rightDice - 1) / 11f;
+        FinalResultTextureSheetAnimationModule.startFrameMultiplier = (leftDice + rightDice - 1) / 11f;
         Lucky.SetActive(leftDice == rightDice);
     }
 
