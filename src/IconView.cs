@@ -26,7 +26,7 @@ public class IconView : BaseView
     private void Awake()
     {
         icon = GetChildComponent<Image>("icon", true);
-        button = (NovaButton)GetChildComponent<NovaButton>("bg", true);
+        button = GetChildComponent<NovaButton>("bg", true);
         button.onPointDown = () => OnPressedDown();
         button.onPointPressed = () => OnPressed();
         button.onPointUp = () => OnPressedUp();
