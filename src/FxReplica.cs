@@ -58,9 +58,7 @@ public class FxReplica : FxBase
         // Skill weapon with a large ammo count so the replica keeps firing for its lifetime.
         weapon.WeaponAmmo.CurrentAmmoAvailable = 999;
 
-        var aimableWeapon = (WeaponAim) weapon._aimableWeapon;
-
-        aimableWeapon.AimControl = WeaponAim.AimControls.Script;
+        weapon._aimableWeapon.AimControl = WeaponAim.AimControls.Script;
 
         weapon.transform.localEulerAngles = Vector3.zero;
 
@@ -83,8 +81,7 @@ public class FxReplica : FxBase
             if (!isAttacking)
             {
                 isAttacking = true;
-                var weaponAim = (WeaponAim) weapon._aimableWeapon;
-                weaponAim.AimControl = WeaponAim.AimControls.Script;
+                weapon._aimableWeapon.AimControl = WeaponAim.AimControls.Script;
                 return;
             }
         }
@@ -95,8 +92,7 @@ public class FxReplica : FxBase
             isAttacking = false;
             weapon.TurnWeaponOff();
             weapon.WeaponStop();
-            var weaponAim = (WeaponAim) weapon._aimableWeapon;
-            weaponAim.AimControl = WeaponAim.AimControls.Off;
+            weapon._aimableWeapon.AimControl = WeaponAim.AimControls.Off;
         }
     }
 
