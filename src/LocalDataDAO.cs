@@ -84,8 +84,7 @@ public static class LocalDataDAO
         var dictsArr = GetDBData(sqlStr, tableAttr.database);
         if (dictsArr != null)
         {
-            var tArr = ValueTool.PraseLocalToClass<T[]>(dictsArr);
-            return tArr;
+            return ValueTool.PraseLocalToClass<T[]>(dictsArr);
         }
         return null;
     }
@@ -106,8 +105,7 @@ public static class LocalDataDAO
         var dictsArr = GetDBData(sqlStr, tableAttr.database);
         if (dictsArr != null)
         {
-            var tArr = ValueTool.PraseLocalToClass<T[]>(dictsArr);
-            return tArr;
+            return ValueTool.PraseLocalToClass<T[]>(dictsArr);
         }
         return null;
     }
@@ -137,8 +135,7 @@ public static class LocalDataDAO
         var dictsArr = GetDBData(sqlStr, tableAttr.database);
         if (dictsArr != null)
         {
-            T[] tArr = ValueTool.PraseLocalToClass<T[]>(dictsArr);
-            return tArr;
+            return ValueTool.PraseLocalToClass<T[]>(dictsArr);
         }
         return null;
     }
@@ -165,8 +162,7 @@ public static class LocalDataDAO
         var dictsArr = GetDBData(sqlStr, tableAttr.database);
         if (dictsArr != null)
         {
-            T[] tArr = ValueTool.PraseLocalToClass<T[]>(dictsArr);
-            return tArr;
+            return ValueTool.PraseLocalToClass<T[]>(dictsArr);
         }
         return null;
     }
@@ -186,8 +182,7 @@ public static class LocalDataDAO
 
         // E must match the boxed type the database returns for the key column, because each value
         // is unboxed with a direct cast.
-        var arr = GetDBOneColumnValues<T, E>(string.Format("select {0} from {1}", pk[0], tableAttr.tableName), tableAttr.database);
-        return arr;
+        return GetDBOneColumnValues<T, E>(string.Format("select {0} from {1}", pk[0], tableAttr.tableName), tableAttr.database);
     }
 
     /// <summary>
@@ -199,8 +194,7 @@ public static class LocalDataDAO
         var dictsArr = GetDBData(string.Format("select * from {0}", tableAttr.tableName), tableAttr.database);
         if (dictsArr != null)
         {
-            T[] tArr = ValueTool.PraseLocalToClass<T[]>(dictsArr);
-            return tArr;
+            return ValueTool.PraseLocalToClass<T[]>(dictsArr);
         }
         return null;
     }
