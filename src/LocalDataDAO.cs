@@ -332,7 +332,7 @@ public static class LocalDataDAO
 
     public static Dictionary<string, object>[] GetDBData(string sql, DataBaseName dbName, DataBaseName attchDb, string DbNickName)
     {
-        return LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, LocalDataBase.GetDatabaseName(attchDb).ToString(), DbNickName).Rows.Select(row => (Dictionary<string, object>)row).ToArray();
+        return LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, LocalDataBase.GetDatabaseName(attchDb), DbNickName).Rows.Select(row => (Dictionary<string, object>)row).ToArray();
     }
 
     public static Dictionary<string, object> GetDBOneData(string sql, DataBaseName dbName)
