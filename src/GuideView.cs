@@ -93,7 +93,7 @@ public class GuideView : BaseView
         joypad = GetChild("joypad", root.gameObject, true).gameObject;
         joypadScript = joypad.GetComponent<VariableJoystick>();
 
-        pickupbtn = (NovaButton)GetChildComponent<NovaButton>("pickup", root.gameObject, true);
+        pickupbtn = GetChildComponent<NovaButton>("pickup", root.gameObject, true);
         pickupbtn.onClick.AddListener(() => Talking());
         #endregion
 
@@ -105,7 +105,7 @@ public class GuideView : BaseView
         #endregion
 
         #region  射击
-        shootbtn = (NovaButton)GetChildComponent<NovaButton>("shoot", root.gameObject, true);
+        shootbtn = GetChildComponent<NovaButton>("shoot", root.gameObject, true);
         shootbtn.onPointDown = () => InputManager.Instance.ShootButtonDown();
         shootbtn.onPointPressed = () => InputManager.Instance.ShootButtonPressed();
         shootbtn.onPointUp = () => InputManager.Instance.ShootButtonUp();
@@ -152,8 +152,8 @@ public class GuideView : BaseView
             selectbtns[i] = GetChildComponent<Button>("prefab_ui_card/hide/base1", grid.GetChild(i), false);
             // Copy the loop variable so each listener captures its own card index rather than the
             // final value of i.
-            int temp = i;
-            selectbtns[i].onClick.AddListener(() => Select(temp));
+            int cardIndex = i;
+            selectbtns[i].onClick.AddListener(() => Select(cardIndex));
             select[i] = GetChild("select", grid.GetChild(i), true);
         }
 
