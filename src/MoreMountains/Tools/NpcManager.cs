@@ -30,7 +30,7 @@ namespace MoreMountains.Tools
             {
                 NpcDataList = new List<NpcData>();
 
-                NpcDataList _data = (NpcDataList)Resources.Load<NpcDataList>(_npcDataFileName); //根据文件路径加载Npc数据
+                NpcDataList _data = Resources.Load<NpcDataList>(_npcDataFileName); //根据文件路径加载Npc数据
                 NpcDataList.AddRange(_data.NpcDatas);
             }
         }
