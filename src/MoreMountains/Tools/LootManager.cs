@@ -36,7 +36,7 @@ namespace MoreMountains.Tools
             {
                 LootDataList = new List<BaseItem>();
 
-                LootDataList _data = (LootDataList)Resources.Load<LootDataList>(_lootDataFileName); //根据文件路径加载碎片数据
+                LootDataList _data = Resources.Load<LootDataList>(_lootDataFileName); //根据文件路径加载碎片数据
                 LootDataList.AddRange(_data.LootDatas);
 
                 lootWikiList = new List<int>(ES3.Load<int[]>("LootWikiList"));
