@@ -286,7 +286,7 @@ public class LuckyWheelView : BaseView
 
         var data = SkillManager.GetSkillListData(SkillManager.CurSkill1Id);
         Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateSkill1, data.Icon);
-        MMSingleton<LevelManager>.Instance.Player.CharacterSkill.EquipSkill1(data as SkillData);
+        MMSingleton<LevelManager>.Instance.Player.CharacterSkill.EquipSkill1(data);
 
         if (guideindex == 2)
         {
