@@ -30,7 +30,7 @@ public class LuckyWheelView : BaseView
     private Button rollbtn;
     private int keyCount;
     private int[] skillIds;
-    private int tempIndex;
+    private int rolledIndex;
     private int selectedSkillIndex;
     private int skillIndex;
     private bool block;
@@ -38,8 +38,8 @@ public class LuckyWheelView : BaseView
     private bool stopRotating;
     private bool canEquip;
     private float targetAngle;
-    private float tempAngle;
-    private float tempTime;
+    private float currentAngle;
+    private float spinElapsed;
     private float acceleateFactor;
     private Vector3 targetPos = new Vector3(933, -12, 0); //目标位置
     private Vector3 originalPos = new Vector3(0, 290, 0); //原始位置
@@ -339,10 +339,10 @@ public class LuckyWheelView : BaseView
         rotating = true;
         stopRotating = false;
         // The result is chosen before the spin; the animation only eases onto it.
-        tempIndex = UnityEngine.Random.Range(0, 6);
+        rolledIndex = UnityEngine.Random.Range(0, 6);
         // Each slot is 60 degrees apart, so slot index times 60 is the stop angle.
-        TargetAngle = tempIndex * 60;
-        tempTime = 0;
+        TargetAngle = rolledIndex * 60;
+        spinElapsed = 0;
         acceleateFactor = 0;
 
         // The displayed count and the inventory are both reduced by one so they stay in step.
@@ -424,13 +424,13 @@ public class LuckyWheelView : BaseView
             {
                 // Lerp with an unscaled step gives an ease-out that keeps going while the game is
                 // paused.
-                tempAngle = Mathf.Lerp(tempAngle, TargetAngle, Time.unscaledDeltaTime * 2); //缓慢转动
-                skillroot.rotation = Quaternion.Euler(0, 0, tempAngle);
+                currentAngle = Mathf.Lerp(currentAngle, TargetAngle, Time.unscaledDeltaTime * 2); //缓慢转动
+                skillroot.rotation = Quaternion.Euler(0, 0, currentAngle);
 
                 //到目标角度
-                if (angleOffset >= Mathf.Abs(tempAngle - TargetAngle))
+                if (angleOffset >= Mathf.Abs(currentAngle - TargetAngle))
                 {
-                    skillIndex = tempIndex;
+                    skillIndex = rolledIndex;
                     skillroot.localEulerAngles = Vector3.forward * -60 * skillIndex;
                     rotating = false;
                     // Looping yoyo tweens must be killed with DOKill in Reset or OnEquipFinished,
@@ -455,19 +455,19 @@ public class LuckyWheelView : BaseView
             }
             else //旋转周加速
             {
-                tempTime += Time.unscaledDeltaTime;
+                spinElapsed += Time.unscaledDeltaTime;
                 // Speed ramps up linearly over 0.4 s to 1080 degrees per second, then holds until
                 // one second has passed.
-                acceleateFactor = tempTime / acceleateTime;
+                acceleateFactor = spinElapsed / acceleateTime;
                 acceleateFactor = Mathf.Clamp01(acceleateFactor);
                 skillroot.Rotate(Vector3.back, acceleateFactor * rotateSpeed * Time.unscaledDeltaTime, Space.Self);
 
-                if (tempTime > rotateTime)
+                if (spinElapsed > rotateTime)
                 {
                     stopRotating = true;
                     // Turns the positive euler z into the same angle as a negative value in (-360,
                     // 0], on the same scale as TargetAngle; z 300 gives -60.
-                    tempAngle = -1f * (360 - skillroot.localEulerAngles.z) % 360;
+                    currentAngle = -1f * (360 - skillroot.localEulerAngles.z) % 360;
                 }
             }
         }
