@@ -216,7 +216,7 @@ namespace MoreMountains.TopDownEngine
 			//初始装备
 			if (InitialArtifact)
 			{
-				Artifact newArtifact =Instantiate(InitialArtifact, Vector3.zero, Quaternion.identity) as Artifact;
+				Artifact newArtifact =Instantiate(InitialArtifact, Vector3.zero, Quaternion.identity);
 				newArtifact.transform.parent = ArtifactAttachment.transform;
 				newArtifact.transform.localPosition = Vector3.zero;
 				newArtifact.SetOwner(_character, this, _characterHandleWeapon);
@@ -233,7 +233,7 @@ namespace MoreMountains.TopDownEngine
 			if (newArtifact != null)
 			{
 				//创建装备
-				Artifact artifactInstance =  Instantiate(newArtifact, Vector3.zero, Quaternion.identity) as Artifact;
+				Artifact artifactInstance =  Instantiate(newArtifact, Vector3.zero, Quaternion.identity);
 				artifactInstance.transform.parent = ArtifactAttachment.transform;
 				artifactInstance.transform.localPosition = Vector3.zero;
 				artifactInstance.SetOwner(_character, this, _characterHandleWeapon);
