@@ -195,16 +195,16 @@ namespace MoreMountains.TopDownEngine
 
 					// Saved entries are 1-based IDs: an ID of 1 maps to ArtifactsList[0]. Each ID
 					// is appended to the manager's Content and applied.
-					int[] tempList = ES3.Load<int[]>("ArtifactList");
-					if (tempList != null && tempList.Length>0)
+					int[] savedArtifactIds = ES3.Load<int[]>("ArtifactList");
+					if (savedArtifactIds != null && savedArtifactIds.Length>0)
 					{
 						// This is cleared during the restore so AddArtifact sends no UI
 						// notification per restored artifact.
 						ArtifactManager.NeedUpdateProperty = false;
-						for (int i = 0; i < tempList.Length; i++)
+						for (int i = 0; i < savedArtifactIds.Length; i++)
 						{
-							ArtifactManager.Content.Add(ArtifactObserver.ArtifactsList[tempList[i] - 1].data);
-							AddArtifact(ArtifactObserver.ArtifactsList[tempList[i] - 1].data.UsableArtifact,ArtifactObserver.ArtifactsList[tempList[i] - 1].data);
+							ArtifactManager.Content.Add(ArtifactObserver.ArtifactsList[savedArtifactIds[i] - 1].data);
+							AddArtifact(ArtifactObserver.ArtifactsList[savedArtifactIds[i] - 1].data.UsableArtifact,ArtifactObserver.ArtifactsList[savedArtifactIds[i] - 1].data);
 						}
 					}
 				}
