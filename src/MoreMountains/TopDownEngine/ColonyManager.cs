@@ -151,7 +151,7 @@ namespace MoreMountains.TopDownEngine
                 // Prefabs are grouped three skins per character: index = (CharacterId - 1) * 3 +
                 // skin. For example, character 2 with skin 1 uses prefab 4. Skin IDs must stay
                 // within 0–2.
-                Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity) as Character;
+                Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity);
                 Player = newPlayer;
                 if (newPlayer.CharacterType != Character.CharacterTypes.Player)
                 {
@@ -203,7 +203,7 @@ namespace MoreMountains.TopDownEngine
             CharacterRoot[GameManager.Instance.CharacterId - 1].gameObject.SetActive(true);
             GameManager.Instance.CharacterId = index;
             GameManager.Instance.CharacterSkinId = ES3.Load<int[]>("CharacterSkinIndex")[GameManager.Instance.CharacterId - 1];
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation) as Character;
+            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation);
             Player = newPlayer;
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
@@ -217,7 +217,7 @@ namespace MoreMountains.TopDownEngine
             Destroy(Player.gameObject);
             // A test skin only swaps the model; CharacterSkinId keeps the last confirmed skin.
             if (!testSkin) GameManager.Instance.CharacterSkinId = index;
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation) as Character;
+            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation);
             Player = newPlayer;
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
