@@ -203,8 +203,7 @@ namespace MoreMountains.TopDownEngine
             CharacterRoot[GameManager.Instance.CharacterId - 1].gameObject.SetActive(true);
             GameManager.Instance.CharacterId = index;
             GameManager.Instance.CharacterSkinId = ES3.Load<int[]>("CharacterSkinIndex")[GameManager.Instance.CharacterId - 1];
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation);
-            Player = newPlayer;
+            Player = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation);
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
             CharacterRoot[GameManager.Instance.CharacterId - 1].gameObject.SetActive(false);
@@ -217,8 +216,7 @@ namespace MoreMountains.TopDownEngine
             Destroy(Player.gameObject);
             // A test skin only swaps the model; CharacterSkinId keeps the last confirmed skin.
             if (!testSkin) GameManager.Instance.CharacterSkinId = index;
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation);
-            Player = newPlayer;
+            Player = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation);
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
             UINotify.Get().SendNotification(UIEvent.UpdateDashMask, 1f);
