@@ -166,9 +166,9 @@ namespace MoreMountains.TopDownEngine
             bool[] npcUnlock = ES3.Load<bool[]>("NpcUnlock");
             // One-based NPC numbers into both Npc and NpcUnlock. Only these NPCs follow the save;
             // the others keep their scene state.
-            int[] arr = { 2, 4, 6, 8, 9, 11, 12 };
-            for (int i = 0; i < arr.Length; i++)
-                Npc[arr[i] - 1].SetActive(npcUnlock[arr[i] - 1]);
+            int[] savedNpcNumbers = { 2, 4, 6, 8, 9, 11, 12 };
+            for (int i = 0; i < savedNpcNumbers.Length; i++)
+                Npc[savedNpcNumbers[i] - 1].SetActive(npcUnlock[savedNpcNumbers[i] - 1]);
 
 
         }
