@@ -184,8 +184,7 @@ namespace MoreMountains.Tools
             
             for (int i = 0;i<ArtifactsList.Count();i++)
             {
-                SerializedArtifact serializerArtifact = new SerializedArtifact(ArtifactsList[i].ArtifactID, ArtifactsList[i].UnlockedStatus);
-                serializedArtifacts.Artifacts[i] = serializerArtifact;
+                serializedArtifacts.Artifacts[i] = new SerializedArtifact(ArtifactsList[i].ArtifactID, ArtifactsList[i].UnlockedStatus);
             }
         }
 
