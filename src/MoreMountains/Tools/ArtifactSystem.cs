@@ -69,11 +69,11 @@ namespace MoreMountains.Tools
 	        {
 	            ArtifactsList = new List<ArtifactState>();
 	
-	            ArtifactList newArtifact = (ArtifactList)Resources.Load(_dataFileName); //根据文件路径加载一个Artifact
+	            ArtifactList artifactList = (ArtifactList)Resources.Load(_dataFileName); //根据文件路径加载一个Artifact
 	            // DeterminePath builds the save name from _listID, so this method must run before
 	            // SaveArtifacts or LoadSavedArtifacts.
-	            _listID = newArtifact.ArtifactsListID;
-	            foreach (ArtifactState state in newArtifact.Artifacts)
+	            _listID = artifactList.ArtifactsListID;
+	            foreach (ArtifactState state in artifactList.Artifacts)
 	            {
 	                ArtifactsList.Add(state.Copy()); //注意使用Copy函数进行深拷贝，避免运行过程中修改ScriptableObject的数据
 	            }
