@@ -232,7 +232,7 @@ namespace MoreMountains.TopDownEngine
 					// A boss ignores level scaling. Its health is InitialHealth, doubled on any
 					// difficulty other than Normal. For example, 300 becomes 600.
 					CurrentHealth = Mathf.CeilToInt(InitialHealth 
-					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : 2));
+					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : GameConstants.HpRatio_GameMode));
 					Singleton<UINotify>.Get().SendNotification(UIEvent.InitBossHp,_character.Data.Name,CurrentHealth);
 				}
 				else if (Singleton<LoadingManager>.Get().curSceneName.Equals("scene_game"))
@@ -242,9 +242,9 @@ namespace MoreMountains.TopDownEngine
 					// 6, with a world bonus of 0.2 on Normal, gives ceil(10 × 1.8) = 18. Outside
 					// that scene, CurrentHealth keeps whatever value it already had.
 					CurrentHealth = Mathf.CeilToInt(InitialHealth 
-					                                * (1 + (TilemapManager.Instance.CurrentTotalLevel - 1) * 0.12f 
+					                                * (1 + (TilemapManager.Instance.CurrentTotalLevel - 1) * GameConstants.HpRatio_LevelIncrease 
 					                                   + GameConstants.HpRatio_WorldIncrease[TilemapManager.Instance.CurrentWorld - 1])
-					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : 2));
+					                                * (GameManager.Instance.GameDifficulty == GameDifficulty.GameDifficulty_Easy ? 1 : GameConstants.HpRatio_GameMode));
 				}
 				// MaximumHealth follows the scaled value so the health bar starts full.
 				MaximumHealth = CurrentHealth;
@@ -289,7 +289,7 @@ namespace MoreMountains.TopDownEngine
 		{
 			// The elite multiplier applies to the current value, so it must run after
 			// Initialization. Calling it twice gives sixteen times the health.
-			CurrentHealth = Mathf.CeilToInt(CurrentHealth * 4);
+			CurrentHealth = Mathf.CeilToInt(CurrentHealth * GameConstants.HpRatio_EliteEnemy);
 			MaximumHealth = CurrentHealth;
 		}
 		
