@@ -70,8 +70,8 @@ namespace MoreMountains.TopDownEngine
             int rewardCoin = 150;
             int[] CoinCount = new int[4];
             // Greedy split from index 3 down to 0, so Coin_Values must be ascending; any remainder
-            // below Coin_Values[0] drops no coin. With values 1, 5, 10, 100, the 150 becomes one
-            // 100 and five 10s.
+            // below Coin_Values[0] drops no coin. With values 1, 4, 9, 16, the 150 becomes nine
+            // 16s, one 4 and two 1s.
             CoinCount[3] = rewardCoin / GameConstants.Coin_Values[3];
             rewardCoin -= GameConstants.Coin_Values[3] * CoinCount[3];
             CoinCount[2] = rewardCoin / GameConstants.Coin_Values[2];
@@ -82,16 +82,16 @@ namespace MoreMountains.TopDownEngine
             for (int i = 0; i < CoinCount.Length; i++) {
                 for (int j = 0; j < CoinCount[i]; j++) {
                     // CoinPrefabs[i] must match Coin_Values[i] and hold at least four entries.
-                    Transform CreateCoin = Instantiate(CoinPrefabs[i]);
-                    var prefabVector3 = Random.insideUnitSphere;
-                    prefabVector3.Normalize();
-                    var extraVector3 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+                    Transform newCoin = Instantiate(CoinPrefabs[i]);
+                    var dropOffset = Random.insideUnitSphere;
+                    dropOffset.Normalize();
+                    var dropDistance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
                     // Each axis of the unit direction is scaled by a random distance between the
                     // min and max vectors; with the default z of 0, coins stay on the XY plane.
-                    prefabVector3 = Vector3.Scale(prefabVector3, extraVector3);
+                    dropOffset = Vector3.Scale(dropOffset, dropDistance);
                     // Keeps coins on the upper side of the drop point.
-                    prefabVector3.y = Mathf.Abs(prefabVector3.y);
-                    CreateCoin.position = pos +  prefabVector3;
+                    dropOffset.y = Mathf.Abs(dropOffset.y);
+                    newCoin.position = pos +  dropOffset;
                 }
             }
 
