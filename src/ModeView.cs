@@ -48,11 +48,11 @@ public class ModeView : BaseView
         for (int i = 0; i < arrowroot.childCount; i++)
         {
             // The first arrow steps back a chapter and the second steps forward.
-            var temp = i == 0 ? -1 : 1;
+            var direction = i == 0 ? -1 : 1;
             arrowbtns[i] = arrowroot.GetChild(i).GetComponent<Button>();
             arrowbtns[i].onClick.AddListener(() =>
             {
-                SelectChapter(temp);
+                SelectChapter(direction);
             });
         }
 
