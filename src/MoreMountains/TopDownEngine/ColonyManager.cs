@@ -151,7 +151,7 @@ namespace MoreMountains.TopDownEngine
                 // Prefabs are grouped three skins per character: index = (CharacterId - 1) * 3 +
                 // skin. For example, character 2 with skin 1 uses prefab 4. Skin IDs must stay
                 // within 0–2.
-                Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity) as Character;
+                Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity);
                 Player = newPlayer;
                 if (newPlayer.CharacterType != Character.CharacterTypes.Player)
                 {
@@ -166,9 +166,9 @@ namespace MoreMountains.TopDownEngine
             bool[] npcUnlock = ES3.Load<bool[]>("NpcUnlock");
             // One-based NPC numbers into both Npc and NpcUnlock. Only these NPCs follow the save;
             // the others keep their scene state.
-            int[] arr = { 2, 4, 6, 8, 9, 11, 12 };
-            for (int i = 0; i < arr.Length; i++)
-                Npc[arr[i] - 1].SetActive(npcUnlock[arr[i] - 1]);
+            int[] savedNpcNumbers = { 2, 4, 6, 8, 9, 11, 12 };
+            for (int i = 0; i < savedNpcNumbers.Length; i++)
+                Npc[savedNpcNumbers[i] - 1].SetActive(npcUnlock[savedNpcNumbers[i] - 1]);
 
 
         }
@@ -203,8 +203,7 @@ namespace MoreMountains.TopDownEngine
             CharacterRoot[GameManager.Instance.CharacterId - 1].gameObject.SetActive(true);
             GameManager.Instance.CharacterId = index;
             GameManager.Instance.CharacterSkinId = ES3.Load<int[]>("CharacterSkinIndex")[GameManager.Instance.CharacterId - 1];
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation) as Character;
-            Player = newPlayer;
+            Player = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + GameManager.Instance.CharacterSkinId], oldTransform.position, oldTransform.rotation);
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
             CharacterRoot[GameManager.Instance.CharacterId - 1].gameObject.SetActive(false);
@@ -217,8 +216,7 @@ namespace MoreMountains.TopDownEngine
             Destroy(Player.gameObject);
             // A test skin only swaps the model; CharacterSkinId keeps the last confirmed skin.
             if (!testSkin) GameManager.Instance.CharacterSkinId = index;
-            Character newPlayer = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation) as Character;
-            Player = newPlayer;
+            Player = Instantiate(PlayerPrefabs[((GameManager.Instance.CharacterId - 1) * 3) + index], oldTransform.position, oldTransform.rotation);
             MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, Player.CameraTarget.transform);
             MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
             UINotify.Get().SendNotification(UIEvent.UpdateDashMask, 1f);
