@@ -79,8 +79,7 @@ public static class MyTools
     {
         string mmms = (seconds / 60 >= 0 && seconds / 60 < 10) ? ("0" + seconds / 60) : (seconds / 60) + "";
         string ss = (seconds % 60 >= 0 && seconds % 60 < 10) ? ("0" + seconds % 60) : (seconds % 60) + "";
-        var t = mmms + ":" + ss;
-        return t;
+        return mmms + ":" + ss;
     }
 
     //按小时计算时间
@@ -100,18 +99,16 @@ public static class MyTools
         // with alpha 1. Fewer than three parts throws, and float.Parse follows the current
         // culture.
         string[] vec = s.Split(new char[] { ',' });
-        Color color = new Color(float.Parse(vec[0]) / 255f, float.Parse(vec[1]) / 255f,
+        return new Color(float.Parse(vec[0]) / 255f, float.Parse(vec[1]) / 255f,
         float.Parse(vec[2]) / 255f);
-        return color;
     }
 
     public static Vector3 ParseStringToVector3(string s)
     {
         // Expects "x,y,z". Fewer than three parts throws.
         string[] vec = s.Split(new char[] { ',' });
-        Vector3 p = new Vector3(float.Parse(vec[0]), float.Parse(vec[1]),
+        return new Vector3(float.Parse(vec[0]), float.Parse(vec[1]),
         float.Parse(vec[2]));
-        return p;
     }
 
     /// <summary>
@@ -139,7 +136,7 @@ public static class MyTools
     {
         // Index 0 is at the top and points go clockwise. With count 4 and r 1, index 0 gives (0,1)
         // and index 1 gives (1,0). Count must be non-zero.
-        var dim = (float)index / (float)count;
+        var dim = index / count;
         var rot = -(360.0f * dim - 90.0f);
         var posX = r * Mathf.Cos(rot * 3.1415927f / 180f);
         var posY = r * Mathf.Sin(rot * 3.1415927f / 180f);
