@@ -138,8 +138,8 @@ public static class MyTools
         // and index 1 gives (1,0). Count must be non-zero.
         var dim = index / count;
         var rot = -(360.0f * dim - 90.0f);
-        var posX = r * Mathf.Cos(rot * 3.1415927f / 180f);
-        var posY = r * Mathf.Sin(rot * 3.1415927f / 180f);
+        var posX = r * Mathf.Cos(rot * Mathf.PI / 180f);
+        var posY = r * Mathf.Sin(rot * Mathf.PI / 180f);
         return new Vector2(posX, posY);
     }
 
