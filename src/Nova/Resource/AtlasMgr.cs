@@ -256,8 +256,7 @@ namespace Nova.Resource
 			{
 				if (isSyncLoad)
 				{
-					Object temp = _spriteDic[name];
-					image.sprite = temp as Sprite;
+					image.sprite = _spriteDic[name] as Sprite;
 				}
 				else
 				{
@@ -392,7 +391,7 @@ namespace Nova.Resource
 
 					#endregion
 
-					Object asset = info.request.asset as Object;
+					Object asset = info.request.asset;
 					if (!_spriteDic.ContainsKey(info.name))
 					{
 						_spriteDic.Add(info.name, asset);
