@@ -100,7 +100,7 @@ namespace MoreMountains.TopDownEngine
             // PlayerPrefabs is laid out as three skins per character. For example, CharacterId 2
             // with skin 1 gives index (2 - 1) * 3 + 1 = 4. _initialSpawnPointPosition is still at
             // its default here; SpawnSingleCharacter moves the player to the checkpoint later.
-            Character instance = (Character)Instantiate(PlayerPrefabs[(GameManager.Instance.CharacterId - 1) * 3 + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity);
+            Character instance = Instantiate(PlayerPrefabs[(GameManager.Instance.CharacterId - 1) * 3 + GameManager.Instance.CharacterSkinId], _initialSpawnPointPosition, Quaternion.identity);
             Player = instance;
             if (instance.CharacterType != Character.CharacterTypes.Player)
             {
@@ -171,7 +171,7 @@ namespace MoreMountains.TopDownEngine
 			switch (temporaryWeapon.Count)
 			{
 				case 1:
-					var obj = Instantiate(WeaponManager.GetWeaponData(temporaryWeapon[0]).Prefab, Player.transform.position - Vector3.up * 2f, Quaternion.identity);
+					Instantiate(WeaponManager.GetWeaponData(temporaryWeapon[0]).Prefab, Player.transform.position - Vector3.up * 2f, Quaternion.identity);
                     break;
 				case 2:
 					Instantiate(WeaponManager.GetWeaponData(temporaryWeapon[0]).Prefab, Player.transform.position - Vector3.up * 2f - Vector3.right * 1.5f, Quaternion.identity);
