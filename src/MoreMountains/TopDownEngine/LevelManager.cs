@@ -282,7 +282,7 @@ namespace MoreMountains.TopDownEngine
 			}
 			
 			// This is a 5% chance of ammo, using the second ammo prefab.
-			if (UnityEngine.Random.Range(0, 100) < 5f)
+			if (UnityEngine.Random.Range(0, 100) < GameConstants.DropRatio_Ammo)
 			{
 				Transform trans = GamePool.Spawn(AmmoPrefab[1]);
 				Vector3 randomDirection = UnityEngine.Random.insideUnitSphere;
@@ -295,7 +295,7 @@ namespace MoreMountains.TopDownEngine
 				trans.position = pos + randomDirection;
             }
 			// This is a 2% chance of a key.
-			if (UnityEngine.Random.Range(0, 100) < 2)
+			if (UnityEngine.Random.Range(0, 100) < GameConstants.DropRatio_Key)
             {
 				Transform trans = GamePool.Spawn(KeyPrefab);
 				Vector3 randomDirection = UnityEngine.Random.insideUnitSphere;
