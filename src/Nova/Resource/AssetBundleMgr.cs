@@ -314,8 +314,7 @@ namespace Nova.Resource
 			_assetBundleMap.Add(bundleName, info);
 			Object asset = info.bundle.LoadAsset(name);
 
-			AssetRef assetRef = new AssetRef(this, name, asset);
-			return assetRef;
+			return new AssetRef(this, name, asset);
 		}
 
 		/// <summary>
