@@ -56,8 +56,7 @@ namespace Nova.Manager
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (!list[i]) continue;
-                    GameObject objInsTmp = list[i].gameObject;
-                    BundleLoadManager.Get().ReleaseLoader(_loadIdMap[objInsTmp]);
+                    BundleLoadManager.Get().ReleaseLoader(_loadIdMap[list[i].gameObject]);
                 }
 
                 _pool[name].Clear();
@@ -77,8 +76,7 @@ namespace Nova.Manager
                     // rather than touching its gameObject.
                     if (list[i])
                     {
-                        GameObject objInsTmp = list[i].gameObject;
-                        BundleLoadManager.Get().ReleaseLoader(_loadIdMap[objInsTmp]);
+                        BundleLoadManager.Get().ReleaseLoader(_loadIdMap[list[i].gameObject]);
                     }
                 }
             }
