@@ -52,10 +52,10 @@ public class ResourceLoadManager : Singleton<ResourceLoadManager>
         if (!TextureCacheMap.ContainsKey(textureName))
         {
             LoadData loadData = Singleton<BundleLoadManager>.Get().Load("Obj/" + textureName, true);
-            Texture go = (Texture)loadData.assets;
-            TextureCacheMap.Add(textureName, go);
+            Texture texture = (Texture)loadData.assets;
+            TextureCacheMap.Add(textureName, texture);
             this.TextureLoaderIdCacheMap.Add(textureName, loadData.loaderId);
-            return go;
+            return texture;
         }
 
         return TextureCacheMap[textureName];
@@ -67,8 +67,8 @@ public class ResourceLoadManager : Singleton<ResourceLoadManager>
         {
             // Whatever Shader.Find returns is cached, so a failed lookup keeps returning that same
             // result for the name.
-            Shader go = Shader.Find(shaderName);
-            ShaderCacheMap.Add(shaderName, go);
+            Shader shader = Shader.Find(shaderName);
+            ShaderCacheMap.Add(shaderName, shader);
         }
 
         return ShaderCacheMap[shaderName];
@@ -80,10 +80,10 @@ public class ResourceLoadManager : Singleton<ResourceLoadManager>
         {
             // Audio names are used as full paths with no Obj/ prefix.
             LoadData loadData = Singleton<BundleLoadManager>.Get().Load(audioName, true);
-            AudioClip go = (AudioClip)loadData.assets;
-            AudioCacheMap.Add(audioName, go);
+            AudioClip clip = (AudioClip)loadData.assets;
+            AudioCacheMap.Add(audioName, clip);
             this.AudioLoaderIdCacheMap.Add(audioName, loadData.loaderId);
-            return go;
+            return clip;
         }
 
         return AudioCacheMap[audioName];
