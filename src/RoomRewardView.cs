@@ -86,7 +86,7 @@ public class RoomRewardView : BaseView
         for (int i = 0; i < grid.childCount; i++)
         {
             select[i].SetActive(false);
-            int weaponIndex = 0;
+            int artifactIndex = 0;
             int rand = 0;
             // Rerolls until the base index is unused this round, that base relic is unlocked, and
             // the levelled variant is not already owned. If fewer than three relics qualify, this
@@ -96,10 +96,10 @@ public class RoomRewardView : BaseView
                 rand = Random.Range(0, 111);
                 // ArtifactsList is laid out in blocks of 111 per level; for example rand 5 at
                 // level 2 gives 111*1+5 = 116.
-                weaponIndex = 111 * (ArtifactObserver.ArtifactLv[rand] - 1) + rand;
-            } while (dexIndex.Contains(rand) || !ArtifactObserver.ArtifactsList[rand].UnlockedStatus || ArtifactManager.Instance.Content.Contains(ArtifactObserver.ArtifactsList[weaponIndex].data));
+                artifactIndex = 111 * (ArtifactObserver.ArtifactLv[rand] - 1) + rand;
+            } while (dexIndex.Contains(rand) || !ArtifactObserver.ArtifactsList[rand].UnlockedStatus || ArtifactManager.Instance.Content.Contains(ArtifactObserver.ArtifactsList[artifactIndex].data));
             dexIndex.Add(rand);
-            artifacts[i] = ArtifactObserver.ArtifactsList[weaponIndex].data;
+            artifacts[i] = ArtifactObserver.ArtifactsList[artifactIndex].data;
             // The index is copied so each card's click closure keeps its own slot, not the final
             // loop value.
             int temp = i;
