@@ -161,9 +161,8 @@ public class RoomRewardView : BaseView
         MMPersistentSingleton<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
         SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() => {
             MMInventoryEvent.Trigger(MMInventoryEventType.Pick,null, "MainInventory", coinItem, adCoinCount, 0);
-            // Adds a literal 100 to the displayed count while the inventory receives adCoinCount,
-            // so the two agree only while adCoinCount is 100.
-            coin += 100;
+            // The displayed count gains the same adCoinCount as the inventory.
+            coin += adCoinCount;
             curcoin.text = coin.ToString();
             MMPersistentSingleton<GameManager>.Instance.AdPlayTimes++;
             Singleton<FxManager>.Get().SpawnFx(Singleton<UIManager>.Get().UIDefine.FxUIGainSth, new object[]{transform,new Vector3(1050,-280), new Vector3(-1200, -320), 20});
