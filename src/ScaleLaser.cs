@@ -50,13 +50,13 @@ public class ScaleLaser : MMPoolableObject
 	{
 		_collider2D = GetComponent<BoxCollider2D>();
 		_damageOnTouch = GetComponent<DamageOnTouch>();
-		Transform transform = base.transform.Find("Model");
+		Transform model = base.transform.Find("Model");
 		// Needs Model children Sprite_Laser_Top, Scaler and BulletImpact; any missing one throws
 		// here.
-		Scaler_Top = transform.Find("Sprite_Laser_Top");
-		Scaler_Center = transform.Find("Scaler");
+		Scaler_Top = model.Find("Sprite_Laser_Top");
+		Scaler_Center = model.Find("Scaler");
 		_scalerMat = Scaler_Center.GetChild(0).GetComponent<SpriteRenderer>().material;
-		_explosion = transform.Find("BulletImpact");
+		_explosion = model.Find("BulletImpact");
 	}
 
 	public virtual void SetWeapon(Weapon newWeapon)
@@ -72,11 +72,11 @@ public class ScaleLaser : MMPoolableObject
 	public virtual void SetOwner(GameObject newOwner)
 	{
 		_owner = newOwner;
-		DamageOnTouch component = base.gameObject.MMGetComponentNoAlloc<DamageOnTouch>();
-		if (component != null)
+		DamageOnTouch damageOnTouch = base.gameObject.MMGetComponentNoAlloc<DamageOnTouch>();
+		if (damageOnTouch != null)
 		{
-			component.Owner = newOwner;
-			component.IgnoreGameObject(newOwner);
+			damageOnTouch.Owner = newOwner;
+			damageOnTouch.IgnoreGameObject(newOwner);
 		}
 	}
 
