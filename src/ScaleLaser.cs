@@ -90,7 +90,7 @@ public class ScaleLaser : MMPoolableObject
 		// Unlike Laser, Update does not call this, so the caller must call it to set the length
 		// and start scaling.
 		RaycastHit2D raycastHit2D = MMDebug.RayCast(Scaler_Center.position, base.transform.right * base.transform.localScale.x, MaxRayDistance, ObstacleMask, MMColors.Green);
-		if ((bool)raycastHit2D)
+		if (raycastHit2D)
 		{
 			_collider2D.offset = Vector2.right * raycastHit2D.distance / 2f;
 			_collider2D.size = new Vector2(raycastHit2D.distance, 1f);
@@ -145,7 +145,7 @@ public class ScaleLaser : MMPoolableObject
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-		if ((bool)Light)
+		if (Light)
 		{
 			Light.enabled = MMPersistentSingleton<GameManager>.Instance.Settings.Bloom;
 		}
