@@ -566,20 +566,20 @@ public  static class SQLiteHelper
         string name = tableAttribute.tableName.ToString();
         string sql = string.Format("select count(*) from sqlite_master where type='table' and name='{0}';", name);
         DataBaseName type = tableAttribute.database;
-        int b = 0;
-        // Only staticdb is queried; for userdb and any other database b stays 0, so the result is
-        // always false.
+        int tableCount = 0;
+        // Only staticdb is queried; for userdb and any other database tableCount stays 0, so the
+        // result is always false.
         switch (type)
         {
             case DataBaseName.staticdb:
-                b = LocalDataBase.Staticdb.ExecuteCount(sql);
+                tableCount = LocalDataBase.Staticdb.ExecuteCount(sql);
                 break;
             case DataBaseName.userdb:
                 break;
             default:
                 break;
         }
-        return b > 0;
+        return tableCount > 0;
     }
 
     /// <summary>
