@@ -177,7 +177,7 @@ public class OnlineView : BaseView
 
     private void Confirm()
     {
-        ((SoundManager)SoundManager.Instance).PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
+        SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
         var rewardIndex = new List<int>();
         for (int i = 0; i < rewardunlock.Length; i++)
         {
@@ -239,7 +239,7 @@ public class OnlineView : BaseView
 
     private void Ad()
     {
-        ((SoundManager)SoundManager.Instance).PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
+        SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
 
         // The claimable list is built before the ad and captured by the callback, so only rewards
         // unlocked at the press are granted.
