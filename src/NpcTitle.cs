@@ -27,7 +27,7 @@ public class NpcTitle : MonoBehaviour
 
 	private void StartTalking()
 	{
-		if ((bool)talk)
+		if (talk)
 		{
 			talk.gameObject.SetActive(value: true);
 		}
