@@ -117,11 +117,11 @@ public class RespawnView : BaseView
     {
         MMPersistentSingleton<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click, false);
 
-        // Reviving costs 500. The new balance is saved before respawning. If the balance is short,
-        // the free-currency view opens instead.
-        if (SpaceEssence >= 500)
+        // Reviving costs Price_Respawn. The new balance is saved before respawning. If the balance is
+        // short, the free-currency view opens instead.
+        if (SpaceEssence >= GameConstants.Price_Respawn)
         {
-            SpaceEssence -= 500;
+            SpaceEssence -= GameConstants.Price_Respawn;
             ES3.Save("SpaceEssence", SpaceEssence);
             coin.text = SpaceEssence.ToString();
 
