@@ -119,37 +119,37 @@ public class PropShop : MonoBehaviour, MMEventListener<MMGameEvent>
         {
             switch (temp[i])
             {
-                // Base prices by kind are 50, 25, 40, 50, 50 and 75 coins, each scaled by
+                // Base prices by kind are the GameConstants Price_* values, each scaled by
                 // priceRate and rounded.
                 case 0:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.AidPrefabs[0], itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(50 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Aid_01 * priceRate);
                     break;
                 case 1:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.AidPrefabs[1], itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(25 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Aid_02 * priceRate);
                     break;
                 case 2:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.ArmorPrefab, itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(40 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Armor * priceRate);
                     break;
                 case 3:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.AmmoPrefab[0], itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(50 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Ammo * priceRate);
                     break;
                 case 4:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.AmmoPrefab[1], itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(50 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Ammo * priceRate);
                     break;
                 case 5:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.KeyPrefab, itemRoot[i]);
                     itemImage[i].sprite = item[i].GetComponent<ItemPicker>().Item.Icon;
-                    price[i] = Mathf.RoundToInt(75 * priceRate);
+                    price[i] = Mathf.RoundToInt(GameConstants.Price_Key * priceRate);
                     break;
             }
 
