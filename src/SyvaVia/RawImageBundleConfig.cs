@@ -38,8 +38,7 @@ namespace SyvaVia
 				// the same shader name.
 				if (_rawImage.defaultMaterial != _rawImage.material)
 				{
-					var bundle = ShaderCache.GetShader(_rawImage.material.shader.name);
-					_rawImage.material.shader = bundle;
+					_rawImage.material.shader = ShaderCache.GetShader(_rawImage.material.shader.name);
 				}
 
 				if (!string.IsNullOrEmpty(texture))
