@@ -89,16 +89,16 @@ namespace SyvaVia
                 {
                     text = "fzcy_GBK";
                 }
-                var key1= text;
+                var fontName= text;
                 // _fontDic is static and shared by all instances. A cached font is applied and
                 // shown at once.
-                if (!_fontDic.ContainsKey(key1))
+                if (!_fontDic.ContainsKey(fontName))
                 {
-                    _resMgr.GetAssetAsync(key1, new AssetLoadListener(this, "OnAssetLoaded"));
+                    _resMgr.GetAssetAsync(fontName, new AssetLoadListener(this, "OnAssetLoaded"));
                 }
                 else
                 {
-                    _textT.font = _fontDic[key1];
+                    _textT.font = _fontDic[fontName];
                     _textT.enabled = true;
                 }
             }
