@@ -191,38 +191,38 @@ public class TalkingView : BaseView
 		    // questLootId indexes the shown slots, not the four slot positions.
 		    for (var i = 0; i < quest.Length; i++)
 		    {
-			    int quest = 0;
+			    int lootId = 0;
 			    int count = 0;
 			    switch (i)
 			    {
 				    case 0:
-					    quest = stQuest.item1;
+					    lootId = stQuest.item1;
 					    count = stQuest.count1;
 					    break;
 				    case 1:
-					    quest = stQuest.item2;
+					    lootId = stQuest.item2;
 					    count = stQuest.count2;
 					    break;
 				    case 2:
-					    quest = stQuest.item3;
+					    lootId = stQuest.item3;
 					    count = stQuest.count3;
 					    break;
 				    case 3:
-					    quest = stQuest.item4;
+					    lootId = stQuest.item4;
 					    count = stQuest.count4;
 					    break;
 			    }
 
-			    if (quest!=0)
+			    if (lootId!=0)
 			    {
 				    this.quest[i].SetActive(true);
-				    questicon[i].sprite = LootManager.GetLootData(quest).Icon;
+				    questicon[i].sprite = LootManager.GetLootData(lootId).Icon;
 				    // Loot IDs are 1-based; lootList holds the owned count at index ID - 1.
-				    questcount[i].text = LootManager.lootList[quest-1] + "/" + count;
-				    questcount[i].color = LootManager.lootList[quest-1] >= count
+				    questcount[i].text = LootManager.lootList[lootId-1] + "/" + count;
+				    questcount[i].color = LootManager.lootList[lootId-1] >= count
 					    ? UIConstants.Color_UI_Loot_Enough
 					    : UIConstants.Color_UI_Loot_NotEnough;
-				    questLootId.Add(quest);
+				    questLootId.Add(lootId);
 				    questLootCount.Add(count);
 			    }
 			    else
