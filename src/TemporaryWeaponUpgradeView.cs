@@ -182,7 +182,7 @@ public class TemporaryWeaponUpgradeView : BaseView
         // The bar fills to progress / threshold of the current level. For example, 100 progress at
         // level 2 gives 100 / 200 = 0.5. At the cap it shows full, and the text reuses 800, the
         // last threshold.
-        weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / (float)weaponLvProgress[weaponLv[index] - 1];
+        weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / weaponLvProgress[weaponLv[index] - 1];
         weaponexptext.text = (weaponLv[index] == 5) ? "800/800" : (weaponProgress[index] + "/" + weaponLvProgress[weaponLv[index] - 1]);
         // Runs last, after the next-level objects have been shown or hidden, so the grid lays out
         // only the visible entries.
@@ -219,7 +219,7 @@ public class TemporaryWeaponUpgradeView : BaseView
         weaponnextlv.gameObject.SetActive(weaponLv[index] != 5);
         weaponnextlv.text = (weaponLv[index] == 5) ? "" : (weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index]]);
         weaponnextinfo.text = (weaponLv[index] == 5) ? "" : (weaponData[index][weaponLv[index]]);
-        weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / (float)weaponLvProgress[weaponLv[index] - 1];
+        weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / weaponLvProgress[weaponLv[index] - 1];
         weaponexptext.text = (weaponLv[index] == 5) ? "800/800" : (weaponProgress[index] + "/" + weaponLvProgress[weaponLv[index] - 1]);
         weapongrid.Reposition();
     }
@@ -270,7 +270,7 @@ public class TemporaryWeaponUpgradeView : BaseView
             weaponnextlv.gameObject.SetActive(weaponLv[index] != 5);
             weaponnextlv.text = (weaponLv[index] == 5) ? "" : (weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index]]);
             weaponnextinfo.text = (weaponLv[index] == 5) ? "" : (weaponData[index][weaponLv[index]]);
-            weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / (float)weaponLvProgress[weaponLv[index] - 1];
+            weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / weaponLvProgress[weaponLv[index] - 1];
             weaponexptext.text = (weaponLv[index] == 5) ? "800/800" : (weaponProgress[index] + "/" + weaponLvProgress[weaponLv[index] - 1]);
             weapongrid.Reposition();
             // Other views showing the currency are told the new balance. The ad path leaves the
@@ -322,7 +322,7 @@ public class TemporaryWeaponUpgradeView : BaseView
             weaponnextlv.gameObject.SetActive(weaponLv[index] != 5);
             weaponnextlv.text = (weaponLv[index] == 5) ? "" : (weaponNamePrefix[index] + weaponLvSuffix[weaponLv[index]]);
             weaponnextinfo.text = (weaponLv[index] == 5) ? "" : (weaponData[index][weaponLv[index]]);
-            weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / (float)weaponLvProgress[weaponLv[index] - 1];
+            weaponexp.value = (weaponLv[index] == 5) ? 1 : (float)weaponProgress[index] / weaponLvProgress[weaponLv[index] - 1];
             weaponexptext.text = (weaponLv[index] == 5) ? "800/800" : (weaponProgress[index] + "/" + weaponLvProgress[weaponLv[index] - 1]);
             weapongrid.Reposition();
         });
