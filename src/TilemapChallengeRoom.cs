@@ -72,7 +72,7 @@ public class TilemapChallengeRoom : TilemapBattleRoom
 
             // enemyCount is already set before the spawns finish, so deaths during the spawn delay
             // count against this wave.
-            for (int j = enemyCount, k = 0; k < j; k++)
+            for (int spawnCount = enemyCount, i = 0; i < spawnCount; i++)
             {
                 yield return new WaitForSeconds(Random.Range(0, 0.5f));
                 MMSingleton<TilemapManager>.Instance.GenerateEnemy(CheckSpawnPoint(), enemyId - 1);
