@@ -248,14 +248,14 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // Random.Range(2, 4) gives 2 or 3, for both the bar width and the count n.
                 w = UnityEngine.Random.Range(2, 4);
                 int n = UnityEngine.Random.Range(2, 4);
-                // _s is the gap between bars, found by spreading the leftover width over n+1
-                // slots. For example, width 20, w 3 and n 3 give _s = (20-9)/4 = 2.
-                int _s = (width - w * n) / (n + 1);
-                // _1 is the left margin that centres the bars plus their inner gaps. With the
-                // numbers above, _1 = (20-9-4)/2 = 3, so the bars cover columns 3..5, 8..10 and
+                // columnGap is the gap between bars, found by spreading the leftover width over n+1
+                // slots. For example, width 20, w 3 and n 3 give columnGap = (20-9)/4 = 2.
+                int columnGap = (width - w * n) / (n + 1);
+                // leftMargin is the left margin that centres the bars plus their inner gaps. With the
+                // numbers above, leftMargin = (20-9-4)/2 = 3, so the bars cover columns 3..5, 8..10 and
                 // 13..15.
-                int _1 = (width - w * n - _s * (n - 1)) / 2;
-                x = startPointOffset.x + _1;
+                int leftMargin = (width - w * n - columnGap * (n - 1)) / 2;
+                x = startPointOffset.x + leftMargin;
                 y = startPointOffset.y + height / 2 - h / 2;
  
                 int offset = 0; // 记录偏移后的行数
@@ -270,8 +270,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     // Flipping the sign before each bar makes neighbouring bars shift in opposite
                     // directions, which gives the zigzag.
                     direction *= -1;
-                    // Bar i starts at x + i*(w + _s). j is the column and k is the row here.
-                    for (int j = x + w * i + _s * i; j < x+w * i + _s * i + w; j++) {
+                    // Bar i starts at x + i*(w + columnGap). j is the column and k is the row here.
+                    for (int j = x + w * i + columnGap * i; j < x+w * i + columnGap * i + w; j++) {
                         for (int k = y; k < y + h; k++) {
                             groundTilemap.SetTile(new Vector3Int(j, k+offset*direction, 0), null);
                             if (isCompleteWall) {
@@ -292,12 +292,12 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 h = UnityEngine.Random.Range(2, 4);
                 w = UnityEngine.Random.Range(2, 7);
                 n = UnityEngine.Random.Range(2, 4);
-                // For example, height 16, h 2 and n 3 give _v = (16-6)/4 = 2 and _2 = (16-6-4)/2 =
+                // For example, height 16, h 2 and n 3 give rowGap = (16-6)/4 = 2 and bottomMargin = (16-6-4)/2 =
                 // 3, so the bars cover rows 3..4, 7..8 and 11..12.
-                int _v = (height - h * n) / (n + 1);
-                int _2 = (height - h * n - _v * (n - 1)) / 2;
+                int rowGap = (height - h * n) / (n + 1);
+                int bottomMargin = (height - h * n - rowGap * (n - 1)) / 2;
                 x = startPointOffset.x + width/2-w/2;
-                y = startPointOffset.y+_2;
+                y = startPointOffset.y+bottomMargin;
 
                 offset = 0; // 记录偏移后的列数
                 direction = 0; // 记录偏移方向
@@ -312,7 +312,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     direction *= -1;
                     for (int j = x; j < x+w; j++)
                     {
-                        for (int k = y + h * i + _v * i; k < y + h * i + _v * i + h; k++)
+                        for (int k = y + h * i + rowGap * i; k < y + h * i + rowGap * i + h; k++)
                         {
                             // The offset goes on the column here, not the row as in case 2.
                             groundTilemap.SetTile(new Vector3Int(j+offset*direction, k, 0), null);
