@@ -199,18 +199,18 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         switch (middle_Type) {
             case 1:
                 //平整的凸起
-                int w = UnityEngine.Random.Range(2, 7);
-                // Random.Range(2, 7) gives 2..6. In this case h is the horizontal extent and w is
-                // the vertical one, as the x and y lines below show.
                 int h = UnityEngine.Random.Range(2, 7);
-                // This centres the block on the room. For example, width 20 and h 5 give x =
+                // Random.Range(2, 7) gives 2..6. w is the horizontal extent and h the vertical
+                // one, as the x and y lines below show.
+                int w = UnityEngine.Random.Range(2, 7);
+                // This centres the block on the room. For example, width 20 and w 5 give x =
                 // offset + 10 - 2, covering columns 8..12. With odd room sizes and even block
                 // sizes the block sits one cell off true centre.
-                int x = startPointOffset.x + width / 2 - h / 2;
-                int y = startPointOffset.y + height / 2 - w / 2;
-                for (int i = x; i < x + h; i++)
+                int x = startPointOffset.x + width / 2 - w / 2;
+                int y = startPointOffset.y + height / 2 - h / 2;
+                for (int i = x; i < x + w; i++)
                 {
-                    for (int j = y; j < y + w; j++)
+                    for (int j = y; j < y + h; j++)
                     {
                         // Floor is always removed before the obstacle tile is set, so a covered
                         // cell never still counts as floor.
