@@ -633,18 +633,18 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 temp.Add(remainNumList[seed] - 3);
                 temp.Add(remainNumList[seed] + 3);
 
-                bool isInterSection = true;
+                bool isIsolated = true;
 
                 for (int i = 0; i < temp.Count; i++)
                 {
                     if (criticalNumList.Contains(temp[i])) // 随机抽取的数字的上下左右4格是否有在随机数组里
                     {
-                        isInterSection = false;
+                        isIsolated = false;
                         break;
                     }
                 }
 
-                if (isInterSection)
+                if (isIsolated)
                 {
                     criticalNumList.Add(remainNumList[seed]);
                     remainNumList.Remove(remainNumList[seed]);
@@ -663,7 +663,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             // height 24 gives s = 3 and a budget of 9 to 17. The first entry of irregularAreaList
             // that does not exceed the budget picks the size. If no entry matches, the obstacle is
             // 0 by 0.
-            int horizontalRatio = Random.Range(
+            int areaBudget = Random.Range(
                 Mathf.RoundToInt(Mathf.Pow(((height - 6) / 6f), 2f)),
                 Mathf.RoundToInt(Mathf.Pow(((height - 6) / 6f), 2f)) * 2); // 水平障碍能量估值
             int obstacleHeight = 0;
@@ -671,7 +671,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
 
             for (int j = 0; j < irregularAreaList.Count; j++)
             {
-                if (horizontalRatio >= irregularAreaList[j])
+                if (areaBudget >= irregularAreaList[j])
                 {
                     obstacleHeight = irregularHeightList[j];
                     obstacleWidth = irregularWidthList[j];
@@ -760,8 +760,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
 
             // Obstacles with a budget of at least 15 get a higher chance of breaches and up to 3
             // holes per side. Smaller ones get up to 2, because the upper bound is excluded.
-            int maxHoleNums = horizontalRatio >= 15 ? 4 : 3;
-            int breechProbability = horizontalRatio >= 15 ? 50 : 30;
+            int maxHoleNums = areaBudget >= 15 ? 4 : 3;
+            int breechProbability = areaBudget >= 15 ? 50 : 30;
 
             List<int> tempList = new List<int>();
             List<int> tempXYList = new List<int>();
