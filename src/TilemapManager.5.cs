@@ -45,7 +45,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
 
         // This is drawn once before the set is chosen. It is only read when the final set is in
         // specialObstacleList.
-        int val = UnityEngine.Random.Range(0, 100);
+        int wallRoll = UnityEngine.Random.Range(0, 100);
         //特殊关卡要随机生成一次
         bool isHasWaterPool = false;
         // The integer Range excludes its upper bound, so a room uses 2, 3 or 4 obstacle sets.
@@ -80,7 +80,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             // The bound is inclusive, so 51 of the 100 possible values (0 to 50) turn a special
             // set into solid wall.
-            isHasWaterPool = val <=50;
+            isHasWaterPool = wallRoll <=50;
         }
 
         //根据id的值
