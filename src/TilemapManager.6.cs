@@ -202,12 +202,12 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             roomObject.transform.SetParent(this.RoomRoot);
             // The +1 puts the room object one tile in from the slot's bottom-left corner, inside
             // the outer wall row.
-            roomObject.transform.localPosition = new Vector2((float)(this.startPointOffset.x + 1), (float)(this.startPointOffset.y + 1));
+            roomObject.transform.localPosition = new Vector2(this.startPointOffset.x + 1, this.startPointOffset.y + 1);
             TilemapNormalRoom tilemapNormalRoom = roomObject.AddComponent<TilemapNormalRoom>();
             // Usable area is two tiles narrower on each side than the room, and the centre is
             // measured from the object's +1 origin. With width 20 and height 16 the area is 16 by
             // 12 and the centre is (9, 7).
-            tilemapNormalRoom.Initialization(i, new Vector2((float)(this.width - 4), (float)(this.height - 4)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+            tilemapNormalRoom.Initialization(i, new Vector2(this.width - 4, this.height - 4), new Vector2(this.width - 2, this.height - 2) / 2f);
             this.BattleRooms.Add(tilemapNormalRoom);
             tilemapNormalRoom.tilemapRoomType = TilemapRoomType.TilemapRoomType_Battle;
             // Stays aligned with BattleRooms and the geometry lists; battle rooms use indices 0 to
@@ -390,11 +390,11 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 this.startPointOffsetList.Add(this.startPointOffset);
                 GameObject roomObject = new GameObject("BattleRoom");
                 roomObject.transform.SetParent(this.RoomRoot);
-                roomObject.transform.localPosition = new Vector2((float)(this.startPointOffset.x + 1), (float)(this.startPointOffset.y + 1));
+                roomObject.transform.localPosition = new Vector2(this.startPointOffset.x + 1, this.startPointOffset.y + 1);
                 TilemapNormalRoom tilemapNormalRoom = roomObject.AddComponent<TilemapNormalRoom>();
                 // Indices continue after the chain, so the branch rooms take initialRoomCount to
                 // battleRoomCount-1.
-                tilemapNormalRoom.Initialization(initialRoomCount + j, new Vector2((float)(this.width - 4), (float)(this.height - 4)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                tilemapNormalRoom.Initialization(initialRoomCount + j, new Vector2(this.width - 4, this.height - 4), new Vector2(this.width - 2, this.height - 2) / 2f);
                 this.BattleRooms.Add(tilemapNormalRoom);
                 tilemapNormalRoom.tilemapRoomType = TilemapRoomType.TilemapRoomType_Battle;
                 this.tilemapRoomTypeList.Add(TilemapRoomType.TilemapRoomType_Battle);
@@ -773,7 +773,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             GameObject roomObject = new GameObject();
             roomObject.transform.SetParent(this.RoomRoot);
             // Same +1 inner origin as the battle rooms; the trap room overrides it below.
-            roomObject.transform.localPosition = new Vector2((float)(this.startPointOffset.x + 1), (float)(this.startPointOffset.y + 1));
+            roomObject.transform.localPosition = new Vector2(this.startPointOffset.x + 1, this.startPointOffset.y + 1);
             TilemapRoom tilemapRoom = null;
             switch (tilemapRoomType)
             {
@@ -782,7 +782,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                         tilemapRoom = roomObject.AddComponent<TilemapBossRoom>();
                         // The boss room uses the battle rooms' two-tile inset; most other special
                         // rooms use a one-tile inset.
-                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 4), (float)(this.height - 4)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 4, this.height - 4), new Vector2(this.width - 2, this.height - 2) / 2f);
                         GameObject maskObject = UnityEngine.Object.Instantiate<GameObject>(this.RoomMask);
                         maskObject.transform.SetParent(roomObject.transform, false);
                         FxRoomMask roomMask = maskObject.GetComponent<FxRoomMask>();
@@ -795,7 +795,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     }
                 case TilemapRoomType.TilemapRoomType_Challenge:
                     tilemapRoom = roomObject.AddComponent<TilemapChallengeRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 4), (float)(this.height - 4)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 4, this.height - 4), new Vector2(this.width - 2, this.height - 2) / 2f);
                     {
                         GameObject maskObject = UnityEngine.Object.Instantiate<GameObject>(this.RoomMask);
                         maskObject.transform.SetParent(roomObject.transform, false);
@@ -808,15 +808,15 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     }
                 case TilemapRoomType.TilemapRoomType_Coin:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     // The chest goes at the room centre. Its position is the object's +1 origin
                     // plus half the usable size. With width 15: origin + (6.5, 6.5).
-                    UnityEngine.Object.Instantiate<GameObject>(this.CoinChest, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    UnityEngine.Object.Instantiate<GameObject>(this.CoinChest, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Coin";
                     break;
                 case TilemapRoomType.TilemapRoomType_HpExchange:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     // These props are centred on the slot (startPoint plus half of maxWidth and
                     // maxHeight), not on the room. The room is itself centred in its slot, so both
                     // land in the same place up to integer rounding.
@@ -825,82 +825,82 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     break;
                 case TilemapRoomType.TilemapRoomType_Lottery:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     UnityEngine.Object.Instantiate<GameObject>(this.LotteryProp, this.startPoint + Vector3Int.right * this.maxWidth / 2 + Vector3Int.up * this.maxHeight / 2, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Lottery";
                     break;
                 case TilemapRoomType.TilemapRoomType_Sacrifice:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     UnityEngine.Object.Instantiate<GameObject>(this.SacrificeProp, this.startPoint + Vector3Int.right * this.maxWidth / 2 + Vector3Int.up * this.maxHeight / 2, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Sscrifice";
                     break;
                 case TilemapRoomType.TilemapRoomType_Weapon:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    this.GenerateWeaponChest(roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    this.GenerateWeaponChest(roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, this.PropRoot);
                     roomObject.name = "Weapon";
                     break;
                 case TilemapRoomType.TilemapRoomType_Treasure:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.ArtifactChest, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.ArtifactChest, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Treasure";
                     break;
                 case TilemapRoomType.TilemapRoomType_Entry:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     roomObject.name = "Entry";
                     break;
                 case TilemapRoomType.TilemapRoomType_Exit:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
                     // The portal is placed at the slot centre.
                     this.GeneratePortal(this.startPoint + Vector3Int.right * this.maxWidth / 2 + Vector3Int.up * this.maxHeight / 2);
                     roomObject.name = "Exit";
                     break;
                 case TilemapRoomType.TilemapRoomType_HpShop:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.Npc02Prop, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.Npc02Prop, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Npc02";
                     break;
                 case TilemapRoomType.TilemapRoomType_ArtifactRoom:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.Npc04Prop, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.Npc04Prop, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Npc04";
                     break;
                 case TilemapRoomType.TilemapRoomType_Skill:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.Npc06Prop, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.Npc06Prop, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Npc06";
                     break;
                 case TilemapRoomType.TilemapRoomType_ArtifactPool:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.Npc08Prop, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.Npc08Prop, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     break;
                 case TilemapRoomType.TilemapRoomType_Skin:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.Npc09Prop, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.Npc09Prop, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "Npc09";
                     break;
                 case TilemapRoomType.TilemapRoomType_Donation:
                     {
                         TilemapShopRoom tilemapShopRoom = roomObject.AddComponent<TilemapShopRoom>();
                         tilemapRoom = tilemapShopRoom;
-                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                        tilemapShopRoom.Setup(UnityEngine.Object.Instantiate<GameObject>(this.ShopProp, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot).GetComponentInChildren<PropShop>());
+                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                        tilemapShopRoom.Setup(UnityEngine.Object.Instantiate<GameObject>(this.ShopProp, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot).GetComponentInChildren<PropShop>());
                         roomObject.name = "Shop";
                         break;
                     }
                 case TilemapRoomType.TilemapRoomType_AirDrop:
                     tilemapRoom = roomObject.AddComponent<TilemapRoom>();
-                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)(this.width - 2), (float)(this.height - 2)), new Vector2((float)(this.width - 2), (float)(this.height - 2)) / 2f);
-                    UnityEngine.Object.Instantiate<GameObject>(this.AirDropProp, roomObject.transform.localPosition + new Vector3((float)(this.width - 2), (float)(this.height - 2)) / 2f, Quaternion.identity, this.PropRoot);
+                    tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width - 2, this.height - 2), new Vector2(this.width - 2, this.height - 2) / 2f);
+                    UnityEngine.Object.Instantiate<GameObject>(this.AirDropProp, roomObject.transform.localPosition + new Vector3(this.width - 2, this.height - 2) / 2f, Quaternion.identity, this.PropRoot);
                     roomObject.name = "AirDrop";
                     break;
                 case TilemapRoomType.TilemapRoomType_Trap:
@@ -908,21 +908,21 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                         // The trap room origin is the offset corner itself, without the +1, and
                         // its area is the full width by height+1. This matches trap, pillar and
                         // treasure positions, which are stored relative to startPointOffset.
-                        roomObject.transform.localPosition = new Vector2((float)this.startPointOffset.x, (float)this.startPointOffset.y);
+                        roomObject.transform.localPosition = new Vector2(this.startPointOffset.x, this.startPointOffset.y);
                         TilemapTrapRoom tilemapTrapRoom = roomObject.AddComponent<TilemapTrapRoom>();
                         tilemapRoom = tilemapTrapRoom;
-                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2((float)this.width, (float)(this.height + 1)), new Vector2((float)this.width, (float)(this.height + 1)) / 2f);
+                        tilemapRoom.Initialization(this.battleRoomCount + specialIndex, new Vector2(this.width, this.height + 1), new Vector2(this.width, this.height + 1) / 2f);
                         // Each trap's id is a 1-based index into Traps. The trapProperties order
                         // is fixed per id, and the setters below read it by position, so the
                         // stored data must use that same order.
                         for (int t = 0; t < tilemapData.trapDatas.Length; t++)
                         {
-                            GameObject trapObject = UnityEngine.Object.Instantiate<GameObject>(this.Traps[tilemapData.trapDatas[t].id - 1], new Vector3((float)tilemapData.trapDatas[t].posX + (float)this.startPointOffset.x, (float)tilemapData.trapDatas[t].posY + (float)this.startPointOffset.y), Quaternion.Euler(new Vector3((float)tilemapData.trapDatas[t].rotX, (float)tilemapData.trapDatas[t].rotY, (float)tilemapData.trapDatas[t].rotZ)), tilemapRoom.transform);
+                            GameObject trapObject = UnityEngine.Object.Instantiate<GameObject>(this.Traps[tilemapData.trapDatas[t].id - 1], new Vector3(tilemapData.trapDatas[t].posX + this.startPointOffset.x, tilemapData.trapDatas[t].posY + this.startPointOffset.y), Quaternion.Euler(new Vector3(tilemapData.trapDatas[t].rotX, tilemapData.trapDatas[t].rotY, tilemapData.trapDatas[t].rotZ)), tilemapRoom.transform);
                             // A zero scaleX is taken to mean "no scale stored", and the prefab's
                             // own scale is kept.
                             if (tilemapData.trapDatas[t].scaleX != 0f)
                             {
-                                trapObject.transform.localScale = new Vector3((float)tilemapData.trapDatas[t].scaleX, (float)tilemapData.trapDatas[t].scaleY);
+                                trapObject.transform.localScale = new Vector3(tilemapData.trapDatas[t].scaleX, tilemapData.trapDatas[t].scaleY);
                             }
                             int id = tilemapData.trapDatas[t].id;
                             switch (id)
@@ -1017,7 +1017,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                         }
                         for (int k = 0; k < tilemapData.pillarPos.posX.Length; k++)
                         {
-                            UnityEngine.Object.Instantiate<GameObject>(this.Pillar, new Vector3((float)tilemapData.pillarPos.posX[k] + (float)this.startPointOffset.x, (float)tilemapData.pillarPos.posY[k] + (float)this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
+                            UnityEngine.Object.Instantiate<GameObject>(this.Pillar, new Vector3(tilemapData.pillarPos.posX[k] + this.startPointOffset.x, tilemapData.pillarPos.posY[k] + this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
                         }
                         for (int k = 0; k < tilemapData.treasurePos.posX.Length; k++)
                         {
@@ -1028,7 +1028,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                                 transform =
                                 {
                                     parent = tilemapRoom.transform,
-                                    position = new Vector3((float)tilemapData.treasurePos.posX[k] + (float)this.startPointOffset.x, (float)tilemapData.treasurePos.posY[k] + (float)this.startPointOffset.y)
+                                    position = new Vector3(tilemapData.treasurePos.posX[k] + this.startPointOffset.x, tilemapData.treasurePos.posY[k] + this.startPointOffset.y)
                                 }
                             };
                         }
@@ -1041,13 +1041,13 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                         switch (chestType)
                         {
                             case 1:
-                                UnityEngine.Object.Instantiate<GameObject>(this.CoinChest, new Vector3((float)tilemapData.treasurePos.posX[treasureIndex] + (float)this.startPointOffset.x, (float)tilemapData.treasurePos.posY[treasureIndex] + (float)this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
+                                UnityEngine.Object.Instantiate<GameObject>(this.CoinChest, new Vector3(tilemapData.treasurePos.posX[treasureIndex] + this.startPointOffset.x, tilemapData.treasurePos.posY[treasureIndex] + this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
                                 break;
                             case 2:
-                                UnityEngine.Object.Instantiate<GameObject>(this.ArtifactChest, new Vector3((float)tilemapData.treasurePos.posX[treasureIndex] + (float)this.startPointOffset.x, (float)tilemapData.treasurePos.posY[treasureIndex] + (float)this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
+                                UnityEngine.Object.Instantiate<GameObject>(this.ArtifactChest, new Vector3(tilemapData.treasurePos.posX[treasureIndex] + this.startPointOffset.x, tilemapData.treasurePos.posY[treasureIndex] + this.startPointOffset.y), Quaternion.identity, tilemapRoom.transform);
                                 break;
                             case 3:
-                                this.GenerateWeaponChest(new Vector3((float)tilemapData.treasurePos.posX[treasureIndex] + (float)this.startPointOffset.x, (float)tilemapData.treasurePos.posY[treasureIndex] + (float)this.startPointOffset.y), tilemapRoom.transform);
+                                this.GenerateWeaponChest(new Vector3(tilemapData.treasurePos.posX[treasureIndex] + this.startPointOffset.x, tilemapData.treasurePos.posY[treasureIndex] + this.startPointOffset.y), tilemapRoom.transform);
                                 break;
                         }
                         // Safe zones are optional in the data; when posX is null the room has
@@ -1061,10 +1061,10 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                                     transform =
                                     {
                                         parent = tilemapRoom.transform,
-                                        position = new Vector3((float)tilemapData.safePos.posX[k] + (float)this.startPointOffset.x, (float)tilemapData.safePos.posY[k] + (float)this.startPointOffset.y)
+                                        position = new Vector3(tilemapData.safePos.posX[k] + this.startPointOffset.x, tilemapData.safePos.posY[k] + this.startPointOffset.y)
                                     }
                                 };
-                                safeObject.AddComponent<BoxCollider2D>().size = new Vector3((float)tilemapData.safeSize.posX[k], (float)tilemapData.safeSize.posY[k]);
+                                safeObject.AddComponent<BoxCollider2D>().size = new Vector3(tilemapData.safeSize.posX[k], tilemapData.safeSize.posY[k]);
                                 // The zone's box takes its size from safeSize, and the TrapSafe
                                 // layer lets other systems tell these areas apart.
                                 safeObject.layer = LayerMask.NameToLayer("TrapSafe");
