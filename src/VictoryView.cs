@@ -128,8 +128,8 @@ public class VictoryView : BaseView
 
         StartCoroutine(ScoreAnimation());
 
-        int num = ArtifactManager.Get().Content.Count;
-        for (int i = 0; i < num; i++)
+        int iconCount = ArtifactManager.Get().Content.Count;
+        for (int i = 0; i < iconCount; i++)
         {
             var icon = UIManager.Get().CreateView<IconView>(UI_Type_Enum.E_Icon);
             icon.transform.SetParent(artifactGrid, false);
@@ -137,11 +137,11 @@ public class VictoryView : BaseView
         }
         // Rows hold 4 icons, 100 high with 10 spacing; 5 icons give 2 rows, 100*2 + 10*1 = 210.
         // With 0 icons integer division gives 0 rows worth of spacing and one row height.
-        artifactGrid.sizeDelta = new Vector2(460, heightDelta * ((num - 1) / 4 + 1) + heightSpacing * ((num - 1) / 4));
+        artifactGrid.sizeDelta = new Vector2(460, heightDelta * ((iconCount - 1) / 4 + 1) + heightSpacing * ((iconCount - 1) / 4));
 
         var inventory = LevelManager.Instance.Player.CharacterInventory;
-        num = 0;
-        // Only non-empty slots of the Loot class are shown, and num counts just those for the grid
+        iconCount = 0;
+        // Only non-empty slots of the Loot class are shown, and iconCount counts just those for the grid
         // height.
         for (int i = 0; i < inventory.MainInventory.Content.Length; i++)
         {
@@ -152,11 +152,11 @@ public class VictoryView : BaseView
                     var icon = UIManager.Get().CreateView<IconView>(UI_Type_Enum.E_Icon);
                     icon.transform.SetParent(lootGrid, false);
                     icon.UpdateIcon(inventory.MainInventory.Content[i], inventory.MainInventory.Content[i].Quantity, rect);
-                    num++;
+                    iconCount++;
                 }
             }
         }
-        lootGrid.sizeDelta = new Vector2(460, heightDelta * ((num - 1) / 4 + 1) + heightSpacing * ((num - 1) / 4));
+        lootGrid.sizeDelta = new Vector2(460, heightDelta * ((iconCount - 1) / 4 + 1) + heightSpacing * ((iconCount - 1) / 4));
     }
 
     /// <summary>
