@@ -114,9 +114,9 @@ public class VictoryView : BaseView
 
         // Range's upper bound is exclusive for ints, so each rate is rolled anew every time the
         // screen initialises.
-        reward_passroom = UnityEngine.Random.Range(22, 34);//22-33
-        reward_defeatboss = UnityEngine.Random.Range(4, 7);//4-6
-        reward_gainartifact = UnityEngine.Random.Range(2, 4);//2-3
+        reward_passroom = UnityEngine.Random.Range(GameConstants.Score_PassRoom_Min, GameConstants.Score_PassRoom_Max + 1);//22-33
+        reward_defeatboss = UnityEngine.Random.Range(GameConstants.Score_DefeatBoss_Min, GameConstants.Score_DefeatBoss_Max + 1);//4-6
+        reward_gainartifact = UnityEngine.Random.Range(GameConstants.Score_GainArtifact_Min, GameConstants.Score_GainArtifact_Max + 1);//2-3
 
         // For example 10 rooms at 25, 1 boss at 5 and 3 artifacts at 2 give 250 + 5 + 6 = 261.
         reward = MMPersistentSingleton<GameManager>.Instance.PassRoomCount * reward_passroom
@@ -329,7 +329,7 @@ public class VictoryView : BaseView
             totalscore.text = Mathf.RoundToInt(temp).ToString();
             yield return new WaitForEndOfFrame();
         }
-        totalscore.text = (temptotalscore + deltascore * 2).ToString();
+        totalscore.text = (temptotalscore + deltascore * GameConstants.Victory_SpaceEssence_Ad_Increase).ToString();
     }
 
     private void Quit()
@@ -354,7 +354,7 @@ public class VictoryView : BaseView
                 StartCoroutine(AdTotalScoreAnimation(reward));
                 // Saves start + 2 × reward, overwriting the earlier start + reward, so watching
                 // twice does not stack.
-                ES3.Save("SpaceEssence", temptotalscore + reward * 2);
+                ES3.Save("SpaceEssence", temptotalscore + reward * GameConstants.Victory_SpaceEssence_Ad_Increase);
             }
             ad.gameObject.SetActive(false);
         });
