@@ -319,9 +319,9 @@ MMEventListener<MMSaveGameEvent>
 								directionX.Add(-1);
 								directionY.Add(-1);
 							}
-							int randomIndex1 = Random.Range(0, directionX.Count);
-							int currDirX = directionX[randomIndex1];
-							int currDirY = directionY[randomIndex1];
+							int directionIndex = Random.Range(0, directionX.Count);
+							int currDirX = directionX[directionIndex];
+							int currDirY = directionY[directionIndex];
 
 							// currentEmptyIndex stops advancing once it equals randomBreakIndex.
 							// From then on every remaining cell is skipped, so a line only gets
