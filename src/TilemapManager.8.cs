@@ -197,14 +197,14 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             if (bottomWallTilemap.HasTile(localPosition))
             {
                 topWallPositionList.Add(localPosition);
-                GameObject newObj = new GameObject("BottomWallCollider");
-                newObj.transform.localPosition = (Vector3)localPosition + new Vector3(0.5f, 0.5f);
-                newObj.AddComponent<BoxCollider2D>();
-                newObj.transform.parent = WallColliderRoot;
-                GameObject newObj1 = new GameObject("TopWallCollider");
-                newObj1.transform.localPosition = (Vector3)localPosition + new Vector3(0.5f, 1.5f);
-                newObj1.AddComponent<BoxCollider2D>();
-                newObj1.transform.parent = WallColliderRoot;
+                GameObject bottomWallCollider = new GameObject("BottomWallCollider");
+                bottomWallCollider.transform.localPosition = (Vector3)localPosition + new Vector3(0.5f, 0.5f);
+                bottomWallCollider.AddComponent<BoxCollider2D>();
+                bottomWallCollider.transform.parent = WallColliderRoot;
+                GameObject topWallCollider = new GameObject("TopWallCollider");
+                topWallCollider.transform.localPosition = (Vector3)localPosition + new Vector3(0.5f, 1.5f);
+                topWallCollider.AddComponent<BoxCollider2D>();
+                topWallCollider.transform.parent = WallColliderRoot;
             }
         }
 
@@ -656,18 +656,18 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         GameManager.NewGame = false;
     }
 
-    public bool CheckPoint(Vector3Int vector3Int)
+    public bool CheckPoint(Vector3Int cell)
     {
         // A cell is walkable if it has ground or special terrain and no wall or hole.
-        if ((groundTilemap.GetTile(vector3Int) || specialTerrainTilemap.GetTile(vector3Int)) &&
-            !topWallTilemap.GetTile(vector3Int) && !bottomWallTilemap.GetTile(vector3Int) &&
-            !holesTilemap.GetTile(vector3Int))
+        if ((groundTilemap.GetTile(cell) || specialTerrainTilemap.GetTile(cell)) &&
+            !topWallTilemap.GetTile(cell) && !bottomWallTilemap.GetTile(cell) &&
+            !holesTilemap.GetTile(cell))
         {
             return true;
         }
         return false;
     }
-    public bool CheckPoint(int index, Vector3Int vector3Int)
+    public bool CheckPoint(int index, Vector3Int cell)
     {
         // An index past the destructible slots skips the object check and tests the tiles only.
         if (index < DestructibleObjects.Count)
@@ -677,16 +677,16 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // Destructible objects sit at cell centres. Subtracting 0.5 gives the cell corner
                 // so it can be compared with the grid cell. This exact float match holds only for
                 // objects placed exactly on centres.
-                Vector3 temp0 = DestructibleObjects[index][i].position - new Vector3(0.5f, 0.5f);
-                if (temp0.x == vector3Int.x && temp0.y == vector3Int.y)
+                Vector3 objectCell = DestructibleObjects[index][i].position - new Vector3(0.5f, 0.5f);
+                if (objectCell.x == cell.x && objectCell.y == cell.y)
                 {
                     return false;
                 }
             }
         }
-        if ((groundTilemap.GetTile(vector3Int) || specialTerrainTilemap.GetTile(vector3Int)) &&
-            !topWallTilemap.GetTile(vector3Int) && !bottomWallTilemap.GetTile(vector3Int) &&
-            !holesTilemap.GetTile(vector3Int))
+        if ((groundTilemap.GetTile(cell) || specialTerrainTilemap.GetTile(cell)) &&
+            !topWallTilemap.GetTile(cell) && !bottomWallTilemap.GetTile(cell) &&
+            !holesTilemap.GetTile(cell))
         {
             return true;
         }
@@ -696,35 +696,35 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     /// This checks the cell and its four neighbours for walls and objects. Unlike CheckPoint, it
     /// accepts a hole at the centre cell.
     /// </summary>
-    public bool CheckAroundPoint(int index, Vector3Int vector3Int)
+    public bool CheckAroundPoint(int index, Vector3Int cell)
     {
-        List<Vector3Int> listA = new List<Vector3Int>();
-        listA.Add(vector3Int);
-        listA.Add(vector3Int + Vector3Int.up);
-        listA.Add(vector3Int + Vector3Int.down);
-        listA.Add(vector3Int + Vector3Int.right);
-        listA.Add(vector3Int + Vector3Int.left);
+        List<Vector3Int> checkedCells = new List<Vector3Int>();
+        checkedCells.Add(cell);
+        checkedCells.Add(cell + Vector3Int.up);
+        checkedCells.Add(cell + Vector3Int.down);
+        checkedCells.Add(cell + Vector3Int.right);
+        checkedCells.Add(cell + Vector3Int.left);
         if (index < DestructibleObjects.Count)
         {
             for (int i = 0; i < DestructibleObjects[index].Count; i++)
             {
-                Vector3 temp0 = DestructibleObjects[index][i].position - new Vector3(0.5f, 0.5f);
-                for (int j = 0; j < listA.Count; j++)
+                Vector3 objectCell = DestructibleObjects[index][i].position - new Vector3(0.5f, 0.5f);
+                for (int j = 0; j < checkedCells.Count; j++)
                 {
-                    if (temp0.x == listA[j].x && temp0.y == listA[j].y) return false;
+                    if (objectCell.x == checkedCells[j].x && objectCell.y == checkedCells[j].y) return false;
                 }
             }
         }
-        for (int j = 0; j < listA.Count; j++)
+        for (int j = 0; j < checkedCells.Count; j++)
         {
-            if (topWallTilemap.GetTile(listA[j]) || bottomWallTilemap.GetTile(listA[j]))
+            if (topWallTilemap.GetTile(checkedCells[j]) || bottomWallTilemap.GetTile(checkedCells[j]))
             {
                 return false;
             }
         }
 
-        return (groundTilemap.GetTile(vector3Int) || specialTerrainTilemap.GetTile(vector3Int) ||
-                holesTilemap.GetTile(vector3Int));
+        return (groundTilemap.GetTile(cell) || specialTerrainTilemap.GetTile(cell) ||
+                holesTilemap.GetTile(cell));
     }
 
     public Vector3 GetRoomPos(int index)
