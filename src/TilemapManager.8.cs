@@ -344,7 +344,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)],
                     spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
-                character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
+                character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
                 if (isElite) character.InitializationToElite();
                 EnemyManager.Get().AddEnemy(character);
             };
@@ -356,7 +356,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)],
                 spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
+            character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
             if (isElite) character.InitializationToElite();
 
             EnemyManager.Get().AddEnemy(character);
@@ -379,7 +379,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos,
                     Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
-                character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
+                character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
                 if (isElite)
                 {
                     character.InitializationToElite();
@@ -393,7 +393,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos,
                 Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = isElite ? Vector3.one * 1.4f : Vector3.one;
+            character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
             if (isElite)
             {
                 character.InitializationToElite();
@@ -416,7 +416,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos,
                 Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = Vector3.one * 1.4f;
+            character.transform.localScale = Vector3.one * GameConstants.EliteEnemy_BodyType;
             character.InitializationToElite();
             EnemyManager.Get().AddEnemy(character);
         };
