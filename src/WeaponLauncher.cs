@@ -7,12 +7,12 @@ public class WeaponLauncher : MonoBehaviour
 {
 	public Transform[] controller;
 
-	public void SetDirection(Vector3 vector3)
+	public void SetDirection(Vector3 eulerAngles)
 	{
 		for (int i = 0; i < controller.Length; i++)
 		{
 			// Subtracts 90 degrees on Z, so an input angle of 90 gives a local Z rotation of 0.
-			controller[i].localEulerAngles = vector3 - Vector3.forward * 90f;
+			controller[i].localEulerAngles = eulerAngles - Vector3.forward * 90f;
 		}
 	}
 }
