@@ -114,9 +114,9 @@ public class VictoryView : BaseView
 
         // Range's upper bound is exclusive for ints, so each rate is rolled anew every time the
         // screen initialises.
-        reward_passroom = UnityEngine.Random.Range(22, 34);//22-33
-        reward_defeatboss = UnityEngine.Random.Range(4, 7);//4-6
-        reward_gainartifact = UnityEngine.Random.Range(2, 4);//2-3
+        reward_passroom = UnityEngine.Random.Range(GameConstants.Score_PassRoom_Min, GameConstants.Score_PassRoom_Max + 1);//22-33
+        reward_defeatboss = UnityEngine.Random.Range(GameConstants.Score_DefeatBoss_Min, GameConstants.Score_DefeatBoss_Max + 1);//4-6
+        reward_gainartifact = UnityEngine.Random.Range(GameConstants.Score_GainArtifact_Min, GameConstants.Score_GainArtifact_Max + 1);//2-3
 
         // For example 10 rooms at 25, 1 boss at 5 and 3 artifacts at 2 give 250 + 5 + 6 = 261.
         reward = MMPersistentSingleton<GameManager>.Instance.PassRoomCount * reward_passroom
@@ -128,8 +128,8 @@ public class VictoryView : BaseView
 
         StartCoroutine(ScoreAnimation());
 
-        int num = ArtifactManager.Get().Content.Count;
-        for (int i = 0; i < num; i++)
+        int iconCount = ArtifactManager.Get().Content.Count;
+        for (int i = 0; i < iconCount; i++)
         {
             var icon = UIManager.Get().CreateView<IconView>(UI_Type_Enum.E_Icon);
             icon.transform.SetParent(artifactGrid, false);
@@ -137,11 +137,11 @@ public class VictoryView : BaseView
         }
         // Rows hold 4 icons, 100 high with 10 spacing; 5 icons give 2 rows, 100*2 + 10*1 = 210.
         // With 0 icons integer division gives 0 rows worth of spacing and one row height.
-        artifactGrid.sizeDelta = new Vector2(460, heightDelta * ((num - 1) / 4 + 1) + heightSpacing * ((num - 1) / 4));
+        artifactGrid.sizeDelta = new Vector2(460, heightDelta * ((iconCount - 1) / 4 + 1) + heightSpacing * ((iconCount - 1) / 4));
 
         var inventory = LevelManager.Instance.Player.CharacterInventory;
-        num = 0;
-        // Only non-empty slots of the Loot class are shown, and num counts just those for the grid
+        iconCount = 0;
+        // Only non-empty slots of the Loot class are shown, and iconCount counts just those for the grid
         // height.
         for (int i = 0; i < inventory.MainInventory.Content.Length; i++)
         {
@@ -152,11 +152,11 @@ public class VictoryView : BaseView
                     var icon = UIManager.Get().CreateView<IconView>(UI_Type_Enum.E_Icon);
                     icon.transform.SetParent(lootGrid, false);
                     icon.UpdateIcon(inventory.MainInventory.Content[i], inventory.MainInventory.Content[i].Quantity, rect);
-                    num++;
+                    iconCount++;
                 }
             }
         }
-        lootGrid.sizeDelta = new Vector2(460, heightDelta * ((num - 1) / 4 + 1) + heightSpacing * ((num - 1) / 4));
+        lootGrid.sizeDelta = new Vector2(460, heightDelta * ((iconCount - 1) / 4 + 1) + heightSpacing * ((iconCount - 1) / 4));
     }
 
     /// <summary>
@@ -329,7 +329,7 @@ public class VictoryView : BaseView
             totalscore.text = Mathf.RoundToInt(temp).ToString();
             yield return new WaitForEndOfFrame();
         }
-        totalscore.text = (temptotalscore + deltascore * 2).ToString();
+        totalscore.text = (temptotalscore + deltascore * GameConstants.Victory_SpaceEssence_Ad_Increase).ToString();
     }
 
     private void Quit()
@@ -354,7 +354,7 @@ public class VictoryView : BaseView
                 StartCoroutine(AdTotalScoreAnimation(reward));
                 // Saves start + 2 × reward, overwriting the earlier start + reward, so watching
                 // twice does not stack.
-                ES3.Save("SpaceEssence", temptotalscore + reward * 2);
+                ES3.Save("SpaceEssence", temptotalscore + reward * GameConstants.Victory_SpaceEssence_Ad_Increase);
             }
             ad.gameObject.SetActive(false);
         });
