@@ -125,7 +125,7 @@ public class DefaultServerConnection : MonoBehaviour
 
     public void SendRequestSringToDic<T>(string url, IDictionary<string, IDictionary<string, string>> dic = null, DRequestMethodType method = DRequestMethodType.GET, System.Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool screenLoadingFlag = true, bool retryFlag = true, bool screenLoadingBlackFlag = true)
     {
-        SendRequest(url, AggregateDic(dic), method, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
+        SendRequest(url, dic == null ? null : AggregateDic(dic), method, completeCallBack, errorCallBack, screenLoadingFlag, retryFlag, screenLoadingBlackFlag);
     }
 
     /// <summary>
@@ -437,8 +437,7 @@ public class DefaultServerConnection : MonoBehaviour
             body = decrypted_body;
         }
 
-        // On a parse failure vo stays default(T) and both success callbacks still run with it,
-        // after errorCallBack has received null.
+        // On a parse failure errorCallBack receives null and the success callbacks do not run.
         T vo = default(T);
         ErrorVO err_json = null;
         // The checks are plain text matches, so they depend on the exact spacing
@@ -469,6 +468,7 @@ public class DefaultServerConnection : MonoBehaviour
                     {
                         return;
                     }
+                    return;
                 }
                 if (connectSuccessCallBack != null)
                 {

@@ -299,14 +299,14 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // as the border.
                 bottomWallTilemap.SetTile(obstacleRectPoints[i], bottomWallTilebase[CurrentScene]);   
             }
-            else if (isHasWaterPool)
+            else if (specialObstacleList.Contains(randomId))
             {
                 holesTilemap.SetTile(obstacleRectPoints[i],holesTilebase[CurrentScene]);
             }
             else 
             {
-                // Without the roll, obstacles are only decoration on the special-terrain layer, so
-                // the floor underneath stays walkable.
+                // Outside the special sets, obstacles are only decoration on the special-terrain
+                // layer, so the floor underneath stays walkable.
                 specialTerrainTilemap.SetTile(obstacleRectPoints[i],groundDecorationTilebase[CurrentScene]);
             }
         }

@@ -180,6 +180,12 @@ public class LevelTests : GameTest
                         break;
                 }
             }
+            // A special obstacle set that loses the wall roll becomes a pool of holes.
+            if (shape == 8) Assert.Contains(battle, r =>
+            {
+                var (o, w, h) = Bounds(r);
+                return Enumerable.Range(0, w * h).Any(i => Map.holesTilemap.HasTile(o + new Vector3Int(i % w, i / w, 0)));
+            });
         }
     }
 

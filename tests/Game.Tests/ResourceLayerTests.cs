@@ -6,7 +6,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -81,10 +80,6 @@ public class ResourceLayerTests : GameTest
     {
         res = Singleton<PckChecker>.Get().CacheResFolder;
         Directory.CreateDirectory(res);
-        // ResMgr is one per process: each test starts it as a new process would, with no index
-        // file read yet.
-        foreach (var field in typeof(ResMgr).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("_loaded")))
-            field.SetValue(ResMgr.Get(), false);
     }
 
     public override void Dispose()
@@ -161,11 +156,13 @@ public class ResourceLayerTests : GameTest
         conn.Post<Echo>("/hero/new", new Dictionary<string, string> { ["id"] = "8" }, replies.Add);
         conn.Put<Echo>("/hero/8", new Dictionary<string, IDictionary<string, string>> { ["hero"] = new Dictionary<string, string> { ["level"] = "2" } }, replies.Add);
         DefaultServerConnection.instance.Delete<Echo>(server.Url + "/hero/9", replies.Add);
+        conn.SendRequestSringToDic<Echo>("/heroes", completeCallBack: replies.Add);
 
-        Assert.True(Until(() => replies.Count == 4));
+        Assert.True(Until(() => replies.Count == 5));
         Assert.Equal(new[]
         {
             "GET /hero?id=7&name=a ",
+            "GET /heroes ",
             "POST /hero/8 hero%5Blevel%5D=2&_method=PUT",
             "POST /hero/9 _method=DELETE",
             "POST /hero/new id=8",
@@ -206,6 +203,14 @@ public class ResourceLayerTests : GameTest
         EngineLoop.Step();
         Assert.Equal("offline /hero 3", replies.Select(r => r.method + " " + r.url + " " + r.body).Single());
         Assert.Empty(server.Requests);
+
+        // A reply that is not the expected JSON goes to the error callback alone.
+        conn.RegisterOfflineURL("^/broken", (url, p) => "not json");
+        var errors = new List<ErrorVO>();
+        conn.Get<Echo>("/broken", replies.Add, errors.Add);
+        EngineLoop.Step();
+        Assert.Single(errors);
+        Assert.Single(replies);
     }
 
     [Fact]
@@ -223,6 +228,10 @@ public class ResourceLayerTests : GameTest
         var shield = ResMgr.Get().LoadAsset("shield");
         Assert.IsType<Texture2D>(shield.Asset);
         Assert.Null(ResMgr.Get().LoadAsset("bow"));
+
+        // Shut down and started again, it reads its index files again.
+        StartResMgr(new[] { "sword,hero.ab" });
+        Assert.NotNull(ResMgr.Get().LoadAsset("sword"));
     }
 
     [Fact]

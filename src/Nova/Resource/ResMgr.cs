@@ -118,6 +118,7 @@ namespace Nova.Resource
 		public void Shutdown() 
 		{
 			asyncAssetMap.Clear();
+			asset_map_loaded = atlas_map_loaded = bundle_map_loaded = bundle_met_loaded = false;
 			idxMap.Clear();
 			atlasMap.Clear();
 			depMap.Clear();
