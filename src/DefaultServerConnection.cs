@@ -464,10 +464,6 @@ public class DefaultServerConnection : MonoBehaviour
                         }
                         Debug.LogError((body).ToString() + "\n" + queryUrl + "\n\n" + (ex).ToString());
                     }
-                    else
-                    {
-                        return;
-                    }
                     return;
                 }
                 if (connectSuccessCallBack != null)
